@@ -1,0 +1,91 @@
+using UnityEngine;
+
+/// <summary>
+/// Slows the attack speed of opposing minions while they stay inside the sphere, and restores it
+/// when they leave.
+/// </summary>
+public class ChillAura : MonoBehaviour
+{
+    #region Serializable Fields
+    [SerializeField]
+    private SphereCollider myCollider;
+    #endregion
+    #region Global Fields
+    [SerializeField]
+    private float chillMult;
+    #endregion
+    #region Behaviour Methods
+
+    void Start()
+    {
+        // Takes its side from the parent minion's tag. Triggers before Start would see the
+        // prefab's own tag.
+        gameObject.tag = transform.parent.tag;
+    }
+
+    public void Setup(float _chillMult)
+    {
+        chillMult = _chillMult;
+    }
+
+    private void OnTriggerStay(Collider other)
+    {
+        if (gameObject.tag == "AllyMinion")
+        {
+            if (other.tag == "EnemyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
+            {
+                GameObject _owner = other.transform.parent.gameObject;
+                // The ChillMark guards against stacking. The slow is applied once per minion,
+                // however many chill auras overlap it.
+                if (_owner.GetComponent<ChillMark>() == null)
+                {
+                    _owner.GetComponent<MinionBehaviourN>().DecreaseAttackSpeedByMultiplier(chillMult);
+                    _owner.AddComponent<ChillMark>();
+                }
+            }
+        }
+        else if (gameObject.tag == "EnemyMinion")
+        {
+            if (other.tag == "AllyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
+            {
+                GameObject _owner = other.transform.parent.gameObject;
+                if (_owner.GetComponent<ChillMark>() == null)
+                {
+                    _owner.GetComponent<MinionBehaviourN>().DecreaseAttackSpeedByMultiplier(chillMult);
+                    _owner.AddComponent<ChillMark>();
+                }
+            }
+        }
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        if (gameObject.tag == "AllyMinion")
+        {
+            if (other.tag == "EnemyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
+            {
+                GameObject _owner = other.transform.parent.gameObject;
+                // The first aura the minion leaves restores the speed and clears the mark, even if
+                // it is still inside another chill aura.
+                if (_owner.GetComponent<ChillMark>() != null)
+                {
+                    _owner.GetComponent<MinionBehaviourN>().IncreaseAttackSpeedByMultiplier(chillMult);
+                    Destroy(_owner.GetComponent<ChillMark>());
+                }
+            }
+        }
+        else if (gameObject.tag == "EnemyMinion")
+        {
+            if (other.tag == "AllyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
+            {
+                GameObject _owner = other.transform.parent.gameObject;
+                if (_owner.GetComponent<ChillMark>() != null)
+                {
+                    _owner.GetComponent<MinionBehaviourN>().IncreaseAttackSpeedByMultiplier(chillMult);
+                    Destroy(_owner.GetComponent<ChillMark>());
+                }
+            }
+        }
+    }
+    #endregion
+}
