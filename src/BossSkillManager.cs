@@ -138,7 +138,7 @@ public class BossSkillManager : MonoBehaviour
                 {
                     // One buff copy per boss in the scene, each parented to and assigned to its
                     // boss, so a cast buffs every boss at once.
-                    BossBehaviour[] allBosses = FindObjectsOfType<BossBehaviour>();
+                    allBosses = FindObjectsOfType<BossBehaviour>();
                     for (int i = 0; i < allBosses.Length; i++)
                     {
                         SkillNEW newSkill = Instantiate(skill);
@@ -257,7 +257,7 @@ public class BossSkillManager : MonoBehaviour
             {
                 if (tempBuff.target == BuffTarget.Summoner)
                 {
-                    BossBehaviour[] allBosses = FindObjectsOfType<BossBehaviour>();
+                    allBosses = FindObjectsOfType<BossBehaviour>();
                     for (int i = 0; i < allBosses.Length; i++)
                     {
                         SkillNEW newSkill = Instantiate(skill);

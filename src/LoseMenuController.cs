@@ -1,4 +1,3 @@
-using HellTap.PlayerPrefsEncryption;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;
 using System;
-using EasyMobile;
 
 /// <summary>
 /// Drives the main menu: throne rooms, world and stage selection, team setup, character details and

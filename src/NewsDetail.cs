@@ -5,8 +5,6 @@ using Firebase.Database;
 using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 using UnityEngine.Purchasing;
-using AssetBundleManagerExample;
-using ArabicSupport;
 public class NewsDetail : MonoBehaviour
 {
     public string id;

@@ -565,6 +565,16 @@ public class PreSpawnMinion
 }
 
 [System.Serializable]
+/// <summary>
+/// The two enhancement slots of one summoner; -1 is an empty slot.
+/// </summary>
+public class EnhancementEquippedData
+{
+	public int slot1EnhancementId;
+	public int slot2EnhancementId;
+}
+
+[System.Serializable]
 public class EnhancementData
 {
 	public int level;

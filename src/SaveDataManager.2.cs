@@ -37,6 +37,23 @@ public class SaveDataManager : MonoBehaviour
     }
 
     /// <summary>
+    /// Reads the save an earlier start wrote; a first start writes a new one.
+    /// </summary>
+    private void Start()
+    {
+        StartCoroutine(ReadSaveFileCoroutine());
+        if (System.IO.File.Exists(filePath))
+        {
+            CompareSaveFiles();
+        }
+        else
+        {
+            saveData = new SaveData();
+            SaveFile();
+        }
+    }
+
+    /// <summary>
     /// The first instance survives scene loads; later copies destroy themselves so singleton stays
     /// the original.
     /// </summary>

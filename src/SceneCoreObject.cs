@@ -1,6 +1,11 @@
 using System.Collections;
 using UnityEngine;
 
+/// <summary>
+/// Tells the initializer that the object with this init id has finished.
+/// </summary>
+public delegate void SceneInitCallback(int initId);
+
 public class SceneCoreObject : MonoBehaviour
 {
     public int Id { get; protected set; }

@@ -68,7 +68,7 @@ public class SkillDatabase : SceneCoreObject
 					break;
 			}
 
-			if (skill.type == SkillType.Spawn)
+			if (skill.type == SkillTypeN.spawn)
 			{
 				// 0 and -1 mean no projectile increase. 9999 pushes that level out of reach.
 				if (skill.projectileCountIncreaseLevel == 0 || skill.projectileCountIncreaseLevel == -1)

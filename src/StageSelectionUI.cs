@@ -2,18 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Pairs a summoner id with the model shown in a throne room. The unlocked flag is a cached copy
-/// refreshed from SummonerManager, not the source of truth.
-/// </summary>
-[System.Serializable]
-public struct ThroneSummoner
-{
-    public int summonerId;
-    public bool unlocked;
-    public GameObject modelObj;
-}
-
-/// <summary>
 /// Menu controller for the stage-selection flow. World, throne and stage arrays are parallel and
 /// indexed by world or throne number, so their inspector lengths must match the save data arrays
 /// they copy from.

@@ -249,7 +249,7 @@ public class SubSummonerBehaviour : MonoBehaviour
         // The left summoner aims at the boss from GetNewBoss, the right one at the boss from
         // GetNewBossRight.
         BossBehaviour _boss = (leftSummoner) ? MinionSpawner.singleton.GetNewBoss() : MinionSpawner.singleton.GetNewBossRight();
-        Minion _newMinion = myMinionPool[randomIndex].SpawnAndReturnMinion(spawnPos.position, spawnPos.rotation, _boss.transform.position);
+        MinionBehaviour _newMinion = myMinionPool[randomIndex].SpawnAndReturnMinion(spawnPos.position, spawnPos.rotation, _boss.transform.position);
         _newMinion.SetTarget(_boss);
 
         // Spawning is allowed again only after this spawn, so spawns are at least summonRate

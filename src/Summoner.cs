@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CnControls;
 using UnityEngine.SceneManagement;
 using System;
-using DynamicPanels;
 
 [System.Serializable]
 public class Summoner

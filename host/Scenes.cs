@@ -1,0 +1,31 @@
+// The scenes the start can give: each creates the scene's root objects with the game's real components and sets
+// only the values a scene would hold that the code can't run without. No game logic lives here.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Scenes
+{
+    public static void RegisterAll()
+    {
+        SceneManager.RegisterSetup("Home", Home);
+    }
+
+    /// <summary>The first scene: the splash Preloader and the managers that later scenes expect alive.</summary>
+    public static void FirstScene()
+    {
+        Add<SaveFileManager>("SaveFileManager");
+        Add<ServerTimeGetter>("ServerTimeGetter");
+        Add<SelectedStage>("SelectedStage");
+        Add<SceneLoader>("SceneLoader");
+        Add<Preloader>("Preloader").SceneName = "Home";
+    }
+
+    public static void Home()
+    {
+    }
+
+    public static T Add<T>(string name) where T : Component
+    {
+        return new GameObject(name).AddComponent<T>();
+    }
+}

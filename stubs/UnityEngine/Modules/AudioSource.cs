@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.AudioSource: remembers what it was told to play; nothing is heard.
+namespace UnityEngine
+{
+    public class AudioSource : Behaviour
+    {
+        public bool mute { get; set; }
+        public bool isPlaying { get; private set; }
+        // The last clip given to PlayOneShot (not in Unity; for tests).
+        public AudioClip lastOneShot { get; private set; }
+
+        public void Play() { isPlaying = true; }
+        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+    }
+}

@@ -1,0 +1,44 @@
+// Test helpers: a fresh engine, data folder and culture for each test; the engine is one global, so tests run one at a time.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Directory.CreateDirectory(dataDir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        EngineLoop.Reset();
+        Resources.ClearRegistered();
+    }
+
+    public virtual void Dispose()
+    {
+        EngineLoop.Reset();
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+
+    protected static T Add<T>(string name = null) where T : Component
+    {
+        return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
+    }
+
+    /// <summary>Sets a private serialized field, as the scene would.</summary>
+    protected static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new ArgumentException(field);
+    }
+}
