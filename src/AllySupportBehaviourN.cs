@@ -925,3 +925,13 @@ public class AllySupportBehaviourN : MonoBehaviour
         return this.supportSkillActived;
     }
 }
+
+/// <summary>
+/// Passive bonuses a support summoner gives the minions it stands behind.
+/// </summary>
+public class PassiveSkillMinion
+{
+    public float passiveHealth;
+    public float passiveManaCostReduction;
+    public float passiveSpeed;
+}

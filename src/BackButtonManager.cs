@@ -421,3 +421,38 @@ public class BackButtonManager : MonoBehaviour
         Application.Quit();
     }
 }
+
+/// <summary>
+/// The home screen's open menu, which decides what the back key closes.
+/// </summary>
+public enum MenuState
+{
+    home,
+    quest,
+    cnyShop,
+    cnyOutOfStamina,
+    cnyStaminaRecovery,
+    cnyMatchPanel,
+    cnyEventRoom,
+    eventPanel,
+    recoverStamina,
+    changeThrone,
+    settings,
+    summonerPanel,
+    summonerDetail,
+    summonerStatus,
+    skillDetail,
+    minionDetail,
+    enhancementInventory,
+    enhancementDetail,
+    shop,
+    battle,
+    cardViewing,
+    levelSelection,
+    levelDetails,
+    firstTimeReward,
+    quit,
+    leftSubSummonerSelection,
+    rightSubSummonerSelection,
+    mainSummonerSelection
+}

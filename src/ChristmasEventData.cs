@@ -78,3 +78,11 @@ public class ChristmasEventData : MonoBehaviour
         data.redeemGift = redeem;
     }
 }
+
+[System.Serializable]
+public class ChristmasEventDataN
+{
+    public float accumulatedPoint;
+    public float pointRequired;
+    public bool redeemGift;
+}

@@ -37,3 +37,12 @@ public class DailyLoginDatabase : MonoBehaviour
         }
     }
 }
+
+[System.Serializable]
+public class DailyLoginData
+{
+    public string dailyLogName;
+    public DailyLoginRewardItem[] dailyLoginRewardItem;
+    public int showPerPanel;
+    public Sprite banner;
+}

@@ -200,3 +200,12 @@ public class DatabaseConnectionManager : MonoBehaviour
         }
     }
 }
+
+/// <summary>
+/// Result codes of a failed upload.
+/// </summary>
+public enum ReUplad
+{
+    Error = -1,
+    TimeOut = -2
+}

@@ -174,3 +174,17 @@ public class GenericClassArray<T>
 {
     public T[] array;
 }
+
+[System.Serializable]
+public class BonusSummonerWeight
+{
+    public string summonerId;
+    public int bonusWeight;
+}
+
+[System.Serializable]
+public class BonusMinionWeight
+{
+    public string minionId;
+    public int bonusWeight;
+}

@@ -500,3 +500,13 @@ public class RollLootsManager : MonoBehaviour
         }
     }
 }
+
+/// <summary>
+/// One rolled loot for the win screen; a struct, so a new array holds ready elements.
+/// </summary>
+public struct LootN
+{
+    public int amount;
+    public Sprite icon;
+    public bool isNew;
+}

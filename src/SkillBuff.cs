@@ -636,3 +636,12 @@ public class SkillBuff : MonoBehaviour
            * dealDamageMultiplier);
     }
 }
+
+public enum BuffTarget
+{
+    PlayerHero,
+    EnemyMinion,
+    Summoner,
+    AllyMinion,
+    Boss
+}

@@ -400,3 +400,15 @@ public class SkillN {
 		}
 	}
 }
+
+/// <summary>
+/// The JSON data stores the type as its number, so the order is fixed.
+/// </summary>
+public enum SkillTypeN
+{
+    projectile,
+    aoe,
+    buff,
+    spawn,
+    passive
+}

@@ -200,3 +200,12 @@ public class SkillNEW : MonoBehaviour
         SkillUiManager.instance.UpdateSkillAfterUpgrade();
     }
 }
+
+public enum SkillType
+{
+    Projectile,
+    Buff,
+    Direct,
+    SpawnMinion,
+    Passive
+}

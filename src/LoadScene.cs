@@ -1,0 +1,33 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Loads the scene named by SetSceneToLoadName, showing the loading screen while the load runs.
+/// </summary>
+public class LoadScene : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject loadingScreen;
+
+    private string sceneToLoadName;
+
+    public void SetSceneToLoadName(string _sceneName)
+    {
+        sceneToLoadName = _sceneName;
+    }
+
+    public void StartLoadSceneSequence()
+    {
+        StartCoroutine(IEnLoadScene());
+    }
+
+    private IEnumerator IEnLoadScene()
+    {
+        if (loadingScreen != null)
+        {
+            loadingScreen.SetActive(true);
+        }
+        yield return SceneManager.LoadSceneAsync(sceneToLoadName);
+    }
+}
