@@ -10,7 +10,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
-public class GameServer
+public partial class GameServer
 {
     // One answer: status code and text body.
     public class Reply
@@ -139,7 +139,7 @@ public class GameServer
             case "/UpdateData.php": return UpdateData(r);
             case "/UpdateName.php": return UpdateName(r);
             case "/GetData.php": return GetData(r);
-            default: return StoreAndEcho(r);
+            default: return RouteN(r) ?? StoreAndEcho(r);
         }
     }
 

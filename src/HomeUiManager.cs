@@ -1,0 +1,190 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The N home screen: its panels, the currencies it shows, and the rewards it grants into SaveDataManagerN's data.
+/// </summary>
+public class HomeUiManager : MonoBehaviour
+{
+    public static HomeUiManager instance { get; private set; }
+
+    public Color sufficientColor = Color.white;
+    public Color insufficientColor = Color.red;
+
+    [Header("Currencies")]
+    [SerializeField] private Text goldText;
+    [SerializeField] private Text soulText;
+    [SerializeField] private Text diamondText;
+
+    [Header("Chests")]
+    [Tooltip("Loot list of the throne-room chest")]
+    [SerializeField] private string chestLootListId;
+    [Tooltip("Loot list of each summoner's daily chest")]
+    [SerializeField] private string[] dailyChestLootListIds;
+    [Tooltip("Loot list of the Christmas gift")]
+    [SerializeField] private string christmasLootListId;
+    [SerializeField] private GameObject chestAdsPanel;
+
+    [Header("News")]
+    public GameObject newsDescriptionPanel;
+    public GameObject arenaDescriptionPanel;
+
+    [Header("Quest")]
+    [SerializeField] private Image questPointBar;
+    [SerializeField] private Text questPointText;
+    [SerializeField] private int questPointMax = 100;
+
+    [Header("Stamina")]
+    public StaminaN arenaStamina;
+    [SerializeField] private GameObject outOfStaminaPanel;
+    [SerializeField] private Text outOfStaminaText;
+
+    [Header("Arena")]
+    public Text battlePointText;
+    public Text dayLeft;
+    public Text rankLevel;
+    public Text summonerName;
+
+    private void Awake()
+    {
+        instance = this;
+    }
+
+    private void Start()
+    {
+        arenaStamina = StaminaDatabase.instance.GetStamina("ARENA_STAMINA");
+        UpdateCurrencyTexts();
+        SetupQuestPointAccumulated();
+    }
+
+    private void UpdateCurrencyTexts()
+    {
+        SaveDataN _saveData = SaveDataManagerN.instance.saveData;
+        goldText.text = _saveData.gold.ToString();
+        soulText.text = _saveData.soul.ToString();
+        diamondText.text = _saveData.diamond.ToString();
+    }
+
+    /// <summary>
+    /// Shows the new totals and sends them to the server.
+    /// </summary>
+    private void CurrencyChanged()
+    {
+        UpdateCurrencyTexts();
+        SQLManagerN.instance.UpdatePlayerCurrencyCorou();
+    }
+
+    public void GetGold(int _amount)
+    {
+        SaveDataManagerN.instance.saveData.gold += _amount;
+        CurrencyChanged();
+    }
+
+    public void GetSoul(int _amount)
+    {
+        SaveDataManagerN.instance.saveData.soul += _amount;
+        CurrencyChanged();
+    }
+
+    public void GetDiamond(int _amount)
+    {
+        SaveDataManagerN.instance.saveData.diamond += _amount;
+        CurrencyChanged();
+    }
+
+    /// <summary>
+    /// Grants cards from the custom loot list that LootListDatabaseN.SetCustomLootList set just before.
+    /// </summary>
+    public void GetMinionORSummoner(int _amount)
+    {
+        RollLootsManager.instance.RandomiseSummonerAndMinionLootStacked(LootListDatabaseN.instance.customLootList, _amount);
+    }
+
+    /// <summary>
+    /// Opens the chest _amount times: each gives its loot list's gold, soul and three cards.
+    /// </summary>
+    public void GetChest(string _lootListId, int _amount)
+    {
+        LootListN _lootList = LootListDatabaseN.instance.GetLootList(_lootListId);
+        for (int i = 0; i < _amount; i++)
+        {
+            RollLootsManager.instance.RandomiseGoldLoot(_lootList.goldMinAmount, _lootList.goldMaxAmount, 1);
+            RollLootsManager.instance.RandomiseSoulLoot(_lootList.soulMinAmount, _lootList.soulMaxAmount, 1);
+            RollLootsManager.instance.RandomiseSummonerAndMinionLootStacked(_lootList, 3);
+        }
+        CurrencyChanged();
+    }
+
+    public void BtnGetChestReward()
+    {
+        GetChest(chestLootListId, 1);
+    }
+
+    public void BtnGetDailyChestReward(int _index)
+    {
+        GetChest(dailyChestLootListIds[_index], 1);
+    }
+
+    public void OpenChestAdsPanel(Text _timerText)
+    {
+        chestAdsPanel.SetActive(true);
+        chestAdsPanel.GetComponent<ChestAdsPanel>().SetTimerText(_timerText);
+    }
+
+    public void OpenNewsDescriptionPanel()
+    {
+        newsDescriptionPanel.SetActive(true);
+    }
+
+    public void OpenNewsArenaDescriptionPanel()
+    {
+        arenaDescriptionPanel.SetActive(true);
+    }
+
+    public void RedeemChristmas()
+    {
+        GetChest(christmasLootListId, 1);
+    }
+
+    /// <summary>
+    /// Marks the stage at _index as the next one in the world of the last battle.
+    /// </summary>
+    public void SaveNextStageAfterWon(int _index)
+    {
+        SaveDataN _saveData = SaveDataManagerN.instance.saveData;
+        switch (_saveData.battleWorldChosen)
+        {
+            case 0: _saveData.underworldStageIsNext[_index] = true; break;
+            case 1: _saveData.hellfireStageIsNext[_index] = true; break;
+            case 2: _saveData.earthStageIsNext[_index] = true; break;
+            case 3: _saveData.freezeStageIsNext[_index] = true; break;
+            case 4: _saveData.celestialStageIsNext[_index] = true; break;
+        }
+    }
+
+    /// <summary>
+    /// Unlocks the world after the one of the last battle; the last world unlocks nothing.
+    /// </summary>
+    public void WorldCompleted()
+    {
+        SaveDataN _saveData = SaveDataManagerN.instance.saveData;
+        if (_saveData.battleWorldChosen + 1 < _saveData.worldUnlocked.Length)
+        {
+            _saveData.worldUnlocked[_saveData.battleWorldChosen + 1] = true;
+        }
+    }
+
+    public void SetupQuestPointAccumulated()
+    {
+        int _points = SaveDataManagerN.instance.saveData.pointsAccumulated;
+        questPointBar.fillAmount = (float)_points / questPointMax;
+        questPointText.text = _points + "/" + questPointMax;
+    }
+
+    public void ShowOutOfStaminaPanel(string _staminaId)
+    {
+        outOfStaminaPanel.SetActive(true);
+        StaminaN _stamina = StaminaDatabase.instance.GetStamina(_staminaId);
+        outOfStaminaText.text = _stamina.GetCurrentStamina() + "/" + _stamina.maxStamina;
+    }
+}
