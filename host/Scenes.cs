@@ -15,6 +15,11 @@ public static class Scenes
     {
         Add<SaveFileManager>("SaveFileManager");
         Add<ServerTimeGetter>("ServerTimeGetter");
+        Add<SaveDataManager>("SaveDataManager");
+        Add<SaveDataManagerN>("SaveDataManagerN");
+        Add<TSGameServiceManager>("TSGameServiceManager");
+        Add<DatabaseConnectionManager>("DatabaseConnectionManager");
+        Add<SQLManagerN>("SQLManagerN");
         Add<SelectedStage>("SelectedStage");
         Add<SceneLoader>("SceneLoader");
         Add<Preloader>("Preloader").SceneName = "Home";

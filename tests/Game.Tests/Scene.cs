@@ -23,6 +23,7 @@ public abstract class GameTest : IDisposable
     public virtual void Dispose()
     {
         EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
     }
 
