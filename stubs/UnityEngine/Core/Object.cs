@@ -110,10 +110,19 @@ namespace UnityEngine
                     if (comp is RectTransform && !(go.transform is RectTransform)) copy = go.ReplaceTransformWithRect();
                     ((Transform)copy).CopyLocalFrom(t);
                 }
-                else
+                else if (comp.GetType().Assembly == typeof(Object).Assembly)
                 {
                     copy = (Component)comp.MemberwiseCloneObject();
                     copy.ResetForClone(go);
+                    go.components.Add(copy);
+                }
+                else
+                {
+                    // A game component starts fresh, as Unity builds it; its serialized fields are copied below.
+                    copy = (Component)Activator.CreateInstance(comp.GetType(), true);
+                    copy.Attach(go);
+                    copy.name = comp.name;
+                    if (comp is Behaviour b && !b.enabled) ((Behaviour)copy).enabled = false;
                     go.components.Add(copy);
                 }
                 map[comp] = copy;
@@ -129,31 +138,49 @@ namespace UnityEngine
         static void RemapFields(Component target, Type type, Dictionary<object, object> map)
         {
             if (target is Transform) return;
+            bool engine = type.Assembly == typeof(Object).Assembly;
+            Component original = (Component)map.First(p => ReferenceEquals(p.Value, target)).Key;
             for (Type t = type; t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    object v = f.GetValue(target);
-                    if (v == null) continue;
-                    if (map.TryGetValue(v, out object mapped)) { f.SetValue(target, mapped); continue; }
-                    if (v is Array arr && !(v is string))
-                    {
-                        var copy = (Array)arr.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                        {
-                            object e = copy.GetValue(i);
-                            if (e != null && map.TryGetValue(e, out object m)) copy.SetValue(m, i);
-                        }
-                        f.SetValue(target, copy);
-                    }
-                    else if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
-                    {
-                        var copy = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (object e in list) copy.Add(e != null && map.TryGetValue(e, out object m) ? m : e);
-                        f.SetValue(target, copy);
-                    }
+                    if (engine) f.SetValue(target, CopyValue(f.GetValue(target), map, false));
+                    else if (Serialized(f)) f.SetValue(target, CopyValue(f.GetValue(original), map, true));
                 }
             }
+        }
+
+        internal static bool Serialized(FieldInfo f)
+        {
+            return !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)
+                && !typeof(Delegate).IsAssignableFrom(f.FieldType);
+        }
+
+        /// <summary>Copies a serialized value as Unity does: objects of the copied hierarchy map to their copies,
+        /// other engine objects stay shared, arrays, lists and [Serializable] classes are copied deeply.</summary>
+        static object CopyValue(object v, Dictionary<object, object> map, bool deep)
+        {
+            if (v == null) return null;
+            if (map.TryGetValue(v, out object mapped)) return mapped;
+            if (v is Object || v is string || v.GetType().IsValueType) return v;
+            if (v is Array arr)
+            {
+                var copy = (Array)arr.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map, deep), i);
+                return copy;
+            }
+            if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var copy = (IList)Activator.CreateInstance(v.GetType());
+                foreach (object e in list) copy.Add(CopyValue(e, map, deep));
+                return copy;
+            }
+            if (!deep || !v.GetType().IsSerializable) return v;
+            object clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+            for (Type t = v.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly) f.SetValue(clone, CopyValue(f.GetValue(v), map, true));
+            return clone;
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
