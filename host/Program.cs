@@ -16,7 +16,7 @@ public static class Program
         Scenes.FirstScene();
         EngineLoop.RunFor(seconds);
         Debug.Log("Host: ran " + Time.frameCount + " frames, scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        foreach (var go in Object.FindObjectsOfType<GameObject>())
+        foreach (var go in UnityEngine.Object.FindObjectsOfType<GameObject>())
             if (go.transform.parent == null) Debug.Log("Host: alive " + go.name);
         server?.Stop();
         return 0;

@@ -22,6 +22,7 @@ public class CatalogueTests : GameTest
             new SkillN { id = "skill_5", rarity = Rarity.Rare, type = SkillTypeN.spawn, spawnMinionId = "minion_4" },
         };
         Add<MinionDatabaseN>();
+        Add<SummonerDatabaseN>();
         var loot = Add<LootListDatabaseN>();
         loot.world1SummonerLootIds = new[] { "summoner_1" };
         loot.world1MinionLootIds = new[] { "minion_1", "minion_2" };
@@ -36,7 +37,14 @@ public class CatalogueTests : GameTest
         BuildScene();
         Assert.True(EngineLoop.RunUntil(() => complete, 3f));
 
-        MinionN minion = MinionDatabaseN.instance.GetMinionWithId("minion_2");
+        SummonerN summoner = SummonerDatabaseN.instance.GetSummonerWithId("summoner_1");
+        Assert.Equal(1000, summoner.baseHealth);
+        Assert.NotNull(summoner.portrait);
+        Assert.Equal(new[] { "minion_1", "minion_2", "minion_3" }, summoner.minionIds);
+        Assert.Equal("skill_1", SkillDatabase.instance.GetSkill(summoner.skillIds[0]).id);
+        Assert.Equal(Rarity.Rare, SummonerDatabaseN.instance.GetSummonerWithId("summoner_2").rarity);
+
+        MinionN minion = MinionDatabaseN.instance.GetMinionWithId(summoner.minionIds[1]);
         Assert.Equal(Rarity.Rare, minion.rarity);
         Assert.Same(minionPrefab, minion.prefab);
         Assert.All(MinionDatabaseN.instance.minions, m => Assert.NotNull(m.portrait));
@@ -59,6 +67,7 @@ public class CatalogueTests : GameTest
         BuildScene();
         EngineLoop.RunUntil(() => complete, 3f);
 
+        Assert.Null(SummonerDatabaseN.instance.GetSummonerWithId("summoner_99"));
         Assert.Null(MinionDatabaseN.instance.GetMinionWithId("minion_99"));
         Assert.Null(LootListDatabaseN.instance.GetLootList("UW_STAGE9_EASY"));
         Assert.Null(SkillDatabase.instance.GetSkill("skill_99"));
