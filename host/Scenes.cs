@@ -2,6 +2,7 @@
 // only the values a scene would hold that the code can't run without. No game logic lives here.
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using WelviLio.GoogleMusts;
 
 public static class Scenes
 {
@@ -15,6 +16,14 @@ public static class Scenes
     {
         Add<SaveFileManager>("SaveFileManager");
         Add<ServerTimeGetter>("ServerTimeGetter");
+        GameObject googleMusts = Add<GoogleMusts>("GoogleMusts").gameObject;
+        googleMusts.AddComponent<GoogleMustsDebugging>();
+        googleMusts.AddComponent<GoogleMustsFirebaseLogin>();
+        googleMusts.AddComponent<GoogleMustsLogin>();
+        googleMusts.AddComponent<GoogleMustsStarter>();
+        Add<FirebaseDB>("FirebaseDB");
+        Add<AdsManager>("AdsManager");
+        Add<TSGameServiceManager>("TSGameServiceManager");
         Add<SelectedStage>("SelectedStage");
         Add<SceneLoader>("SceneLoader");
         Add<Preloader>("Preloader").SceneName = "Home";

@@ -361,3 +361,42 @@ public class FirebaseDBTest : MonoBehaviour
   }
 
 }
+
+/// <summary>
+/// One news entry as news-getNews sends it: its fields by name.
+/// </summary>
+public class NewsData
+{
+  public Dictionary<object, object> fields;
+
+  public NewsData(Dictionary<object, object> _fields)
+  {
+    fields = _fields;
+  }
+}
+
+/// <summary>
+/// One season's arena news as arena-getPlayerArenaNews sends it in "seasonArr".
+/// </summary>
+public class ArenaNewsData
+{
+  public Dictionary<object, object> fields;
+
+  public ArenaNewsData(Dictionary<object, object> _fields)
+  {
+    fields = _fields;
+  }
+}
+
+/// <summary>
+/// A player's daily_reward list as the database stores it.
+/// </summary>
+public class DailyRewardData
+{
+  public List<object> rewards;
+
+  public DailyRewardData(List<object> _rewards)
+  {
+    rewards = _rewards;
+  }
+}

@@ -5,8 +5,15 @@ public class WaitGoogleMusts : SceneCoreObject
 {
     protected override IEnumerator InitializeAsyncRoutine()
     {
-        // Completion comes only from Starter's InitializationDone event. The routine itself ends
-        // at once.
+        // In a scene loaded after the Starter has finished, its event has already fired.
+        if (GoogleMusts.Starter.Initialized)
+        {
+            InitEnd();
+            yield break;
+        }
+
+        // Otherwise completion comes from Starter's InitializationDone event. The routine itself
+        // ends at once.
         GoogleMusts.Starter.InitializationDone += delegate
         {
             InitEnd();

@@ -1,0 +1,220 @@
+// The online jobs: Firebase start-up and data, server time, account links, the POST client, achievements,
+// analytics and the rewarded ad, through the game's code and the SDK and server stand-ins.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using Facebook.Unity;
+using Firebase.Auth;
+using Firebase.Database;
+using UnityEngine;
+using UnityEngine.Monetization;
+using WelviLio.GoogleMusts;
+using Xunit;
+
+public class OnlineTests : GameTest
+{
+    readonly GameServer server = GameServer.Start();
+
+    public OnlineTests()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        FirebaseAuth.ResetForTest();
+        FirebaseDatabase.ResetForTest();
+        Social.ResetForTest();
+        FB.ResetForTest();
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        server.Stop();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+    }
+
+    /// <summary>Runs frames until the condition holds, giving background tasks and HTTP real time to finish.</summary>
+    static bool Await(Func<bool> condition)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!condition() && clock.ElapsedMilliseconds < 10000)
+        {
+            EngineLoop.Frame();
+            Thread.Sleep(2);
+        }
+        return condition();
+    }
+
+    /// <summary>The first scene's GoogleMusts and FirebaseDB, run until the starter is done.</summary>
+    static void StartGoogleMusts()
+    {
+        Scenes.FirstScene();
+        Assert.True(Await(() => GoogleMusts.Starter.Initialized));
+    }
+
+    [Fact]
+    public void FirebaseStartsSignsInAnonymouslyAndEndsTheSceneInit()
+    {
+        Scenes.FirstScene();
+        bool done = false, sceneReady = false;
+        GoogleMusts.Starter.InitializationDone += () => done = true;
+        var init = Add<SceneCoreInitializer>();
+        init.invokeOnComplete = new UnityEngine.Events.UnityEvent();
+        init.invokeOnComplete.AddListener(() => sceneReady = true);
+        init.gameObject.AddComponent<WaitGoogleMusts>();
+
+        Assert.True(Await(() => sceneReady));
+        Assert.True(done && GoogleMusts.Starter.Initialized);
+        Assert.True(FirebaseAuth.GetAuth(Firebase.FirebaseApp.DefaultInstance).CurrentUser.IsAnonymous);
+        Assert.NotNull(typeof(FirebaseDB).GetField("functions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(FirebaseDB.Instance));
+
+        // A scene loaded after the starter finished still ends its initialisation.
+        bool laterSceneReady = false;
+        var later = Add<SceneCoreInitializer>();
+        later.invokeOnComplete = new UnityEngine.Events.UnityEvent();
+        later.invokeOnComplete.AddListener(() => laterSceneReady = true);
+        later.gameObject.AddComponent<WaitGoogleMusts>();
+        Assert.True(Await(() => laterSceneReady));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void ServerTimeComesFromTheServerOrFallsBackToTheDeviceClock()
+    {
+        server.FixedUtcNow = new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Utc);
+        var getter = Add<ServerTimeGetter>();
+        Assert.True(Await(() => getter.serverTimeReceived));
+        Assert.InRange((getter.GetCurrentDateTime().ToUniversalTime() - server.FixedUtcNow.Value).TotalSeconds, 0, 60);
+        Assert.Equal(20, getter.GetCurrentDateTimeInUTC8().ToUniversalTime().Hour);
+
+        server.Stop();
+        getter.StartCoroutine(getter.IEnGetServerTimeFirebaseGetTime());
+        Assert.True(Await(() => getter.GetCurrentDateTime().Year > 2024));
+        Assert.False(getter.serverTimeReceived);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void LinkButtonsLinkAndUnlinkPlayGamesAndFacebook()
+    {
+        StartGoogleMusts();
+        var ui = Add<FirebaseLinkUI>();
+        Set(ui, "connectedTxtLabel", "Connected");
+        Set(ui, "disconnectedTxtLabel", "Link");
+        var items = new Dictionary<GoogleMustsAuthProvider.ProviderId, FirebaseLinkItem>();
+        foreach (var id in new[] { GoogleMustsAuthProvider.ProviderId.PlayGames, GoogleMustsAuthProvider.ProviderId.Facebook })
+        {
+            items[id] = new GameObject(id.ToString()).AddComponent<FirebaseLinkItem>();
+            items[id].providerId = id;
+            items[id].transform.SetParent(ui.transform);
+        }
+        EngineLoop.Frame();
+        Assert.Equal("Link", items[GoogleMustsAuthProvider.ProviderId.PlayGames].txtButtonLabel.text);
+
+        // Not signed in to Play Games: the link fails and the button stays as it was.
+        ui.ClickGPGS();
+        EngineLoop.RunFrames(5);
+        Assert.Equal("Link", items[GoogleMustsAuthProvider.ProviderId.PlayGames].txtButtonLabel.text);
+
+        Social.SetTestUser("Player One");
+        FB.SetTestUser("fb-1", "fb-token");
+        ui.ClickGPGS();
+        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.PlayGames].txtButtonLabel.text == "Connected"));
+        ui.ClickFacebook();
+        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.Facebook].txtButtonLabel.text == "Connected"));
+        Assert.Equal(new[] { "playgames.google.com", "facebook.com" }, GoogleMusts.FirebaseLogin.GetProviders());
+
+        ui.ClickGPGS();
+        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.PlayGames].txtButtonLabel.text == "Link"));
+        ui.ClickFacebook();
+        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.Facebook].txtButtonLabel.text == "Link"));
+        Assert.Empty(GoogleMusts.FirebaseLogin.GetProviders());
+        Assert.False(Social.localUser.authenticated || FB.IsLoggedIn);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void PostClientAnswersTheBodyOrAnErrorResult()
+    {
+        var client = Add<DatabaseConnectionManager>();
+        string answer = null;
+        client.StartCoroutine(client.IEnPost("player/save", new Dictionary<string, string> { { "gold", "10" } }, _text => answer = _text));
+        Assert.True(Await(() => answer != null));
+        Assert.False(DatabaseConnectionManager.IsError);
+        Assert.Equal("hash=" + HashAndEncryption.MD5("HASH_KEY_PLACEHOLDER") + "&gold=10", server.Posted["/player/save"]);
+        Assert.Equal(server.Posted["/player/save"], answer);
+
+        server.Failures["/player/save"] = 500;
+        answer = null;
+        client.StartCoroutine(client.IEnPost("player/save", _text => answer = _text));
+        Assert.True(Await(() => answer != null));
+        Assert.True(DatabaseConnectionManager.IsError);
+        var result = JsonUtility.FromJson<ReturnResult<string>>(answer);
+        Assert.Equal((int)ReUplad.Error, result.resultCode);
+        Assert.Equal("forced failure", result.error);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void FirebaseDataIsSetReadAndRemovedAndAFunctionCallFails()
+    {
+        StartGoogleMusts();
+        Set(FirebaseDB.Instance, "releaseId", "live");
+        FirebaseResponse set = null, json = null, read = null, removed = null, called = null;
+        FirebaseDB.Instance.SetValueData(FirebaseDB.PathJoin("game", "p1", "gold"), 50, r => set = r);
+        FirebaseDB.Instance.SetRawJsonData("game/p1/data", new FirebaseDBTest.MyData { text = "hi", something = 2.5f }, r => json = r);
+        Assert.True(Await(() => set != null && json != null));
+        Assert.Equal(FirebaseTaskStatus.Done, set.status);
+
+        FirebaseDB.Instance.GetRawData("game/p1/gold", r => read = r);
+        FirebaseDB.Instance.GetJsonData<FirebaseDBTest.MyData>("game/p1/data", r => json = r);
+        Assert.True(Await(() => read != null && json.response != null));
+        Assert.Equal(50L, read.response);
+        Assert.Equal(2.5f, ((FirebaseDBTest.MyData)json.response).something);
+
+        FirebaseDB.Instance.RemoveData("game/p1/gold", r => removed = r);
+        Assert.True(Await(() => removed != null));
+        Assert.Equal("{\"live\":{\"game\":{\"p1\":{\"data\":{\"text\":\"hi\",\"something\":2.5}}}}}", FirebaseDatabase.GetTreeJsonForTest());
+
+        FirebaseDB.Instance.CallFunction("testUnity", null, r => called = r);
+        Assert.True(Await(() => called != null));
+        Assert.Equal(FirebaseTaskStatus.Faulted, called.status);
+        Assert.Equal(99, called.ToReturnResult<object>().resultCode);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void AchievementsUnlockOnlyForASignedInPlayer()
+    {
+        StartGoogleMusts();
+        TSGameServiceManager.singleton.UnlockAchievement("first_win");
+        Social.SetTestUser("Player One");
+        GoogleMusts.Login.SignInGPGS();
+        TSGameServiceManager.singleton.UnlockAchievement("first_summoner");
+        Assert.Equal(new[] { "first_summoner" }, Social.UnlockedAchievements);
+    }
+
+    [Fact]
+    public void AnalyticsRecordLevelsAndAppEvents()
+    {
+        UnityEngine.Analytics.Analytics.RecordedEvents.Clear();
+        Firebase.Analytics.FirebaseAnalytics.LoggedEvents.Clear();
+        TSAnalytic.ReportLevelComplete("Tutorial_Win", 3);
+        FirebaseAnalytix.TixOnStart();
+        var recorded = Assert.Single(UnityEngine.Analytics.Analytics.RecordedEvents);
+        Assert.Equal("LevelCompleted", recorded.name);
+        Assert.Equal("Tutorial_Win", recorded.data["level_id"]);
+        Assert.Equal(3, recorded.data["stars"]);
+        Assert.Equal(new[] { "start_app" }, Firebase.Analytics.FirebaseAnalytics.LoggedEvents);
+    }
+
+    [Fact]
+    public void RewardedAdFinishes()
+    {
+        Add<AdsManager>();
+        ShowResult? result = null;
+        AdsManager.Instance.ShowRewardedVideo((ShowAdFinishCallback)(_result => result = _result));
+        EngineLoop.RunFrames(2);
+        Assert.Equal(ShowResult.Finished, result);
+        Assert.Empty(EngineLoop.errors);
+    }
+}
