@@ -16,6 +16,11 @@ public static class Scenes
     {
         Add<SaveFileManager>("SaveFileManager");
         Add<ServerTimeGetter>("ServerTimeGetter");
+        Add<SaveDataManager>("SaveDataManager");
+        Add<SaveDataManagerN>("SaveDataManagerN");
+        Add<TSGameServiceManager>("TSGameServiceManager");
+        Add<DatabaseConnectionManager>("DatabaseConnectionManager");
+        Add<SQLManagerN>("SQLManagerN");
         GameObject googleMusts = Add<GoogleMusts>("GoogleMusts").gameObject;
         googleMusts.AddComponent<GoogleMustsDebugging>();
         googleMusts.AddComponent<GoogleMustsFirebaseLogin>();
@@ -23,7 +28,6 @@ public static class Scenes
         googleMusts.AddComponent<GoogleMustsStarter>();
         Add<FirebaseDB>("FirebaseDB");
         Add<AdsManager>("AdsManager");
-        Add<TSGameServiceManager>("TSGameServiceManager");
         Add<SelectedStage>("SelectedStage");
         Add<SceneLoader>("SceneLoader");
         Add<Preloader>("Preloader").SceneName = "Home";
