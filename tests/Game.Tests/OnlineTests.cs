@@ -29,7 +29,6 @@ public class OnlineTests : GameTest
     {
         base.Dispose();
         server.Stop();
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
     }
 
     /// <summary>Runs frames until the condition holds, giving background tasks and HTTP real time to finish.</summary>
