@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using WelviLio.GoogleMusts;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void RegisterAll()
     {
