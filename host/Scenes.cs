@@ -2,6 +2,7 @@
 // only the values a scene would hold that the code can't run without. No game logic lives here.
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using WelviLio.GoogleMusts;
 
 public static partial class Scenes
 {
@@ -20,6 +21,13 @@ public static partial class Scenes
         Add<TSGameServiceManager>("TSGameServiceManager");
         Add<DatabaseConnectionManager>("DatabaseConnectionManager");
         Add<SQLManagerN>("SQLManagerN");
+        GameObject googleMusts = Add<GoogleMusts>("GoogleMusts").gameObject;
+        googleMusts.AddComponent<GoogleMustsDebugging>();
+        googleMusts.AddComponent<GoogleMustsFirebaseLogin>();
+        googleMusts.AddComponent<GoogleMustsLogin>();
+        googleMusts.AddComponent<GoogleMustsStarter>();
+        Add<FirebaseDB>("FirebaseDB");
+        Add<AdsManager>("AdsManager");
         Add<SelectedStage>("SelectedStage");
         Add<SceneLoader>("SceneLoader");
         Add<Preloader>("Preloader").SceneName = "Home";
