@@ -3,7 +3,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void RegisterAll()
     {
@@ -18,10 +18,6 @@ public static class Scenes
         Add<SelectedStage>("SelectedStage");
         Add<SceneLoader>("SceneLoader");
         Add<Preloader>("Preloader").SceneName = "Home";
-    }
-
-    public static void Home()
-    {
     }
 
     public static T Add<T>(string name) where T : Component

@@ -90,7 +90,7 @@ public class DailyQuestManager : MonoBehaviour
     private DateTimeData lastRefreshedDate;
     private ServerTimeGetter serverTime;
 
-    private SaveDataN saveData;
+    private SaveData saveData;
     private List<DailyQuest> activeQuests = new List<DailyQuest>();
     private List<ActiveQuestSaveData> activeQuestSaveDatas = new List<ActiveQuestSaveData>();
 
@@ -114,7 +114,7 @@ public class DailyQuestManager : MonoBehaviour
 
     private void Start()
     {
-        saveData = SaveDataManagerN.instance.saveData;
+        saveData = SaveDataManager.singleton.saveData;
         serverTime = ServerTimeGetter.singleton;    
     }
 

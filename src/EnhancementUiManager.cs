@@ -294,6 +294,11 @@ public class EnhancementUiManager : MonoBehaviour
             equippedEnhancementHolder.allSummonerEquippedEnhancements[currentSelectedSummoner].SetEquippedEnhancement(null, currentSelectedSlot);
             equippedEnhancementSlotImage[currentSelectedSlot].enabled = false;
             equippedEnhancementSlotEmptyText[currentSelectedSlot].SetActive(true);
+            if (currentSelectedSlot == 0)
+                SaveDataManager.singleton.saveData.summonerEquippedEnhancement[currentSelectedSummoner].slot1EnhancementId = -1;
+            else
+                SaveDataManager.singleton.saveData.summonerEquippedEnhancement[currentSelectedSummoner].slot2EnhancementId = -1;
+            SaveDataManager.singleton.SaveFile();
         }
         enhancementInventoryPanel.SetActive(false);
     }

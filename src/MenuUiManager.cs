@@ -229,6 +229,8 @@ public class MenuUiManager : MonoBehaviour
 		// Must run before GetProgressionFromSaveFile, which reads saveDataManager and needs the
 		// other singletons already cached.
 		InitialiseData();
+		// New quests on the first home screen of each server day.
+		if (saveDataManager.saveData.lastRefreshedDate.ToSystemTime().Date != ServerTimeGetter.singleton.GetCurrentDateTime().Date) DailyQuestManager.instance.SetupNewQuest();
 
 		// Stage, world and throne state must be loaded before any branch below shows a world or
 		// throne room.
@@ -315,9 +317,9 @@ public class MenuUiManager : MonoBehaviour
 		UnlockNewStageAfterWon();
 		// Completing earth stage index 7 triggers the ending dialogue. The flag in memory and in
 		// the save make sure it plays once.
-		if (firstTimeCompleteAll == true && saveDataManager.saveData.earthStageCompleted[7] == true)
+		if (saveDataManager.saveData.firstTimeCompleteAll == true && saveDataManager.saveData.earthStageCompleted[7] == true)
 		{
-			DialogueManager.instance.StartDialogueWithDelay("Ending", 1);
+			StartCoroutine(DialogueManager.instance.StartDialogueWithDelay("Ending", 1));
 			firstTimeCompleteAll = false;
 			saveDataManager.saveData.firstTimeCompleteAll = false;
 		}
@@ -1189,6 +1191,7 @@ public class MenuUiManager : MonoBehaviour
     {
 		halfRateChestButton.gameObject.SetActive(false);
 		saveDataManager.saveData.chest1Claimed = true;
+		RewardManager.singleton.GetDailyQuestReward(0);
 
 		// The cycle closes only when both chests are claimed. 140 points are then taken off and
 		// both flags reset, so any points above 140 carry into the next cycle. Example: 150 points
@@ -1210,6 +1213,7 @@ public class MenuUiManager : MonoBehaviour
 	{
 		fullRateChestButton.gameObject.SetActive(false);
 		saveDataManager.saveData.chest2Claimed = true;
+		RewardManager.singleton.GetDailyQuestReward(1);
 
 
 		// Same closing rule as chest 1, whichever chest is claimed last.

@@ -1020,7 +1020,7 @@ public class StageSelectionUI : MonoBehaviour
         if (firstTimeCompleteAll && saveDataManager.saveData.earthStageCompleted[7])
         {
             firstTimeCompleteAll = false;
-            DialogueManager.instance.StartDialogueWithDelay("Ending", 1f);
+            StartCoroutine(DialogueManager.instance.StartDialogueWithDelay("Ending", 1f));
         }
     }
 

@@ -398,12 +398,16 @@ public class SummonerUIManager : MonoBehaviour {
 
     public void BtnSelecEquipSubcard1(GameObject _inventory) {
         selectionList.Clear();
+        selectionList.AddRange(SaveDataManager.singleton.saveData.itemInventory.FindAll(item => item.itemType == 2));
+        selectingItemType = 2;
         _inventory.gameObject.SetActive(true);
         selectingSubcard = 0;
     }
 
     public void BtnSelecEquipSubcard2(GameObject _inventory) {
         selectionList.Clear();
+        selectionList.AddRange(SaveDataManager.singleton.saveData.itemInventory.FindAll(item => item.itemType == 2));
+        selectingItemType = 2;
         _inventory.gameObject.SetActive(true);
         selectingSubcard = 1;
     }

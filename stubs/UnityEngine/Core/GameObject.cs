@@ -56,6 +56,8 @@ namespace UnityEngine
         {
             if (type == typeof(RectTransform)) return transform as RectTransform ?? ReplaceTransformWithRect();
             if (type == typeof(Transform)) return transform;
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             components.Add(c);
