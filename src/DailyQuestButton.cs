@@ -18,7 +18,7 @@ public class DailyQuestButton : MonoBehaviour
     [SerializeField]
     private GameObject questCompleted = default;
 
-    private MenuUiManager homeUI;
+    private HomeUiManager homeUI;
     private DailyQuest questAssigned;
     private int indexOfQuestSaveData;
 
@@ -77,9 +77,9 @@ public class DailyQuestButton : MonoBehaviour
     {
         // Points are added before the claimed flag is set, and nothing here stops a second call
         // from adding them again.
-        SaveDataManager.singleton.saveData.pointsAccumulated += questAssigned.GetPoints();
-        SaveDataManager.singleton.saveData.activeQuestSaveDatas[indexOfQuestSaveData].pointsClaimed = true;
-        MenuUiManager.singleton.SetupQuestPointAccumulated();
+        SaveDataManagerN.instance.saveData.pointsAccumulated += questAssigned.GetPoints();
+        SaveDataManagerN.instance.saveData.activeQuestSaveDatas[indexOfQuestSaveData].pointsClaimed = true;
+        HomeUiManager.instance.SetupQuestPointAccumulated();
         // The save is synced right away so the claim persists.
         SQLManagerN.instance.UpdateDailyQuestCorou();
 
