@@ -1,4 +1,5 @@
-// Stand-ins for the inspector attributes of UnityEngine; they only mark fields (SerializeField also tells JsonUtility and the placeholders).
+// Stand-ins for the inspector attributes of UnityEngine; they only mark fields (SerializeField also tells JsonUtility and the placeholders),
+// except RequireComponent: AddComponent adds the component it names first, as Unity does.
 using System;
 
 namespace UnityEngine
