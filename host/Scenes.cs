@@ -28,6 +28,7 @@ public static partial class Scenes
         googleMusts.AddComponent<GoogleMustsStarter>();
         Add<FirebaseDB>("FirebaseDB");
         Add<AdsManager>("AdsManager");
+        Add<SQLManager>("SQLManager");
         Add<SelectedStage>("SelectedStage");
         Add<SceneLoader>("SceneLoader");
         Add<Preloader>("Preloader").SceneName = "Home";

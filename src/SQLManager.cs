@@ -73,6 +73,7 @@ public class SQLManager : MonoBehaviour
             if (_parseResult)
             {
                 lastAddId = _id;
+                SaveDataManager.singleton.saveData.playerId = _id.ToString();
             } else
             {
                 Debug.LogError("[SQLManager] Invalid ID Get from add new data.");

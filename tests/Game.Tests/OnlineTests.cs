@@ -132,6 +132,43 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
+    public void ProfileIsAddedUpdatedRenamedAndReadBack()
+    {
+        Add<SaveFileManager>();
+        Add<SaveDataManager>();
+        var summoner = new Summoner { minion = new[] { new Minion(), new Minion(), new Minion() } };
+        summoner.Initialize(0);
+        Add<SummonerManager>().summonerList[0] = summoner;
+        var skills = new SkillNEW[4];
+        for (int i = 0; i < 4; i++) (skills[i] = Add<SkillNEW>()).level = i + 1;
+        var holder = Add<SummonerSkillHolder>();
+        Set(holder, "summonerSkills", skills);
+        Set(Add<AllSummonerSkillHolder>(), "allSummonerSkillHolders", new[] { holder });
+        var sql = Add<SQLManager>();
+        EngineLoop.Frame();
+        SaveData save = SaveDataManager.singleton.saveData;
+        save.playerName = "Ann";
+
+        bool done = false;
+        System.Collections.IEnumerator Run(System.Collections.IEnumerator _routine) { yield return sql.StartCoroutine(_routine); done = true; }
+        void Call(System.Collections.IEnumerator _routine) { done = false; sql.StartCoroutine(Run(_routine)); Assert.True(Await(() => done)); }
+
+        Call(sql.IEnAddDataToDataBase());
+        Assert.Equal(SQLManager.lastAddId.ToString(), save.playerId);
+        Assert.Equal("4", server.Players[SQLManager.lastAddId]["skill4Level"]);
+        summoner.minion[2].level = 5;
+        Call(sql.IEnUpdateToDataBase());
+        Assert.Equal("5", server.Players[SQLManager.lastAddId]["minion3Level"]);
+        Call(sql.IEnUpdateName("Bea"));
+        save.playerName = "";
+        save.selectedArenaSummonerIndex = -1;
+        Call(sql.IEnGetDataFromDataBase(save.playerId));
+        Assert.Equal("Bea", save.playerName);
+        Assert.Equal(0, save.selectedArenaSummonerIndex);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
     public void PostClientAnswersTheBodyOrAnErrorResult()
     {
         var client = Add<DatabaseConnectionManager>();
