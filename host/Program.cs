@@ -14,7 +14,12 @@ public static class Program
         var server = StartServer();
         Scenes.RegisterAll();
         Scenes.FirstScene();
-        EngineLoop.RunFor(seconds);
+        // Frames run at game speed, so that the server's answers arrive as they would in play.
+        while (Time.unscaledTime < seconds && !Application.isQuitting)
+        {
+            EngineLoop.Frame();
+            System.Threading.Thread.Sleep((int)(EngineLoop.frameStep * 1000));
+        }
         Debug.Log("Host: ran " + Time.frameCount + " frames, scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         foreach (var go in UnityEngine.Object.FindObjectsOfType<GameObject>())
             if (go.transform.parent == null) Debug.Log("Host: alive " + go.name);

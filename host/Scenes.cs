@@ -14,13 +14,12 @@ public static partial class Scenes
     /// <summary>The first scene: the splash Preloader and the managers that later scenes expect alive.</summary>
     public static void FirstScene()
     {
-        Add<SaveFileManager>("SaveFileManager");
+        // SaveFileManager and DatabaseConnectionManager sit on the objects of the managers that keep them across loads.
+        Add<SaveFileManager>("SaveDataManager").gameObject.AddComponent<SaveDataManager>();
         Add<ServerTimeGetter>("ServerTimeGetter");
-        Add<SaveDataManager>("SaveDataManager");
         Add<SaveDataManagerN>("SaveDataManagerN");
         Add<TSGameServiceManager>("TSGameServiceManager");
-        Add<DatabaseConnectionManager>("DatabaseConnectionManager");
-        Add<SQLManagerN>("SQLManagerN");
+        Add<DatabaseConnectionManager>("SQLManagerN").gameObject.AddComponent<SQLManagerN>();
         GameObject googleMusts = Add<GoogleMusts>("GoogleMusts").gameObject;
         googleMusts.AddComponent<GoogleMustsDebugging>();
         googleMusts.AddComponent<GoogleMustsFirebaseLogin>();

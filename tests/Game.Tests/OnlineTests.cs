@@ -32,17 +32,6 @@ public class OnlineTests : GameTest
     }
 
     /// <summary>Runs frames until the condition holds, giving background tasks and HTTP real time to finish.</summary>
-    static bool Await(Func<bool> condition)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!condition() && clock.ElapsedMilliseconds < 10000)
-        {
-            EngineLoop.Frame();
-            Thread.Sleep(2);
-        }
-        return condition();
-    }
-
     /// <summary>The first scene's GoogleMusts and FirebaseDB, run until the starter is done.</summary>
     static void StartGoogleMusts()
     {

@@ -32,6 +32,19 @@ public abstract class GameTest : IDisposable
         return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
     }
 
+    /// <summary>Runs frames until the condition holds, sleeping a little each frame so that real HTTP and
+    /// Firebase work (off the main thread) can arrive; gives up after 10 s of real time.</summary>
+    protected static bool Await(Func<bool> condition)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition() && clock.ElapsedMilliseconds < 10000)
+        {
+            EngineLoop.Frame();
+            System.Threading.Thread.Sleep(2);
+        }
+        return condition();
+    }
+
     /// <summary>Sets a private serialized field, as the scene would.</summary>
     protected static void Set(object target, string field, object value)
     {
