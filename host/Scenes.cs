@@ -34,10 +34,6 @@ public static partial class Scenes
         Add<Preloader>("Preloader").SceneName = "Home";
     }
 
-    public static void Home()
-    {
-    }
-
     public static T Add<T>(string name) where T : Component
     {
         return new GameObject(name).AddComponent<T>();

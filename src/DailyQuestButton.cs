@@ -18,7 +18,7 @@ public class DailyQuestButton : MonoBehaviour
     [SerializeField]
     private GameObject questCompleted = default;
 
-    private HomeUiManager homeUI;
+    private MenuUiManager homeUI;
     private DailyQuest questAssigned;
     private int indexOfQuestSaveData;
 
@@ -77,11 +77,11 @@ public class DailyQuestButton : MonoBehaviour
     {
         // Points are added before the claimed flag is set, and nothing here stops a second call
         // from adding them again.
-        SaveDataManagerN.instance.saveData.pointsAccumulated += questAssigned.GetPoints();
-        SaveDataManagerN.instance.saveData.activeQuestSaveDatas[indexOfQuestSaveData].pointsClaimed = true;
-        HomeUiManager.instance.SetupQuestPointAccumulated();
-        // The save is synced right away so the claim persists.
-        SQLManagerN.instance.UpdateDailyQuestCorou();
+        SaveDataManager.singleton.saveData.pointsAccumulated += questAssigned.GetPoints();
+        SaveDataManager.singleton.saveData.activeQuestSaveDatas[indexOfQuestSaveData].pointsClaimed = true;
+        MenuUiManager.singleton.SetupQuestPointAccumulated();
+        // The save is written right away so the claim persists.
+        SaveDataManager.singleton.SaveFile();
 
         PointsClaimed();
     }

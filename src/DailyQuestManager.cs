@@ -226,7 +226,7 @@ public class DailyQuestManager : MonoBehaviour
 
         // The refresh time comes from the server clock, not the device clock.
         saveData.lastRefreshedDate.FromSystemTime(serverTime.GetCurrentDateTime());
-        SQLManagerN.instance.UpdateDailyQuestCorou();
+        SaveDataManager.singleton.SaveFile();
     }
 
     ///////////////////////////////////////////////////////////////////////////////////////////////////////

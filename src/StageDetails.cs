@@ -60,7 +60,7 @@ public class StageDetails : MonoBehaviour
         // Event stages never report the world as completed, even when they are marked as the last
         // stage.
         if (!eventStage) {
-            HomeUiManager.instance.WorldCompleted ();
+            MenuUiManager.singleton.WorldCompleted ();
         }
     }
 
@@ -111,7 +111,7 @@ public class StageDetails : MonoBehaviour
                     nextStage[i].IsNext();
                     // Saves once for each newly unlocked next stage, so with two next stages two
                     // saves run in array order.
-                    HomeUiManager.instance.SaveNextStageAfterWon(nextStage[i].indexInWorld);
+                    MenuUiManager.singleton.SaveNextStageAfterWon(nextStage[i].indexInWorld);
                 }
                     
             }

@@ -1,0 +1,439 @@
+// The classic home screen (jobs B1 to B18) through the host's Home scene, then the rules they rest on.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class HomeTests : GameTest
+{
+    GameServer server;
+
+    /// <summary>The start's first scene (its splash left out), the save as _save leaves it, then Home; server time given or refused.</summary>
+    void OpenHome(Action<SaveData> _save = null, bool _serverTime = true)
+    {
+        server = GameServer.Start();
+        if (!_serverTime) server.Failures["/getTime"] = 503;
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        Scenes.RegisterAll();
+        Scenes.FirstScene();
+        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<Preloader>().gameObject);
+        // The time request is real HTTP: frames run until its answer (or failure) sets the clock.
+        var wait = System.Diagnostics.Stopwatch.StartNew();
+        while (ServerTimeGetter.singleton.GetCurrentDateTime().Year < 2000 && wait.ElapsedMilliseconds < 5000) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
+        _save?.Invoke(Save);
+        SceneManager.LoadScene("Home");
+        EngineLoop.RunFrames(3);
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        server?.Stop();
+    }
+
+    static SaveData Save => SaveDataManager.singleton.saveData;
+    static MenuUiManager Menu => MenuUiManager.singleton;
+    static Summoner Summoner0 => SummonerManager.singleton.summonerList[0];
+
+    static T Get<T>(object _target, string _field)
+    {
+        for (Type t = _target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (f != null) return (T)f.GetValue(_target);
+        }
+        throw new ArgumentException(_field);
+    }
+
+    static void Back()
+    {
+        Input.SetKeyUp(KeyCode.Escape);
+        EngineLoop.Frame();
+    }
+
+    [Fact]
+    public void HomeOpensWithTheCurrenciesAndTheChosenThroneRoom()
+    {
+        OpenHome(s => { s.totalGold = 1200; s.totalDiamond = 7; });
+        Assert.Empty(EngineLoop.errors);
+        Assert.Equal("1200", Get<Text>(HomeDisplayUI.Singleton, "goldText").text);
+        Assert.Equal("7", Get<Text>(HomeDisplayUI.Singleton, "diamondText").text);
+        Assert.True(Get<GameObject[]>(Menu, "throneRooms")[0].activeSelf);
+    }
+
+    [Fact]
+    public void B1_ThroneRoomChoiceIsKept()
+    {
+        OpenHome(s => s.throneUnlocked[1] = true);
+        Menu.OpenThroneRoomSelectionPanel();
+        Menu.SelectThroneRoom(1);
+        Assert.Equal(1, Save.throneChosen);
+        GameObject[] rooms = Get<GameObject[]>(Menu, "throneRooms");
+        Assert.True(rooms[1].activeSelf);
+        Assert.False(rooms[0].activeSelf);
+        Assert.Equal(MenuState.home, BackButtonManager.instance.GetMenuState());
+    }
+
+    [Fact]
+    public void B2_StartingAStageSpendsWorldStaminaAndLoadsItsScene()
+    {
+        OpenHome();
+        Menu.OpenWorld();
+        Menu.OpenWorldPath();
+        Menu.OpenMatchPanel(Get<StageDetails[]>(Menu, "underworldStages")[0]);
+        Menu.ChangeDifficulty(0);
+        int stamina = PlayStamina.singleton.GetWorldCurrentStamina(0);
+        Menu.StartMatch();
+        Assert.Equal(stamina - 1, Save.currentWorldEnergies[0]);
+        Assert.True(SelectedStage.instance.isBattle);
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal("U_Lv1", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void B3_TeamSetupChoosesMainAndSubSummonersAndTheirMode()
+    {
+        OpenHome();
+        Menu.OpenMatchPanel(Get<StageDetails[]>(Menu, "underworldStages")[0]);
+        Menu.OpenMainSummonerList();
+        Menu.SelectMainSummoner(1);
+        Menu.OpenLeftSubSummonerList();
+        Menu.SelectLeftSubSummoner(2);
+        Menu.SwitchLeftSubSummonerMode();
+        Assert.Equal(1, Save.selectedSummonerIndex);
+        Assert.Equal(2, Save.selectedSubSummonerIndex[0]);
+        Assert.False(Save.subSummonerInOffenseMode[0]);
+    }
+
+    [Fact]
+    public void B4_WinningAWorldsLastStageOpensTheNextWorldAndGivesFirstClearDiamonds()
+    {
+        OpenHome(s =>
+        {
+            SelectedStage.instance.isBattle = SelectedStage.instance.wonStage = true;
+            SelectedStage.instance.selectedStage = 6;
+            SelectedStage.instance.wonStarRank = 2;
+        });
+        Assert.True(Save.underworldStageCompleted[6]);
+        Assert.Equal(2, Save.underworldStageStarEasy[6]);
+        Assert.True(Save.worldUnlocked[1] && Save.throneUnlocked[1] && Save.hellfireStageIsNext[0]);
+        Assert.Equal(MenuState.firstTimeReward, BackButtonManager.instance.GetMenuState());
+        Menu.ClaimFirstTimeClearanceReward();
+        Assert.Equal(1, Save.totalDiamond);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void B5_SummonerUpgradeSpendsGoldAndCards()
+    {
+        // A loaded level-1 summoner needs 20 cards and 250 gold (ApplyNewSummonerData adds one step for level 1).
+        OpenHome(s => { s.totalGold = 300; s.summonerData[0].totalCard = 22; });
+        Menu.OpenSummonerList();
+        Menu.OpenSummonerDetail(0);
+        Menu.OpenSummonerStatus();
+        Menu.UpgradeSummoner();
+        Assert.Equal(2, Save.summonerData[0].currentLevel);
+        Assert.Equal(2, Save.summonerData[0].totalCard);
+        Assert.Equal(50, Save.totalGold);
+        Assert.Equal("50", Get<Text>(HomeDisplayUI.Singleton, "goldText").text);
+    }
+
+    [Fact]
+    public void B6_MinionUpgradeSpendsCardsAndSoul()
+    {
+        OpenHome(s => { s.totalSoul = 15; s.summonerData[0].minionData[0].totalPieces = 6; });
+        Menu.OpenSummonerDetail(0);
+        var button = Add<ViewMinionDetailButton>();
+        button.ViewMinionDetail();
+        SummonerUIManager.singleton.BtnUnlockMinion();
+        Assert.Equal(2, Save.summonerData[0].minionData[0].level);
+        Assert.Equal(1, Save.summonerData[0].minionData[0].totalPieces);
+        Assert.Equal(5, Save.totalSoul);
+        Assert.Equal(115f, Summoner0.minion[0].GetTotalHP());
+        Assert.Equal(1, Save.activeQuestSaveDatas[5].currentCount);
+    }
+
+    [Fact]
+    public void B7_SkillUnlockAndUpgradeSpendGold()
+    {
+        OpenHome(s => { s.totalGold = 1000; s.summonerData[0].currentLevel = 2; });
+        Menu.OpenSummonerDetail(0);
+        var button = Add<ViewSkillDetailButton>();
+        button.skillIndex = 1;
+        EngineLoop.Frame();
+        button.ViewSkillDetail();
+        SkillUiManager.instance.LevelUpSkill();
+        SkillUiManager.instance.LevelUpSkill();
+        Assert.Equal(2, Save.summonerData[0].skillData[1].level);
+        Assert.True(Save.summonerData[0].skillData[1].unlocked);
+        Assert.Equal(800, Save.totalGold);
+        Assert.Equal(MenuState.skillDetail, BackButtonManager.instance.GetMenuState());
+    }
+
+    [Fact]
+    public void B8_EnhancementEquipUpgradeAndUnequipAreSaved()
+    {
+        OpenHome(s => { s.totalGold = 500; s.enhancementData[0] = new EnhancementData { unLocked = true, level = 1, totalPieces = 7 }; });
+        Menu.OpenSummonerDetail(0);
+        EnhancementUiManager.instance.DisplayEnhancement(0);
+        EnhancementUiManager.instance.OpenEnhancementInventoryPanel(0);
+        EnhancementUiManager.instance.EquipEnhancement(0);
+        Assert.Equal(0, Save.summonerEquippedEnhancement[0].slot1EnhancementId);
+        EnhancementUiManager.instance.ViewEnhancement(0);
+        EnhancementUiManager.instance.BtnUpgradeEnhancement();
+        Assert.Equal(2, Save.enhancementData[0].level);
+        Assert.Equal(2, Save.enhancementData[0].totalPieces);
+        Assert.Equal(300, Save.totalGold);
+        EnhancementUiManager.instance.OpenEnhancementInventoryPanel(0);
+        EnhancementUiManager.instance.UnequipEnhancement();
+        Assert.Equal(-1, Save.summonerEquippedEnhancement[0].slot1EnhancementId);
+        Assert.Null(EquippedEnhancementHolder.instance.GetEquippedEnhancement(0, 0));
+    }
+
+    [Fact]
+    public void B9_SubCardEquipAddsItsBonusAndIsSaved()
+    {
+        OpenHome(s => s.itemInventory.Add(new InventoryItem(2, 1)));
+        Menu.OpenSummonerDetail(0);
+        SummonerUIManager.singleton.BtnViewSummoner(0);
+        SummonerUIManager.singleton.BtnOpenInventory();
+        SummonerUIManager.singleton.BtnSelecEquipSubcard1(new GameObject("Inventory"));
+        SummonerUIManager.singleton.BtnEquipItem(0);
+        Assert.Equal(1, Summoner0.equippedSubCardID[0]);
+        Assert.True(Save.itemInventory[0].equiped);
+        Assert.Equal("Vigor", Get<Text>(SummonerUIManager.singleton, "subCard1Name").text);
+        SummonerUIManager.singleton.BtnUnEquipSubcard();
+        Assert.Equal(0, Summoner0.equippedSubCardID[0]);
+        Assert.False(Save.itemInventory[0].equiped);
+    }
+
+    [Fact]
+    public void B10_TheTimedChestGivesCurrenciesAndCardsThenWaitsThreeHours()
+    {
+        OpenHome();
+        RewardObjectBehaviour chest = Get<RewardObjectBehaviour[]>(RewardManager.singleton, "chests")[0];
+        Assert.Equal("OPEN", chest.timerText.text);
+        chest.OnTab();
+        Assert.InRange(Save.totalGold, 100, 199);
+        Assert.InRange(Save.totalSoul, 5, 9);
+        Assert.InRange(Save.totalDiamond, 1, 2);
+        Assert.True((Save.chestRewardTime.ToSystemTime() - ServerTimeGetter.singleton.GetCurrentDateTime()).TotalHours > 2.9);
+        for (int i = 0; i < 5; i++) { EngineLoop.RunFor(3f); RewardManager.singleton.BtnGetReward(); }
+        EngineLoop.RunFor(1f);
+        int gold = Save.totalGold;
+        chest.OnTab();
+        Assert.Equal(gold, Save.totalGold);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void B10_TheChestIsRefusedWithoutServerTime()
+    {
+        OpenHome(null, false);
+        RewardObjectBehaviour chest = Get<RewardObjectBehaviour[]>(RewardManager.singleton, "chests")[0];
+        chest.OnTab();
+        Assert.Equal(0, Save.totalGold);
+        Assert.Equal("????", chest.timerText.text);
+    }
+
+    [Fact]
+    public void B11_ASummonerGivesIdleGoldWhenReady()
+    {
+        OpenHome(s => s.summonerData[0].startTime.FromSystemTime(DateTime.UtcNow.AddHours(-9)));
+        var idle = Get<GameObject[]>(Menu, "throneRooms")[0].GetComponentsInChildren<RewardObjectBehaviour>()[1];
+        EngineLoop.Frame();
+        Assert.True(idle.rewardReady);
+        idle.OnTab();
+        Assert.Equal(100, Save.totalGold);
+        Assert.Equal(1, Save.activeQuestSaveDatas[4].currentCount);
+        idle.OnTab();
+        Assert.Equal(100, Save.totalGold);
+    }
+
+    [Fact]
+    public void B12_ShopSellsChestsGoldAndSoul()
+    {
+        OpenHome(s => { s.totalDiamond = 20; s.totalGold = 1000; });
+        ShopManager.singleton.BtnBuyChest1();
+        ShopManager.singleton.BtnConfirmTransaction();
+        Assert.Equal(12, Save.totalDiamond);
+        Assert.Equal(5, Get<System.Collections.Generic.List<int>>(RewardManager.singleton, "lootAmount").Sum());
+        ShopManager.singleton.BtnBuyGold1();
+        ShopManager.singleton.BtnConfirmTransaction();
+        Assert.Equal(6, Save.totalDiamond);
+        Assert.Equal(2000, Save.totalGold);
+        ShopManager.singleton.BtnBuySoul1();
+        ShopManager.singleton.BtnConfirmTransaction();
+        Assert.Equal(1000, Save.totalGold);
+        Assert.Equal(10, Save.totalSoul);
+        Assert.False(Get<Button>(ShopManager.singleton, "chest1Button").interactable);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void B13_RealMoneyDiamondsComeOnlyWithAPayment()
+    {
+        OpenHome();
+        ShopManager.singleton.BtnBuyDiamond1();
+        Assert.Equal(0, Save.totalDiamond);
+        UnityPurchasing.TestApproveNextPurchase();
+        ShopManager.singleton.BtnBuyDiamond2();
+        Assert.Equal(80, Save.totalDiamond);
+    }
+
+    [Fact]
+    public void B14_DailyQuestsGivePointsAndTheirChestsGiveRewards()
+    {
+        OpenHome();
+        Assert.Equal(7, Save.activeQuestSaveDatas.Count);
+        Menu.OpenDailyQuestPanel();
+        foreach (var quest in Save.activeQuestSaveDatas) quest.currentCount = 9;
+        var rows = Get<System.Collections.Generic.List<DailyQuestButton>>(Menu, "questButtons");
+        Assert.Equal(7, rows.Count);
+        foreach (var row in rows) row.ClaimPoints();
+        Assert.Equal(140, Save.pointsAccumulated);
+        Assert.True(Get<Button>(Menu, "fullRateChestButton").interactable);
+        Menu.ClaimDailyQuestChest1();
+        Assert.Equal(1000, Save.totalGold);
+        Menu.ClaimDailyQuestChest2();
+        Assert.Equal(3000, Save.totalGold);
+        Assert.Equal(7, Save.totalDiamond);
+        Assert.Equal(0, Save.pointsAccumulated);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void B15_WorldStaminaRegeneratesAndRefillsForADiamond()
+    {
+        OpenHome(s => { s.currentWorldEnergyTimers[0] = 2; s.totalDiamond = 1; s.saveTime.FromSystemTime(DateTime.UtcNow); });
+        EngineLoop.RunFor(2.5f);
+        Assert.Equal(6, PlayStamina.singleton.GetWorldCurrentStamina(0));
+        Menu.RecoverWorldStaminaYes();
+        Assert.Equal(10, Save.currentWorldEnergies[0]);
+        Assert.Equal(0, Save.totalDiamond);
+    }
+
+    [Fact]
+    public void B16_SoundSettingsMuteAndAreRemembered()
+    {
+        OpenHome();
+        var settings = UnityEngine.Object.FindObjectOfType<SoundSettings>();
+        Menu.OpenSettingsPanel();
+        settings.BGMOnOff();
+        Assert.Equal(-80f, PlayerPrefs.GetFloat("VolumeBGM"));
+        settings.gameObject.SetActive(false);
+        settings.gameObject.SetActive(true);
+        Assert.True(Get<GameObject>(settings, "bgmOff").activeSelf);
+        Assert.True(Get<GameObject>(settings, "sfxOn").activeSelf);
+        settings.BGMOnOff();
+        Assert.Equal(0f, PlayerPrefs.GetFloat("VolumeBGM"));
+    }
+
+    [Fact]
+    public void B17_B18_BackKeyClosesPanelsThenAsksToQuit()
+    {
+        OpenHome();
+        Menu.OpenSettingsPanel();
+        Back();
+        Assert.False(Get<GameObject>(Menu, "settingsUiParent").activeSelf);
+        Back();
+        Assert.True(Get<GameObject>(Menu, "quitUiParent").activeSelf);
+        Back();
+        Assert.False(Get<GameObject>(Menu, "quitUiParent").activeSelf);
+        Menu.OpenQuitPanel();
+        SummonerUIManager.singleton.BtnQuitGame();
+        Assert.True(Application.isQuitting);
+    }
+
+    // ---- rules ----
+
+    [Fact]
+    public void LootIsDrawnByDropWeightAsACopyFromTheUnlockedWorlds()
+    {
+        OpenHome();
+        UnityEngine.Random.InitState(3);
+        int summonerCards = 0, draws = 2000;
+        for (int i = 0; i < draws; i++)
+        {
+            Loot loot = LootTable.singleton.DropRandomLoot(1);
+            Assert.Equal(0, loot.summonerID);
+            if (loot.type == Loot.LootType.summonerCard) summonerCards++;
+            loot.amount = 0;
+        }
+        // World 0's weights: summoner card 5, three minion cards 10 each, enhancement 5: 5 of 40.
+        Assert.InRange(summonerCards, draws * 5 / 40 - 60, draws * 5 / 40 + 60);
+        Assert.Equal(2, LootTable.singleton.worldList[0].summonerCardLoot[0].amount);
+        Assert.Equal(15, LootTable.singleton.GetLootList(3).Count);
+        Assert.Equal(15, LootTable.singleton.GetLootList(9).Count);
+        foreach (Loot loot in LootTable.singleton.GetLootList(1)) loot.dropWeight = 0;
+        Assert.Null(LootTable.singleton.DropRandomLoot(1));
+    }
+
+    [Fact]
+    public void LevelsStopAtTheirCaps()
+    {
+        OpenHome(s => { s.totalGold = s.totalSoul = 100000; s.enhancementData[1] = new EnhancementData { unLocked = true, level = 10, totalPieces = 999 }; });
+        Minion minion = Summoner0.minion[0];
+        minion.totalPieces = 999;
+        for (int i = 0; i < 12; i++) minion.Upgrade();
+        Assert.Equal(SummonerManager.singleton.minionMaxLevel, minion.level);
+        Enhancement enhancement = EquippedEnhancementHolder.instance.enhancements[1];
+        Assert.False(enhancement.GetCanLevelUp());
+        enhancement.LevelUp();
+        Assert.Equal(10, enhancement.level);
+    }
+
+    [Fact]
+    public void WhatThePlayerCannotAffordIsRefused()
+    {
+        OpenHome(s => { s.totalGold = 99; s.totalSoul = 9; s.summonerData[0].totalCard = 50; s.summonerData[0].minionData[0].totalPieces = 50; });
+        Summoner0.LevelUP();
+        Summoner0.minion[0].Upgrade();
+        Assert.Equal(1, Summoner0.GetCurrentLevel());
+        Assert.Equal(1, Summoner0.minion[0].level);
+        Assert.Equal(99, Save.totalGold);
+        Assert.Equal(9, Save.totalSoul);
+        Assert.False(Get<Button>(ShopManager.singleton, "chest1Button").interactable);
+        Assert.Equal(Color.red, Get<Text>(ShopManager.singleton, "chest1Cost").color);
+    }
+
+    [Fact]
+    public void QuestsAreRenewedOncePerServerDay()
+    {
+        OpenHome(s => s.lastRefreshedDate.FromSystemTime(DateTime.UtcNow.AddDays(-1)));
+        Save.activeQuestSaveDatas[0].currentCount = 2;
+        SceneManager.LoadScene("Home");
+        EngineLoop.RunFrames(3);
+        Assert.Equal(2, Save.activeQuestSaveDatas[0].currentCount);
+        Assert.Equal(7, Save.activeQuestSaveDatas.Count);
+    }
+
+    [Fact]
+    public void AWonStageOpensTheNextOneAndTheEndingPlaysOnce()
+    {
+        OpenHome(s =>
+        {
+            SelectedStage.instance.isBattle = SelectedStage.instance.wonStage = true;
+            SelectedStage.instance.selectedWorld = 2;
+            SelectedStage.instance.selectedStage = 7;
+            for (int i = 0; i < 7; i++) s.earthStageCompleted[i] = true;
+        });
+        int ends = 0;
+        DialogueManager.instance.OnDialogueEnd += () => ends++;
+        EngineLoop.RunFor(1.5f);
+        DialogueManager.instance.BtnNextSentence();
+        Assert.Equal(1, ends);
+        Assert.False(Save.firstTimeCompleteAll);
+
+        SelectedStage.instance.isBattle = SelectedStage.instance.wonStage = true;
+        SelectedStage.instance.selectedWorld = 0;
+        SelectedStage.instance.selectedStage = 2;
+        SceneManager.LoadScene("Home");
+        EngineLoop.RunFor(1.5f);
+        Assert.True(Save.underworldStageIsNext[3]);
+        Assert.False(Get<GameObject>(DialogueManager.instance, "dialoguePanel").activeSelf);
+    }
+}
