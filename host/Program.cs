@@ -23,6 +23,9 @@ public static class Program
         Debug.Log("Host: ran " + Time.frameCount + " frames, scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         foreach (var go in UnityEngine.Object.FindObjectsOfType<GameObject>())
             if (go.transform.parent == null) Debug.Log("Host: alive " + go.name);
+        // No rendering: the texts on screen stand for what a player would see.
+        foreach (var text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+            if (text.text != "") Debug.Log("Host: shows " + text.name + " = " + text.text);
         server?.Stop();
         return 0;
     }

@@ -17,7 +17,7 @@ public static partial class Scenes
         // SaveFileManager and DatabaseConnectionManager sit on the objects of the managers that keep them across loads.
         Add<SaveFileManager>("SaveDataManager").gameObject.AddComponent<SaveDataManager>();
         Add<ServerTimeGetter>("ServerTimeGetter");
-        Add<SaveDataManagerN>("SaveDataManagerN");
+        Add<SaveDataManagerN>("SaveDataManagerN").saveData = new SaveDataN();
         Add<TSGameServiceManager>("TSGameServiceManager");
         Add<DatabaseConnectionManager>("SQLManagerN").gameObject.AddComponent<SQLManagerN>();
         GameObject googleMusts = Add<GoogleMusts>("GoogleMusts").gameObject;
