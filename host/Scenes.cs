@@ -9,6 +9,9 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         SceneManager.RegisterSetup("Home", Home);
+        SceneManager.RegisterSetup("gameplayN", GameplayN);
+        SceneManager.RegisterSetup("winN", WinN);
+        SceneManager.RegisterSetup("loseN", LoseN);
     }
 
     /// <summary>The first scene: the splash Preloader and the managers that later scenes expect alive.</summary>

@@ -927,9 +927,10 @@ public class AllySupportBehaviourN : MonoBehaviour
 }
 
 /// <summary>
-/// Passive bonuses a support summoner gives the minions it stands behind.
+/// Passive bonuses a support summoner gives the minions it stands behind. A struct: callers fill unset fields and
+/// fresh array slots in place.
 /// </summary>
-public class PassiveSkillMinion
+public struct PassiveSkillMinion
 {
     public float passiveHealth;
     public float passiveManaCostReduction;

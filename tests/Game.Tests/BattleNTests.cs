@@ -1,0 +1,102 @@
+// The N battle "gameplayN" (jobs G1 to G8, E5) through the host's scenes, then the rules they rest on.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using WelviLio.Game.AssetLoader;
+using Xunit;
+
+public class BattleNTests : GameTest
+{
+    GameServer server;
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        server?.Stop();
+    }
+
+    static SaveDataN Save => SaveDataManagerN.instance.saveData;
+    static TouchHandlerN Touch => TouchHandlerN.instance;
+    static EnemyBossBehaviour Boss => EnemyBossBehaviour.instance;
+    static SummonerBehaviourN Summoner => UnityEngine.Object.FindObjectOfType<SummonerBehaviourN>();
+
+    static T Get<T>(object _target, string _field)
+    {
+        for (Type t = _target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (f != null) return (T)f.GetValue(_target);
+        }
+        throw new ArgumentException(_field);
+    }
+
+    /// <summary>
+    /// The first scene with the N managers and catalogues, the stage the N home hands on (world, stage, difficulty,
+    /// loot list), then gameplayN until its battle has woken.
+    /// </summary>
+    void Battle(Action<SaveDataN> _save = null, Difficulty _difficulty = Difficulty.easy, int _stage = 0)
+    {
+        server = GameServer.Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        Scenes.RegisterAll();
+        Scenes.BattlePrefabs();
+        Scenes.FirstScene();
+        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<Preloader>().gameObject);
+        KeptNManagers();
+        bool ready = false;
+        Add<SceneCoreInitializer>().invokeOnComplete.AddListener(() => ready = true);
+        var wait = System.Diagnostics.Stopwatch.StartNew();
+        while ((!ready || !ServerTimeGetter.singleton.serverTimeReceived) && wait.ElapsedMilliseconds < 5000) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
+
+        Save.summonerChosen = "summoner_1";
+        Save.support1Chosen = "summoner_2";
+        Save.support2Chosen = "";
+        Save.battleWorldChosen = 0;
+        Save.diamond = 10;
+        _save?.Invoke(Save);
+        var stage = Add<UnityEngine.UI.Button>("Stage1").gameObject.AddComponent<StageDetails>();
+        stage.indexInWorld = _stage;
+        stage.easyLootListId = "UW_STAGE1_EASY";
+        Statics.selectedStageDetail = stage;
+        Statics.chosenStageDifficulty = _difficulty;
+        LootListDatabaseN.instance.SetCurrentStageLootList(LootListDatabaseN.instance.GetLootList("UW_STAGE1_EASY"));
+        SceneManager.LoadScene("gameplayN");
+        EngineLoop.RunUntil(() => Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null, 5f);
+    }
+
+    /// <summary>The N managers the first scene keeps (until the first scene holds them).</summary>
+    static void KeptNManagers()
+    {
+        Add<AssetLoader>();
+        Add<StaminaDatabase>().staminas = new[] { new StaminaN { id = "WORLD_STAMINA", maxStamina = 30, recoverInterval = 300 } };
+        Add<ArenaDatabase>();
+        Add<RollLootsManager>();
+        Add<TraitDatabase>().traits = new[] { new MinionTraitN { id = "trait_1" } };
+        var skills = new SkillN[8];
+        SkillTypeN[] types = { SkillTypeN.projectile, SkillTypeN.passive, SkillTypeN.aoe, SkillTypeN.passive };
+        for (int i = 0; i < skills.Length; i++)
+            skills[i] = new SkillN { id = "skill_" + (i + 1), level = 1, type = types[i % 4], cooldown = 5, manaCost = 20, projectileCount = 2, projectileCountIncreaseLevel = 9, projectileDamage = 100,
+                aoeImpactCount = 1, aoeImpactCountIncreaseLevel = 9, aoeImpactDamage = 80, aoeDuration = 1, spawnMinionId = "minion_1", prefab = Resources.Load<GameObject>("Prefabs/Skill/" + types[i % 4]) };
+        Add<SkillDatabase>().skills = skills;
+        Add<MinionDatabaseN>();
+        Add<SummonerDatabaseN>();
+        Add<LootListDatabaseN>();
+        Add<BossDatabase>();
+    }
+
+    [Fact]
+    public void StageBuildsTheSceneryBossAndSummoner()
+    {
+        Battle();
+
+        Assert.Empty(EngineLoop.errors);
+        Assert.Equal("gameplayN", SceneManager.GetActiveScene().name);
+        Assert.NotNull(GameObject.Find("Land"));
+        Assert.NotNull(GameObject.Find("SpawnArea"));
+        Assert.Equal(5000, Get<float>(Boss, "health"));
+        Assert.NotNull(Get<Animator>(Boss, "myAnimator"));
+        Assert.Equal(1000, Get<float>(Summoner, "health"));
+        Assert.Empty(EngineLoop.errors);
+    }
+}
