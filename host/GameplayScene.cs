@@ -47,6 +47,7 @@ public static partial class Scenes
         var summoner = Part<SummonerBehaviourN>(battle, "Summoner", s =>
         {
             s.tag = "Summoner";
+            s.transform.position = new Vector3(0, 0, -18);
             s.gameObject.AddComponent<SphereCollider>();
             Set(s, "cameraShake", Part<CameraShake>(s.gameObject, "CameraShake", null));
             s.loadScene = Loader(s.gameObject, "loseN");
@@ -86,6 +87,7 @@ public static partial class Scenes
             t.summonerProjectilePoolAmount = 2;
             t.burstProjectile = battlePrefabs.transform.Find("SummonerBurstProjectile").gameObject;
             t.allySupportBehaviour = support;
+            t.spawnPoint.position = support.spawnPoint.position = new Vector3(0, 0, -10);
             foreach (GameObject count in t.minionChargeCount) { count.AddComponent<Animator>(); count.SetActive(false); }
             foreach (GameObject indicator in t.minionSelectedIndicator) indicator.SetActive(false);
             Set(t, "btnMinionSummon", Array.ConvertAll(new[] { 0, 1, 2 }, i => Part<MinionSummonButton>(t.gameObject, "SummonButton" + i, null)));
@@ -118,6 +120,7 @@ public static partial class Scenes
         var aoe = Part<EnemyBossAoeBurstTrigger>(go, "BurstAoe", a => Set(a, "owner", boss));
         aoe.gameObject.AddComponent<SphereCollider>();
         Set(boss, "burstAoeGO", aoe.gameObject);
+        go.transform.position = new Vector3(0, 0, 18);
         return boss;
     }
 
@@ -239,11 +242,8 @@ public static partial class Scenes
         for (int w = 0; w < 5; w++)
         {
             for (int s = 0; s < 2; s++)
-            {
-                GameObject land = Prefab<SphereCollider>("world_" + w + "_env_" + s, c => { c.radius = 40; c.gameObject.name = landName; c.transform.position = new Vector3(0, -50, 0); }).transform.parent.gameObject;
-                Resources.Register("gameplay/prefabs/environment/world_" + w + "/" + land.name, land);
-            }
-            GameObject circle = Prefab<SphereCollider>("sc_world_" + w, c => { c.radius = 8; c.gameObject.name = spawnAreaName; c.transform.position = new Vector3(0, 0, -10); }).transform.parent.gameObject;
+                Resources.Register("gameplay/prefabs/environment/world_" + w + "/world_" + w + "_env_" + s, Ground("world_" + w + "_env_" + s, landName, new Vector3(0, -50, 0), 40));
+            GameObject circle = Ground("sc_world_" + w, spawnAreaName, new Vector3(0, 0, -10), 8);
             Resources.Register("gameplay/prefabs/spawncircle/" + circle.name, circle);
         }
 
@@ -253,13 +253,29 @@ public static partial class Scenes
         Resources.Register("Prefabs/Skill/spawn", Minion("SkillMinion", "AllyMinion", false, projectile.gameObject));
     }
 
-    /// <summary>An inactive prefab object under the kept holder (its copies wake only when they are spawned) with T on a child of the same name.</summary>
-    static T Prefab<T>(string _name, Action<T> _setup) where T : Component
+    /// <summary>An inactive prefab object under the kept holder: its copies wake only when they are spawned.</summary>
+    static GameObject Prefab(string _name)
     {
         var go = new GameObject(_name);
         go.SetActive(false);
         go.transform.SetParent(battlePrefabs.transform);
-        return Part<T>(go, typeof(Collider).IsAssignableFrom(typeof(T)) ? _name : null, _setup);
+        return go;
+    }
+
+    static T Prefab<T>(string _name, Action<T> _setup) where T : Component
+    {
+        return Part<T>(Prefab(_name), null, _setup);
+    }
+
+    /// <summary>A stage prefab with one ground collider, named for what a tap on it means.</summary>
+    static GameObject Ground(string _name, string _colliderName, Vector3 _position, float _radius)
+    {
+        GameObject ground = Prefab(_name);
+        var collider = new GameObject(_colliderName).AddComponent<SphereCollider>();
+        collider.radius = _radius;
+        collider.transform.SetParent(ground.transform);
+        collider.transform.position = _position;
+        return ground;
     }
 
     /// <summary>A minion: the body trigger projectiles hit, the attack range trigger, the health bar and the behaviour.</summary>
@@ -284,9 +300,7 @@ public static partial class Scenes
     /// <summary>A summoner's or boss's model: its animator and the skinned mesh the battle tints.</summary>
     static GameObject Model(string _name)
     {
-        var model = new GameObject(_name);
-        model.SetActive(false);
-        model.transform.SetParent(battlePrefabs.transform);
+        GameObject model = Prefab(_name);
         model.AddComponent<Animator>();
         new GameObject("Mesh").AddComponent<SkinnedMeshRenderer>().transform.SetParent(model.transform);
         return model;

@@ -65,6 +65,18 @@ public class BattleNTests : GameTest
         EngineLoop.RunUntil(() => Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null, 5f);
     }
 
+    static readonly Vector3 land = Vector3.zero, spawnArea = new Vector3(0, 0, -10);
+
+    /// <summary>A finger put down on the screen over a point of the field, for one frame.</summary>
+    static void Tap(Vector3 _world)
+    {
+        float pixelsPerUnit = Screen.height / (2 * Camera.main.orthographicSize);
+        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(Screen.width / 2 + _world.x * pixelsPerUnit, Screen.height / 2 + _world.z * pixelsPerUnit) });
+        EngineLoop.Frame();
+    }
+
+    static MinionBehaviourN[] Minions(string _tag) => UnityEngine.Object.FindObjectsOfType<MinionBehaviourN>().Where(m => m.CompareTag(_tag)).ToArray();
+
     /// <summary>The N managers the first scene keeps (until the first scene holds them).</summary>
     static void KeptNManagers()
     {
@@ -97,6 +109,33 @@ public class BattleNTests : GameTest
         Assert.Equal(5000, Get<float>(Boss, "health"));
         Assert.NotNull(Get<Animator>(Boss, "myAnimator"));
         Assert.Equal(1000, Get<float>(Summoner, "health"));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void TapsChargeAMinionThatATapOnTheCircleOrAQuickSecondPressSummons()
+    {
+        Battle();
+        EngineLoop.RunFor(3.2f);
+        float mana = Summoner.GetCurrentMana();
+
+        // Tap progress drains a little each frame, so three taps fall just short of the three a charge needs.
+        for (int i = 0; i < 4; i++) Tap(land);
+        Assert.Equal("1", Get<UnityEngine.UI.Text[]>(Touch, "minionChargeCountText")[0].text);
+        Touch.ReadySpawnMinion(0);
+        Tap(spawnArea);
+
+        MinionBehaviourN minion = Assert.Single(Minions("AllyMinion"));
+        Assert.Equal(-10, minion.transform.position.z, 3);
+        Assert.Contains(minion.transform, Get<System.Collections.Generic.List<Transform>>(Boss, "enemies"));
+        Assert.True(Summoner.GetCurrentMana() < mana);
+        Assert.False(Get<GameObject[]>(Touch, "minionChargeCount")[0].activeSelf);
+
+        for (int i = 0; i < 4; i++) Tap(land);
+        Touch.ReadySpawnMinion(0);
+        Touch.ReadySpawnMinion(0);
+        Assert.Equal(2, Minions("AllyMinion").Length);
+        EngineLoop.RunFor(1f);
         Assert.Empty(EngineLoop.errors);
     }
 }
