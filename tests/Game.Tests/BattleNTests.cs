@@ -138,4 +138,27 @@ public class BattleNTests : GameTest
         EngineLoop.RunFor(1f);
         Assert.Empty(EngineLoop.errors);
     }
+
+    [Fact]
+    public void TapsShootTheEnemyMinionsBurstEverySixthAndRegainMana()
+    {
+        Battle();
+        Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count > 0, 15f));
+        MinionBehaviourN enemy = Touch.enemies[0].GetComponent<MinionBehaviourN>();
+        Summoner.UseMana(50);
+        float mana = Summoner.GetCurrentMana();
+
+        Tap(land);
+        // A tap gives 0.1 mana on top of the regeneration's 2 a second (1/15 in a frame).
+        Assert.Equal(mana + 0.1f + 2f / 30, Summoner.GetCurrentMana(), 3);
+        ProjectileN shot = Assert.Single(UnityEngine.Object.FindObjectsOfType<ProjectileN>().Where(p => p.CompareTag("SummonerProjectile")));
+        float health = Get<float>(enemy, "currentHealth");
+        shot.SendMessage("OnTriggerEnter", enemy.GetComponentInChildren<CapsuleCollider>());
+        Assert.Equal(health - 50, Get<float>(enemy, "currentHealth"), 3);
+
+        for (int i = 0; i < 5; i++) Tap(land);
+        Assert.Equal("2", Get<UnityEngine.UI.Text>(Touch, "burstLevelText").text);
+        Assert.Equal(0, Get<UnityEngine.UI.Image>(Touch, "projectileChargeFill").fillAmount);
+        Assert.Empty(EngineLoop.errors);
+    }
 }
