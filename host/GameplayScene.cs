@@ -248,7 +248,7 @@ public static partial class Scenes
         }
 
         Resources.Register("Prefabs/Skill/projectile", Prefab<SkillProjectileBehaviour>("SkillProjectile", p => p.moveSpeed = 30).gameObject);
-        Resources.Register("Prefabs/Skill/aoe", Prefab<SkillAoeBehaviour>("SkillAoe", a => a.gameObject.AddComponent<SphereCollider>()).gameObject);
+        Resources.Register("Prefabs/Skill/aoe", Prefab<SkillAoeBehaviour>("SkillAoe", a => { a.tag = "AllySkill"; a.gameObject.AddComponent<SphereCollider>(); }).gameObject);
         Resources.Register("Prefabs/Skill/buff", Prefab<SkillBuffBehaviour>("SkillBuff", b => b.gameObject.AddComponent<SphereCollider>()).gameObject);
         Resources.Register("Prefabs/Skill/spawn", Minion("SkillMinion", "AllyMinion", false, projectile.gameObject));
     }

@@ -161,4 +161,52 @@ public class BattleNTests : GameTest
         Assert.Equal(0, Get<UnityEngine.UI.Image>(Touch, "projectileChargeFill").fillAmount);
         Assert.Empty(EngineLoop.errors);
     }
+
+    [Fact]
+    public void EachSkillKindCastsForManaAndStrikes()
+    {
+        Battle(_s => SummonerDatabaseN.instance.GetSummonerWithId("summoner_1").level = 5);
+        Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count > 0, 15f));
+        MinionBehaviourN enemy = Touch.enemies[0].GetComponent<MinionBehaviourN>();
+        float enemyHealth = Get<float>(enemy, "currentHealth"), mana = Summoner.GetCurrentMana();
+
+        Touch.CastSkill(0);
+        Assert.Equal(mana - 20, Summoner.GetCurrentMana(), 3);
+        SkillProjectileBehaviour[] projectiles = null;
+        Assert.True(EngineLoop.RunUntil(() => (projectiles = UnityEngine.Object.FindObjectsOfType<SkillProjectileBehaviour>()).Length == 2, 3f));
+        foreach (var projectile in projectiles) projectile.SendMessage("OnTriggerEnter", Boss.GetComponent<Collider>());
+        Assert.Equal(5000 - 2 * 100, Get<float>(Boss, "currentHealth"), 3);
+
+        Touch.CastSkill(1);
+        SkillAoeBehaviour aoe = null;
+        Assert.True(EngineLoop.RunUntil(() => (aoe = UnityEngine.Object.FindObjectOfType<SkillAoeBehaviour>()) != null, 3f));
+        aoe.SendMessage("OnTriggerEnter", enemy.GetComponentInChildren<CapsuleCollider>());
+        EngineLoop.RunFor(0.1f);
+        Assert.Equal(enemyHealth - 80, Get<float>(enemy, "currentHealth"), 3);
+
+        // The same slots as a spawn and a buff skill.
+        SkillN buff = SkillDatabase.instance.GetSkill("skill_1"), spawn = SkillDatabase.instance.GetSkill("skill_3");
+        buff.type = SkillTypeN.buff;
+        buff.prefab = Resources.Load<GameObject>("Prefabs/Skill/buff");
+        buff.buffAllyLifetimeMult = 0.5f;
+        spawn.type = SkillTypeN.spawn;
+        spawn.prefab = Resources.Load<GameObject>("Prefabs/Skill/spawn");
+        spawn.spawnMinionHealth = 300;
+        spawn.spawnMinionLifeTime = 20;
+        SceneManager.LoadScene("gameplayN");
+        EngineLoop.RunUntil(() => Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null, 5f);
+        EngineLoop.RunFor(3.2f);
+
+        Touch.CastSkill(1);
+        MinionBehaviourN summoned = null;
+        Assert.True(EngineLoop.RunUntil(() => (summoned = Minions("AllyMinion").SingleOrDefault()) != null, 3f));
+        Assert.Equal(300, Get<float>(summoned, "currentHealth"));
+        Assert.Contains(summoned.transform, Get<System.Collections.Generic.List<Transform>>(Boss, "enemies"));
+        Touch.CastSkill(0);
+        SkillBuffBehaviour zone = null;
+        Assert.True(EngineLoop.RunUntil(() => (zone = UnityEngine.Object.FindObjectOfType<SkillBuffBehaviour>()) != null, 3f));
+        zone.OnTriggerEnter(summoned.GetComponentInChildren<CapsuleCollider>());
+        Assert.Equal(10, Get<float>(summoned, "currentLifetime"), 3);
+        Assert.Empty(EngineLoop.errors);
+    }
 }
