@@ -209,4 +209,33 @@ public class BattleNTests : GameTest
         Assert.Equal(10, Get<float>(summoned, "currentLifetime"), 3);
         Assert.Empty(EngineLoop.errors);
     }
+
+    [Fact]
+    public void SoulsOfFallenEnemiesCallInTheSupportWhoseMinionsTapsMultiply()
+    {
+        Battle();
+        Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count > 0, 15f));
+        Touch.enemies[0].GetComponent<MinionBehaviourN>().Damaged(10000);
+        ReturnSoul soul = UnityEngine.Object.FindObjectsOfType<ReturnSoul>().Single();
+        soul.SendMessage("OnTriggerEnter", Summoner.GetComponent<Collider>());
+        Assert.Equal(1, Summoner.GetCurrentSupportChargeSoul());
+        Assert.False(soul.gameObject.activeSelf);
+        AllySupportBehaviourN support = Touch.allySupportBehaviour;
+        support.StartSupportActiveTime(0);
+        Assert.Equal(1, Summoner.GetCurrentSupportChargeSoul());
+
+        Summoner.RestoreSupportCharge(29);
+        support.StartSupportActiveTime(0);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal(0, Summoner.GetCurrentSupportChargeSoul());
+        EngineLoop.RunUntil(support.GetSupportSkillActived, 2f);
+        for (int i = 0; i < 4; i++) Tap(land);
+        Assert.Equal(new[] { 1, 0, 0 }, support.multiplierValue);
+        Assert.Equal("x1", support.supportCharge[0].multiplier[0].text);
+
+        Assert.True(EngineLoop.RunUntil(() => Minions("AllyMinion").Length == 1, 15f));
+        Assert.Equal(1, Time.timeScale);
+        Assert.Same(support.transform, Minions("AllyMinion")[0].transform.parent);
+        Assert.Empty(EngineLoop.errors);
+    }
 }
