@@ -134,6 +134,7 @@ public static partial class Scenes
             Set(s, "inactiveOnExplodeGO", new GameObject[0]);
         });
         Part<EnemySubBossAttackRangeTrigger>(sub.gameObject, "AttackRange", r => Set(r, "owner", sub));
+        sub.transform.position = new Vector3(_index == 0 ? -6 : 6, 0, 10);
         return sub;
     }
 

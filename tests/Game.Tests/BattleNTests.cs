@@ -77,6 +77,15 @@ public class BattleNTests : GameTest
 
     static MinionBehaviourN[] Minions(string _tag) => UnityEngine.Object.FindObjectsOfType<MinionBehaviourN>().Where(m => m.CompareTag(_tag)).ToArray();
 
+    /// <summary>Charges a first-tier minion with taps on the land, then summons it with a tap on the circle at _x.</summary>
+    static MinionBehaviourN Summon(float _x = 0)
+    {
+        for (int i = 0; i < 4; i++) Tap(land);
+        Touch.ReadySpawnMinion(0);
+        Tap(spawnArea + new Vector3(_x, 0, 0));
+        return Minions("AllyMinion").Single(m => Mathf.Abs(m.transform.position.x - _x) < 0.01f);
+    }
+
     /// <summary>The N managers the first scene keeps (until the first scene holds them).</summary>
     static void KeptNManagers()
     {
@@ -93,7 +102,9 @@ public class BattleNTests : GameTest
         Add<SkillDatabase>().skills = skills;
         Add<MinionDatabaseN>();
         Add<SummonerDatabaseN>();
-        Add<LootListDatabaseN>();
+        var loot = Add<LootListDatabaseN>();
+        loot.world1SummonerLootIds = new[] { "summoner_1", "summoner_2" };
+        loot.world1MinionLootIds = new[] { "minion_1", "minion_2", "minion_3" };
         Add<BossDatabase>();
     }
 
@@ -236,6 +247,54 @@ public class BattleNTests : GameTest
         Assert.True(EngineLoop.RunUntil(() => Minions("AllyMinion").Length == 1, 15f));
         Assert.Equal(1, Time.timeScale);
         Assert.Same(support.transform, Minions("AllyMinion")[0].transform.parent);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void TheBossFallsToAWinWithStarsOrTheSummonerFallsToALoss()
+    {
+        Battle();
+        EngineLoop.RunFor(3.2f);
+        Summoner.Damaged(500);
+        Boss.Damaged(10000);
+
+        Assert.True(Boss.IsDead());
+        Assert.True(Statics.wonMatch);
+        // One star for the win and one for the time left; the summoner is down to half health.
+        Assert.Equal(2, Statics.starRewardedForMatch);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "winN", 1f));
+
+        SceneManager.LoadScene("gameplayN");
+        EngineLoop.RunUntil(() => Touch != null && Summoner != null, 5f);
+        EngineLoop.RunFor(3.2f);
+        Summoner.Damaged(10000);
+        Assert.True(Summoner.IsDead());
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "loseN", 1f));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void SubBossesShootMinionsInRangeAndShieldTheBossUntilTheyFall()
+    {
+        Battle(_s => SummonerDatabaseN.instance.GetSummonerWithId("summoner_1").level = 5, Difficulty.easy, 1);
+        EngineLoop.RunFor(3.2f);
+        EnemySubBossBehaviour[] towers = UnityEngine.Object.FindObjectsOfType<EnemySubBossBehaviour>();
+        Assert.Equal(2, towers.Length);
+
+        MinionBehaviourN minion = Summon();
+        towers[0].transform.Find("AttackRange").SendMessage("OnTriggerEnter", minion.GetComponentInChildren<CapsuleCollider>());
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ProjectileN>().Any(p => Get<Transform>(p, "target") == minion.transform), 3f));
+
+        Touch.CastSkill(0);
+        EngineLoop.RunFor(1.5f);
+        Assert.All(UnityEngine.Object.FindObjectsOfType<SkillProjectileBehaviour>(), p => Assert.Contains(Get<Transform>(p, "target"), towers.Select(t => t.transform)));
+        foreach (EnemySubBossBehaviour tower in towers) tower.Damaged(800);
+        Assert.All(towers, t => Assert.True(t.IsDead()));
+
+        EngineLoop.RunFor(5f);
+        Touch.CastSkill(0);
+        EngineLoop.RunFor(1.5f);
+        Assert.All(UnityEngine.Object.FindObjectsOfType<SkillProjectileBehaviour>(), p => Assert.Same(Boss.transform, Get<Transform>(p, "target")));
         Assert.Empty(EngineLoop.errors);
     }
 }
