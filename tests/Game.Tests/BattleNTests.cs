@@ -297,4 +297,52 @@ public class BattleNTests : GameTest
         Assert.All(UnityEngine.Object.FindObjectsOfType<SkillProjectileBehaviour>(), p => Assert.Same(Boss.transform, Get<Transform>(p, "target")));
         Assert.Empty(EngineLoop.errors);
     }
+
+    /// <summary>The event boss as an event stage holds it: its own tuning, minions and projectiles; its win loads the win screen.</summary>
+    static EventEnemyBehaviour EventBoss(float _matchSeconds)
+    {
+        var go = new GameObject("EventBoss");
+        go.SetActive(false);
+        var boss = go.AddComponent<EventEnemyBehaviour>();
+        GameObject minion = Resources.Load<GameObject>("Prefabs/EnemyMinion/enemy_minion_4");
+        Set(boss, "spawnMinionProperties", new SpawnMinionProperties { minionIds = new[] { "minion_4" }, minionPrefabs = new[] { minion }, minionPoolAmounts = new[] { 2 },
+            minionLevels = new[] { new SpawnMinionProperties.MinionDifficultyPropertyInt() }, minionSpawnMinTime = new[] { new SpawnMinionProperties.MinionDifficultyPropertyFloat { difficulty = new float[] { 1, 1, 1 } } },
+            minionSpawnMaxTime = new[] { new SpawnMinionProperties.MinionDifficultyPropertyFloat { difficulty = new float[] { 2, 2, 2 } } } });
+        Set(boss, "spawnPoints", new[] { go.transform });
+        Set(boss, "shootPoint", new[] { go.transform, go.transform });
+        Set(boss, "projectilePrefab", Get<GameObject>(Boss, "projectilePrefab"));
+        Set(boss, "burstProjectilePrefab", Get<GameObject>(Boss, "projectilePrefab"));
+        Set(boss, "health", 3000f);
+        Set(boss, "matchTotalSeconds", _matchSeconds);
+        Set(boss, "shootProjectileInterval", 2f);
+        Set(boss, "shootCountTillBurstChance", 3f);
+        Set(boss, "burstProjectileChances", new float[] { 1, 1, 0, 0, 0, 0 });
+        boss.tempLoadScene = new GameObject("EventLoad").AddComponent<LoadScene>();
+        boss.tempLoadScene.SetSceneToLoadName("winN");
+        go.SetActive(true);
+        return boss;
+    }
+
+    [Fact]
+    public void TheEventBossSpawnsAndFallsToAWinOrOutlastsTheClockToALoss()
+    {
+        Battle();
+        EventEnemyBehaviour eventBoss = EventBoss(120);
+        Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count(e => e.name.StartsWith("enemy_minion_4")) > 2, 8f));
+        Summon();
+        eventBoss.AddNewEnemy(Minions("AllyMinion")[0].transform);
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ProjectileN>().Any(p => p.CompareTag("EnemySummonerProjectile") && Get<Transform>(p, "target") != null), 3f));
+
+        eventBoss.Damaged(5000);
+        Assert.True(eventBoss.IsDead());
+        Assert.Equal(3, Statics.starRewardedForMatch);
+        Assert.Empty(Minions("AllyMinion").Where(m => !m.IsDead()));
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "winN", 1f));
+
+        SceneManager.LoadScene("gameplayN");
+        EngineLoop.RunUntil(() => Touch != null && Summoner != null, 5f);
+        EventBoss(2);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "loseN", 8f));
+        Assert.Empty(EngineLoop.errors);
+    }
 }
