@@ -183,6 +183,7 @@ public static partial class Scenes
                 foreach (GameObject go in (GameObject[])typeof(WinSceneManager).GetField(list, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(w))
                     go.SetActive(false);
             Serialized(w, "{\"starDisplayDelay\":0.2,\"iconDisplayDelay\":0.2}");
+            foreach (string button in new[] { "doubleRewardBtn", "retryBtn", "continueBtn" }) w.transform.Find(button).GetComponent<Button>().interactable = false;
         });
         LoadScene home = Loader(win.gameObject, "throneRoomN");
         Button continueBtn = win.transform.Find("continueBtn").GetComponent<Button>();

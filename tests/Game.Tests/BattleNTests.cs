@@ -43,6 +43,8 @@ public class BattleNTests : GameTest
         Scenes.BattlePrefabs();
         Scenes.FirstScene();
         UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<Preloader>().gameObject);
+        // The battle's saves to the game server are left out: they are the server client's jobs.
+        SQLManagerN.instance.offlineMode = true;
         KeptNManagers();
         bool ready = false;
         Add<SceneCoreInitializer>().invokeOnComplete.AddListener(() => ready = true);
@@ -84,6 +86,20 @@ public class BattleNTests : GameTest
         Touch.ReadySpawnMinion(0);
         Tap(spawnArea + new Vector3(_x, 0, 0));
         return Minions("AllyMinion").Single(m => Mathf.Abs(m.transform.position.x - _x) < 0.01f);
+    }
+
+    /// <summary>Every card the player holds: summoner levels and pieces, minion pieces.</summary>
+    static float Cards() => SummonerDatabaseN.instance.summoners.Sum(x => x.level + x.cardPieceAmount) + MinionDatabaseN.instance.minions.Sum(m => m.cardPieceAmount);
+
+    static WinSceneManager Win => UnityEngine.Object.FindObjectOfType<WinSceneManager>();
+    static StaminaN WorldStamina => StaminaDatabase.instance.staminas[0];
+
+    /// <summary>Wins the battle and waits for the win screen's count-up to end.</summary>
+    static void WinBattle()
+    {
+        EngineLoop.RunFor(3.2f);
+        Boss.Damaged(10000);
+        EngineLoop.RunUntil(() => Win != null && Get<UnityEngine.UI.Button>(Win, "continueBtn").interactable, 10f);
     }
 
     /// <summary>The N managers the first scene keeps (until the first scene holds them).</summary>
@@ -343,6 +359,44 @@ public class BattleNTests : GameTest
         EngineLoop.RunUntil(() => Touch != null && Summoner != null, 5f);
         EventBoss(2);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "loseN", 8f));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void TheWinScreenSavesItsLootDoublesItForAnAdAndRetriesForStaminaOrARefill()
+    {
+        float cards = 0;
+        Battle(_s => { _s.gold = 0; _s.soul = 0; cards = Cards(); });
+        WinBattle();
+        int gold = Save.gold, soul = Save.soul;
+        // UW_STAGE1_EASY rolls 100-199 gold and 10-19 soul, times three stars; each star draws a card.
+        Assert.InRange(gold, 300, 597);
+        Assert.InRange(soul, 30, 57);
+        Assert.Equal(cards + 3, Cards());
+        Assert.Equal("x " + gold, Get<UnityEngine.UI.Text>(Win, "goldLootValue").text);
+
+        Win.DoubleVideo();
+        EngineLoop.RunFrames(3);
+        Assert.Equal(2 * gold, Save.gold);
+        Assert.Equal(2 * soul, Save.soul);
+        Assert.Equal(cards + 6, Cards());
+        Assert.Equal("x " + 2 * gold, Get<UnityEngine.UI.Text>(Win, "goldLootValue").text);
+        Assert.False(Get<UnityEngine.UI.Button>(Win, "doubleRewardBtn").gameObject.activeSelf);
+
+        Win.RetryLevel();
+        Assert.Equal(27, WorldStamina.GetCurrentStamina());
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "gameplayN", 1f));
+
+        EngineLoop.RunUntil(() => Boss != null, 5f);
+        WinBattle();
+        WorldStamina.UseStamina(25);
+        Win.RetryLevel();
+        Assert.True(Get<GameObject>(Win, "outOfStaminaPanel").activeSelf);
+        Assert.Equal(2, WorldStamina.GetCurrentStamina());
+        Win.RefillStamina();
+        Assert.Equal(5, Save.diamond);
+        Assert.Equal(27, WorldStamina.GetCurrentStamina());
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "gameplayN", 1f));
         Assert.Empty(EngineLoop.errors);
     }
 }
