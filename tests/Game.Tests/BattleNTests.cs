@@ -102,6 +102,18 @@ public class BattleNTests : GameTest
         EngineLoop.RunUntil(() => Win != null && Get<UnityEngine.UI.Button>(Win, "continueBtn").interactable, 10f);
     }
 
+    static LoseMenuController Lose => UnityEngine.Object.FindObjectOfType<LoseMenuController>();
+
+    /// <summary>Loses the battle (as the boss's shots would) and waits for the lose screen.</summary>
+    static void LoseBattle()
+    {
+        EngineLoop.RunUntil(() => Summoner != null, 5f);
+        EngineLoop.RunFor(3.2f);
+        Summoner.Damaged(10000);
+        EngineLoop.RunUntil(() => Lose != null, 2f);
+        EngineLoop.RunFrames(1);
+    }
+
     /// <summary>The N managers the first scene keeps (until the first scene holds them).</summary>
     static void KeptNManagers()
     {
@@ -397,6 +409,32 @@ public class BattleNTests : GameTest
         Assert.Equal(5, Save.diamond);
         Assert.Equal(27, WorldStamina.GetCurrentStamina());
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "gameplayN", 1f));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void TheLoseScreenTauntsThenRetriesForStaminaOrARefillOrGoesHome()
+    {
+        Battle(null, Difficulty.normal);
+        LoseBattle();
+        Assert.Equal("Come back when you are stronger.", Get<UnityEngine.UI.Text>(Lose, "bossSpeechText").text);
+        Lose.retryBtn();
+        Assert.Equal(25, WorldStamina.GetCurrentStamina());
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "gameplayN", 1f));
+
+        LoseBattle();
+        WorldStamina.UseStamina(22);
+        Lose.retryBtn();
+        Assert.True(Get<GameObject>(Lose, "outOfStaminaPanel").activeSelf);
+        Assert.Equal(3, WorldStamina.GetCurrentStamina());
+        Lose.RefillStamina();
+        Assert.Equal(5, Save.diamond);
+        Assert.Equal(25, WorldStamina.GetCurrentStamina());
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "gameplayN", 1f));
+
+        LoseBattle();
+        Lose.returnBtn();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "throneRoomN", 1f));
         Assert.Empty(EngineLoop.errors);
     }
 }
