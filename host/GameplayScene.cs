@@ -43,7 +43,7 @@ public static partial class Scenes
             Set(s, "spawnCircleParent", new GameObject("SpawnCircle").transform);
         });
 
-        Part<TutorialManager>(battle, "Tutorial", t => Set(t, "tutorialPanels", Children(t.gameObject, "TutorialStep", 8)));
+        Tutorial(battle);
         var summoner = Part<SummonerBehaviourN>(battle, "Summoner", s =>
         {
             s.tag = "Summoner";
@@ -96,6 +96,12 @@ public static partial class Scenes
             Serialized(t, "{\"quickSpawnWindow\":0.5,\"quickSpawnRadius\":2.0}");
         });
         foreach (GameObject root in roots) root.SetActive(true);
+    }
+
+    /// <summary>The tutorial's step panels; each battle scene holds one, off unless the scene is a tutorial's.</summary>
+    static void Tutorial(GameObject _scene)
+    {
+        Part<TutorialManager>(_scene, "Tutorial", t => Set(t, "tutorialPanels", Children(t.gameObject, "TutorialStep", 8)));
     }
 
     /// <summary>The boss: its model, stats and minions come from the stage; its win loads the win screen.</summary>
@@ -175,6 +181,7 @@ public static partial class Scenes
     public static void WinN()
     {
         GameObject scene = new GameObject("winN");
+        Tutorial(scene);
         var win = Part<WinSceneManager>(scene, "WinScene", w =>
         {
             Set(w, "loadScene", Loader(w.gameObject, "gameplayN"));
@@ -194,6 +201,7 @@ public static partial class Scenes
     public static void LoseN()
     {
         GameObject scene = new GameObject("loseN");
+        Tutorial(scene);
         Part<LoseMenuController>(scene, "LoseMenu", l =>
         {
             Set(l, "loadScene", Loader(l.gameObject, null));

@@ -437,4 +437,29 @@ public class BattleNTests : GameTest
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "throneRoomN", 1f));
         Assert.Empty(EngineLoop.errors);
     }
+
+    [Fact]
+    public void TheTutorialStepsThroughSummoningTheEnemysMinionAndALossThatLocksQuitting()
+    {
+        Battle();
+        TutorialManager tutorial = TutorialManager.instance;
+        tutorial.tutorial = true;
+        var steps = new System.Collections.Generic.List<int>();
+        tutorial.TutorialIndexChanged += steps.Add;
+        var quit = Add<UnityEngine.UI.Button>("QuitButton");
+        quit.tag = "QuitButton";
+        Set(tutorial.gameObject.AddComponent<Tutorial_4_Plugin>(), "quitButtonTag", "QuitButton");
+        EngineLoop.RunFor(3.2f);
+
+        Summon();
+        Assert.Equal(new[] { 1, 2 }, steps);
+        Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count > 0, 15f));
+        Summoner.Damaged(10000);
+
+        Assert.Equal(new[] { 1, 2, 3, 5 }, steps);
+        GameObject[] panels = Get<GameObject[]>(tutorial, "tutorialPanels");
+        Assert.Equal(new[] { 5 }, Enumerable.Range(0, 8).Where(i => panels[i].activeSelf));
+        Assert.False(quit.interactable);
+        Assert.Empty(EngineLoop.errors);
+    }
 }
