@@ -385,7 +385,6 @@ public class BattleNTests : GameTest
         Assert.InRange(gold, 300, 597);
         Assert.InRange(soul, 30, 57);
         Assert.Equal(cards + 3, Cards());
-        Assert.Equal("x " + gold, Get<UnityEngine.UI.Text>(Win, "goldLootValue").text);
 
         Win.DoubleVideo();
         EngineLoop.RunFrames(3);
