@@ -461,4 +461,104 @@ public class BattleNTests : GameTest
         Assert.False(quit.interactable);
         Assert.Empty(EngineLoop.errors);
     }
+
+    [Fact]
+    public void DifficultyScalesTheBossAndTheRetryCostsThreeFiveOrSeven()
+    {
+        Battle(null, Difficulty.hard);
+        // Hard takes the normal multiplier (1.5) as the stage's set-up reads it.
+        Assert.Equal(7500, Get<float>(Boss, "health"));
+        Assert.Equal(30, Get<float>(Boss, "projectileDamage"));
+        LoseBattle();
+        Lose.retryBtn();
+        Assert.Equal(23, WorldStamina.GetCurrentStamina());
+
+        Statics.chosenStageDifficulty = Difficulty.easy;
+        EngineLoop.RunUntil(() => Boss != null, 5f);
+        Assert.Equal(5000, Get<float>(Boss, "health"));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void AWinLateAndHurtEarnsOneStarAndTheClockRunningOutLoses()
+    {
+        Battle();
+        EngineLoop.RunFor(3.2f);
+        Set(Boss, "matchTotalSeconds", 60f);
+        Summoner.Damaged(600);
+        Boss.Damaged(10000);
+        Assert.Equal(1, Statics.starRewardedForMatch);
+        EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "winN", 1f);
+
+        SceneManager.LoadScene("gameplayN");
+        EngineLoop.RunUntil(() => Boss != null, 5f);
+        Set(Boss, "matchTotalSeconds", 2f);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "loseN", 8f));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void DamageIsAmplifiedForAWhileTheBossDiesBelowZeroAndMinionsDieOfAge()
+    {
+        Battle();
+        EngineLoop.RunFor(3.2f);
+        Boss.AmplifyDamageReceived(2, 1);
+        Boss.Damaged(100);
+        Assert.Equal(4800, Get<float>(Boss, "currentHealth"));
+        EngineLoop.RunFor(1.1f);
+        // Hero killers add their share on top of the hit.
+        Boss.Damaged(100, 0.5f, 0);
+        Assert.Equal(4650, Get<float>(Boss, "currentHealth"));
+        Boss.Damaged(4650);
+        Assert.False(Boss.IsDead());
+        Boss.Damaged(0.5f);
+        Assert.True(Boss.IsDead());
+        EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "winN", 1f);
+
+        SceneManager.LoadScene("gameplayN");
+        EngineLoop.RunUntil(() => Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null, 5f);
+        EngineLoop.RunFor(3.2f);
+        MinionBehaviourN minion = Summon();
+        Summoner.UseMana(1000);
+        Assert.Equal(0, Summoner.GetCurrentMana());
+        // minion_1 lives 20 seconds.
+        EngineLoop.RunFor(19f);
+        Assert.False(minion.IsDead());
+        EngineLoop.RunFor(2f);
+        Assert.True(minion.IsDead());
+        Assert.DoesNotContain(minion.transform, Get<System.Collections.Generic.List<Transform>>(Boss, "enemies"));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void TheArenaOpponentKeepsThePlayersMinionsAndItsDeathWinsTheMatch()
+    {
+        var camera = Add<Camera>("Camera");
+        camera.tag = "MainCamera";
+        Add<DamageTextPoolN>().gameObject.SetActive(true);
+        Scenes.BattlePrefabs();
+        Set(DamageTextPoolN.instance, "damageTextPrefab", GameObject.Find("BattlePrefabs").transform.Find("DamageText").gameObject);
+        var enemySummoner = (SummonerN)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(SummonerN));
+        enemySummoner.baseHealth = 500;
+        enemySummoner.healthIncMult = enemySummoner.level = 1;
+        Add<ArenaDatabase>().arenaEnemySummoner = enemySummoner;
+        Add<MinionDatabaseN>();
+        var opponent = Add<ArenaEnemyBehaviour>();
+        Set(opponent, "loadScene", Add<LoadScene>());
+        Assert.Same(opponent, ArenaEnemyBehaviour.instance);
+        EngineLoop.RunFrames(1);
+        var minion = new GameObject("Minion").transform;
+        opponent.AddNewEnemy(minion);
+        Assert.Contains(minion, Get<System.Collections.Generic.List<Transform>>(opponent, "enemies"));
+        opponent.RemoveDeadEnemy(minion);
+        Assert.Empty(Get<System.Collections.Generic.List<Transform>>(opponent, "enemies"));
+
+        ((IBattleObject)opponent).Damaged(499);
+        Assert.False(opponent.IsDead());
+        ((IBattleObject)opponent).Damaged(1);
+        Assert.True(opponent.IsDead());
+        Assert.Equal(ArenaDatabase.ArenaState.Win, ArenaDatabase.instance.arenaState);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "throneRoomN", 1f));
+        Assert.Empty(EngineLoop.errors);
+    }
 }
