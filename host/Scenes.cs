@@ -8,6 +8,11 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         SceneManager.RegisterSetup("Home", Home);
+        foreach (string stage in StageScenes) SceneManager.RegisterSetup(stage, StageBattle);
+        SceneManager.RegisterSetup("Win", StageWin);
+        SceneManager.RegisterSetup("Tutorial_Battle", TutorialBattle);
+        SceneManager.RegisterSetup("Tutorial_Win", TutorialWin);
+        SceneManager.RegisterSetup("Tutorial_Home2", TutorialHome2);
     }
 
     /// <summary>The first scene: the splash Preloader and the managers that later scenes expect alive.</summary>

@@ -1,0 +1,589 @@
+// The classic battle's scenes: a stage battle (its boss set chosen by difficulty), its win screen and the
+// tutorial chain Tutorial_Battle, Tutorial_Win, Tutorial_Home2; and the persistent classic data (summoners,
+// their minion and skill prefabs, stamina) the first scene holds for them. A prefab is an inactive object
+// that Instantiate copies; art is left to the blank placeholders. No game logic lives here.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    /// <summary>Stage scene names the code names (StageDetails.stageSceneName values).</summary>
+    public static readonly string[] StageScenes =
+        { "U_Lv2", "U_Lv3", "U_Lv4", "U_Lv5", "H_Lv2", "H_Lv5", "H_Lv6", "H_Lv8", "H_Lv9", "E_Lv2", "E_Lv3", "E_Lv6", "E_Lv7", "E_Lv8" };
+
+    const int LandLayer = 8, BossLayer = 9;
+
+    #region Persistent classic data
+    /// <summary>
+    /// The classic managers the first scene holds: three summoners with their minions, projectile and
+    /// four skills each (two to cast, two passives), stamina, enhancements and the projectile pools.
+    /// </summary>
+    public static void ClassicManagers()
+    {
+        var summoners = Add<SummonerManager>("SummonerManager");
+        Transform prefabs = Container("Prefabs", summoners.transform);
+        var projectile = Prefab<PlayerProjectileBehaviour>("HeroProjectile", prefabs);
+        Set(projectile, "speed", 20f);
+        Set(projectile, "hitEffectPrefabs", Prefab<SelfDisabler>("HeroProjectileHit", prefabs));
+        var minions = new MinionBehaviour[3];
+        for (int m = 0; m < 3; m++) minions[m] = MinionPrefab(MinionName(m), true, m, prefabs);
+
+        summoners.summonerList = new Summoner[26];
+        for (int s = 0; s < 26; s++)
+        {
+            var summoner = new Summoner
+            {
+                name = "Summoner " + s, description = "Summoner " + s, id = s, world = s % 5, maxLevel = 10,
+                baseHP = 200, baseHPRecover = 20, baseMP = 150, baseMPRecover = 30, baseMPRegen = 2,
+                baseLevelupCard = 10, baseLevelupGold = 100, projectilePrefab = projectile
+            };
+            for (int m = 0; m < 3; m++)
+            {
+                summoner.minion[m] = new Minion
+                {
+                    name = MinionName(m), minionPrefab = minions[m], duration = 0.5f * (m + 1),
+                    baseManaCost = 10 + 20 * m, baseHP = 50 + 100 * m, baseAttack = 5 + 10 * m, baseLifeTime = 20,
+                    currentAttackSpeed = 1, currentSpeed = 3.5f, baseUnlockCost = 2, baseUnlockSoul = 10
+                };
+            }
+            summoners.summonerList[s] = summoner;
+        }
+
+        var skills = Add<AllSummonerSkillHolder>("AllSummonerSkillHolder");
+        var holders = new SummonerSkillHolder[26];
+        for (int s = 0; s < 3; s++)
+        {
+            holders[s] = Child<SummonerSkillHolder>("Skills " + s, skills.transform);
+            Transform h = holders[s].transform;
+            SkillNEW first = s == 1 ? DirectSkill(h) : ProjectileSkill(h);
+            SkillNEW second = s == 1 ? SpawnMinionSkill(h, minions[0]) : BuffSkill(h, s == 0 ? BuffTarget.Summoner : BuffTarget.Boss, s == 2);
+            Set(holders[s], "summonerSkills", new[] { first, second, PassiveSkill(h), PassiveSkill(h) });
+        }
+        Set(skills, "allSummonerSkillHolders", holders);
+
+        var enhancements = Add<EquippedEnhancementHolder>("EquippedEnhancementHolder");
+        enhancements.enhancements = new Enhancement[5];
+        for (int i = 0; i < 5; i++) enhancements.enhancements[i] = new Enhancement { enchancementName = "Enhancement " + i };
+        enhancements.allSummonerEquippedEnhancements = new SummonerEquippedEnhancement[0];
+
+        Add<PlayStamina>("PlayStamina");
+        var pools = Inactive<ProjectilePoolManager>("ProjectilePoolManager");
+        Set(pools, "dontDestroyOnLoad", true);
+        Set(pools, "poolList", new List<ProjectilePool>());
+        pools.gameObject.SetActive(true);
+        Add<SQLManager>("SQLManager");
+        Add<SceneCoreInitializer>("SceneCoreInitializer");
+    }
+
+    static string MinionName(int minion) { return "Minion " + (minion + 1); }
+
+    /// <summary>A minion prefab: friendly ones are "Troop", the boss's are "Enemy".</summary>
+    static MinionBehaviour MinionPrefab(string name, bool friendly, int type, Transform parent)
+    {
+        var minion = Prefab<MinionBehaviour>(name, parent);
+        minion.gameObject.tag = friendly ? "Troop" : "Enemy";
+        minion.gameObject.AddComponent<SphereCollider>();
+        minion.gameObject.AddComponent<AudioSource>();
+        minion.isFriendly = friendly;
+        Set(minion, "minionType", type);
+        if (!friendly)
+        {
+            Set(minion, "e_maxHP", 40);
+            Set(minion, "e_damage", 5);
+            Set(minion, "e_totalLifeTime", 30f);
+            Set(minion, "e_attackSpeed", 1f);
+            Set(minion, "e_movementSpeed", 3f);
+            Set(minion, "touchEndurance", 2);
+            Set(minion, "manaDrop", 10);
+        }
+        return minion;
+    }
+
+    /// <summary>A skill object, built asleep; its kind component is added before it wakes (Wake).</summary>
+    static SkillNEW Skill(string name, SkillType type, Transform holder)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.transform.SetParent(holder, false);
+        var skill = go.AddComponent<SkillNEW>();
+        skill.skillName = name;
+        skill.skillType = type;
+        skill.level = 1;
+        skill.unlocked = true;
+        return skill;
+    }
+
+    static SkillNEW Wake(SkillNEW skill)
+    {
+        skill.gameObject.SetActive(true);
+        return skill;
+    }
+
+    static SkillNEW ProjectileSkill(Transform holder)
+    {
+        var skill = Skill("Meteor", SkillType.Projectile, holder);
+        var collider = skill.gameObject.AddComponent<SphereCollider>();
+        collider.radius = 3.7f;
+        var projectile = skill.gameObject.AddComponent<SkillProjectileNEW>();
+        projectile.myCollider = collider;
+        projectile.manaCost = 20;
+        projectile.cooldown = 5;
+        projectile.damage = 50;
+        projectile.duration = 1;
+        projectile.isStatic = true;
+        projectile.projectileParticles = projectile.allDespawnParticles = new ParticleSystem[0];
+        projectile.hitBossDespawnParticles = projectile.hitMinionDespawnParticles = new ParticleSystem[0];
+        return Wake(skill);
+    }
+
+    static SkillNEW BuffSkill(Transform holder, BuffTarget target, bool debuff)
+    {
+        var skill = Skill(debuff ? "Curse" : "Blessing", SkillType.Buff, holder);
+        var buff = skill.gameObject.AddComponent<SkillBuff>();
+        buff.target = target;
+        buff.isDebuff = debuff;
+        buff.manaCost = 15;
+        buff.cooldown = 5;
+        buff.duration = 3;
+        buff.skillDamageAmplification = 10;
+        buff.bossDamageAmplification = 0.5f;
+        return Wake(skill);
+    }
+
+    static SkillNEW DirectSkill(Transform holder)
+    {
+        var skill = Skill("Thunder", SkillType.Direct, holder);
+        var direct = skill.gameObject.AddComponent<SkillDirectTarget>();
+        direct.manaCost = 25;
+        direct.cooldown = 5;
+        direct.damage = 60;
+        direct.isStun = true;
+        direct.stunDuration = 1;
+        return Wake(skill);
+    }
+
+    static SkillNEW SpawnMinionSkill(Transform holder, MinionBehaviour minion)
+    {
+        var skill = Skill("Call", SkillType.SpawnMinion, holder);
+        var spawn = skill.gameObject.AddComponent<SkillSpawnMinion>();
+        spawn.manaCost = 30;
+        spawn.cooldown = 5;
+        spawn.minionPrefab = new[] { minion.gameObject };
+        return Wake(skill);
+    }
+
+    static SkillNEW PassiveSkill(Transform holder)
+    {
+        var skill = Skill("Vigour", SkillType.Passive, holder);
+        skill.gameObject.AddComponent<SkillPassive>().maxHealth = 50;
+        return Wake(skill);
+    }
+    #endregion
+
+    #region Battle
+    public static void StageBattle() { Battle(false); }
+
+    public static void TutorialBattle() { Battle(true); }
+
+    /// <summary>
+    /// A battle scene: camera over the summon land, the hero, the HUD, the spawner with its charge
+    /// circles, the skill buttons, the sub-summoners and the bosses. A stage holds an easy, a medium and
+    /// a hard boss set (the hard one with two side bosses); the tutorial holds one boss and its guide.
+    /// </summary>
+    static void Battle(bool tutorial)
+    {
+        Transform prefabs = Container("Prefabs", null);
+        Add<GameStarter>("GameStarter");
+        Add<EndGameDetails>("EndGameDetails");
+        var camera = Add<Camera>("Main Camera");
+        camera.gameObject.tag = "MainCamera";
+        camera.orthographicSize = 12f;
+        camera.transform.position = new Vector3(0f, 30f, 3f);
+        camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+
+        var land = Add<SphereCollider>("SummonLand");
+        land.radius = 8f;
+        land.gameObject.layer = LandLayer;
+        land.gameObject.tag = "SummonArea";
+
+        Set(Add<DialogueManager>("DialogueManager"), "dialogues", new Dialogue[0]);
+        Add<bl_HUDText>("HUDText");
+        AddBattlePools(prefabs);
+
+        var hud = Add<InGameTime>("HUDCanvas");
+        hud.TimerMin = 3;
+        var ui = Add<UIController>("UICanvas");
+        ui.winLoadLevel = "Win";
+        ui.loseLoadLevel = "Lose";
+        ui.loadScene = Add<LoadScene>("LoadScene");
+        ui.GameTime = hud;
+        ui.SpawnLand = land.gameObject;
+        hud.UIControl = ui;
+        Add<Image>("BossHPBar");
+        Add<Text>("BossHPValue");
+
+        var stat = Inactive<PlayerStat>("Player");
+        GameObject player = stat.gameObject;
+        player.tag = "Player";
+        player.AddComponent<AudioSource>();
+        player.AddComponent<SphereCollider>();
+        player.transform.position = new Vector3(0f, 0f, -8f);
+        stat.CharacterMesh = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            stat.CharacterMesh[i] = Child<Animator>("Hero " + i, player.transform).gameObject;
+            stat.CharacterMesh[i].SetActive(false);
+        }
+        stat.istutorial = tutorial;
+        stat.uiCanvas = ui;
+        stat.castSkillButton = new Button[0];
+        stat.manaStarPrefab = Prefab<ManaStarBehaviour>("ManaStar", prefabs);
+        player.SetActive(true);
+
+        Set(Add<TouchInputManager>("TouchInputManager"), "landMask", (LayerMask)(1 << LandLayer));
+        var spawner = Spawner(tutorial, prefabs);
+        if (!tutorial) Add<SkillCasterNEW>("SkillCaster");
+
+        BossBehaviour boss;
+        if (tutorial)
+        {
+            boss = Boss("Boss", true, new Vector3(0f, 0f, 14f), null, null, prefabs);
+            boss.gameObject.SetActive(true);
+            spawner.mainBoss = boss;
+        }
+        else
+        {
+            var bosses = Inactive<DifficultyBossActivation>("Bosses");
+            bosses.easyBoss = Boss("EasyBoss", true, new Vector3(0f, 0f, 14f), null, null, prefabs);
+            bosses.mediumBoss = Boss("MediumBoss", true, new Vector3(0f, 0f, 14f), null, null, prefabs);
+            bosses.hardLeftBoss = Boss("HardLeftBoss", false, new Vector3(-5f, 0f, 11f), null, null, prefabs);
+            bosses.hardRightBoss = Boss("HardRightBoss", false, new Vector3(5f, 0f, 11f), null, null, prefabs);
+            bosses.hardBoss = Boss("HardBoss", true, new Vector3(0f, 0f, 14f), bosses.hardLeftBoss, bosses.hardRightBoss, prefabs);
+            Set(bosses, "minionSpawner", spawner);
+            bosses.gameObject.SetActive(true);
+            boss = spawner.mainBoss;
+            new GameObject("BossSkillManager", typeof(AudioSource)).AddComponent<BossSkillManager>();
+            SubSummoner("LeftSubSummoner");
+            SubSummoner("RightSubSummoner");
+        }
+
+        var skill1 = SkillButtonFor(0, tutorial);
+        if (tutorial)
+        {
+            var guide = Add<BattleTutorialManager>("BattleTutorialManager");
+            Set(guide, "boss", boss);
+            Set(guide, "skill1Button", skill1);
+        }
+        else
+        {
+            var skill2 = SkillButtonFor(1, false);
+            Set(skill1, "anotherButton", skill2);
+            Set(skill2, "anotherButton", skill1);
+        }
+        skill1.gameObject.SetActive(true);
+    }
+
+    /// <summary>The pools for damage texts, mana objects, minion death effects and minion infos.</summary>
+    static void AddBattlePools(Transform prefabs)
+    {
+        var text = Prefab<TextPoolObject>("DamageText", prefabs);
+        text.gameObject.AddComponent<RectTransform>();
+        text.gameObject.AddComponent<AudioSource>();
+        var mana = Prefab<UIPoolObject>("ManaObject", prefabs);
+        mana.gameObject.AddComponent<RectTransform>();
+        Set(Add<UIPoolManager>("UIPoolManager"), "poolList", new List<UIPool>
+        {
+            new UIPool { name = "DamageText", prefab = text, startingPoolSize = 5 },
+            new UIPool { name = "ManaObject", prefab = mana }
+        });
+        var texts = Add<UIElementSpawner>("UIElementSpawner");
+        Set(texts, "referenceResolution", new Vector2(720, 1280));
+        Set(texts, "txtPoolName", "DamageText");
+
+        Set(Add<PoolManager>("PoolManager"), "poolList", new List<Pool> { new Pool { name = "MinionDie", prefab = Prefab<PoolObject>("MinionDie", prefabs) } });
+        Set(Add<MinionDieParticleSpawner>("MinionDieParticleSpawner"), "poolName", "MinionDie");
+
+        var infos = Add<MinionPoolManager>("MinionPoolManager");
+        infos.minioninfo = Prefab<MinionInfoIndicator>("MinionInfo", prefabs);
+        infos.minioninfo_e = Prefab<MinionInfoIndicator>("EnemyMinionInfo", prefabs);
+    }
+
+    /// <summary>The minion spawner with two charge circles and two preview models, one per finger.</summary>
+    static MinionSpawner Spawner(bool tutorial, Transform prefabs)
+    {
+        var spawner = new GameObject("MinionSpawner", typeof(AudioSource)).AddComponent<MinionSpawner>();
+        spawner.isTutorial = tutorial;
+        var holders = new RectTransform[2];
+        var circles = new RectTransform[2];
+        var fx = new RectTransform[2];
+        var fullFx = new Animator[2];
+        var names = new Text[2];
+        var previews = new PreSpawnMinionBehaviour[2];
+        var points = new Transform[2];
+        var models = new List<PreSpawnMinion>();
+        for (int m = 0; m < 3; m++)
+            models.Add(new PreSpawnMinion { name = MinionName(m), prefab = Prefab<Transform>(MinionName(m) + " Model", prefabs).gameObject });
+        for (int i = 0; i < 2; i++)
+        {
+            holders[i] = Child<RectTransform>("ChargeCircle " + i, spawner.transform);
+            circles[i] = Child<RectTransform>("Circle", holders[i]);
+            fx[i] = Child<Animator>("ChargeFx", holders[i]).gameObject.AddComponent<RectTransform>();
+            fullFx[i] = Child<Animator>("FullChargeFx", holders[i]);
+            names[i] = Child<Text>("MinionName", Child<RectTransform>("NamePanel " + i, spawner.transform));
+            previews[i] = Child<PreSpawnMinionBehaviour>("PreSpawnMinion " + i, spawner.transform);
+            Set(previews[i], "prefabsList", models.ToArray());
+            points[i] = Child<Transform>("ProjectilePoint " + i, spawner.transform);
+            points[i].position = new Vector3(i * 2f - 1f, 1f, -8f);
+        }
+        Set(spawner, "circleHolder", holders);
+        Set(spawner, "circle", circles);
+        Set(spawner, "fxTrans", fx);
+        Set(spawner, "fullChargeFx", fullFx);
+        Set(spawner, "minionNameText", names);
+        Set(spawner, "preSpawnMinion", previews);
+        Set(spawner, "projectilePoint", points);
+        Set(spawner, "circleMaxchargeScale", 1.5f);
+        Set(spawner, "minionIndicator1", Rects("Indicator 0-", 3, spawner.transform));
+        Set(spawner, "minionIndicator2", Rects("Indicator 1-", 3, spawner.transform));
+        Set(spawner, "summonCircle", Rects("SummonCircle ", 5, spawner.transform));
+        return spawner;
+    }
+
+    static GameObject[] Rects(string name, int count, Transform parent)
+    {
+        var objects = new GameObject[count];
+        for (int i = 0; i < count; i++) objects[i] = Child<RectTransform>(name + i, parent).gameObject;
+        return objects;
+    }
+
+    /// <summary>
+    /// An inactive boss (DifficultyBossActivation wakes the chosen set). A main boss summons the
+    /// enemy minions and casts its summoner's skills; minions entering its alert range are attacked.
+    /// </summary>
+    static BossBehaviour Boss(string name, bool main, Vector3 position, BossBehaviour left, BossBehaviour right, Transform prefabs)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        go.tag = "Boss";
+        go.layer = BossLayer;
+        go.transform.position = position;
+        go.AddComponent<SphereCollider>().radius = 1.5f;
+        var boss = go.AddComponent<BossBehaviour>();
+        Set(boss, "isMainBoss", main);
+        Set(boss, "bossMaxHP", main ? 1000 : 300);
+        Set(boss, "attackCd", 2f);
+        Set(boss, "damage", 10);
+        Set(boss, "spawnCooldown", 4f);
+        Set(boss, "subBoss", new[] { left, right });
+        Set(boss, "dieParticleEffectPrefab", Prefab<SelfDisabler>(name + "Die", prefabs));
+        Set(boss, "spawnLocation", new[] { Child<Transform>("SpawnPoint", go.transform) });
+        Set(boss, "destination", new Transform[0]);
+        var minions = new List<MinionBehaviour>();
+        var special = new List<MinionBehaviour>();
+        if (main)
+        {
+            minions.Add(MinionPrefab(name + " Imp", false, 0, prefabs));
+            special.Add(MinionPrefab(name + " Brute", false, 1, prefabs));
+            Set(boss, "multipleMinionMaxSpawnChance", 0.1f);
+            Set(boss, "specialMinionMaxSpawnChance", 0.1f);
+            Set(boss, "useSkill1MinChance", 0.05f);
+            Set(boss, "useSkill1MaxChance", 0.1f);
+            Set(boss, "useSkill2MinChance", 0.05f);
+            Set(boss, "useSkill2MaxChance", 0.1f);
+        }
+        Set(boss, "minionPrefab", minions);
+        Set(boss, "specialMinionPrefab", special);
+        Set(boss, "minionSpawnWeight", new List<int> { 1 });
+        Set(boss, "specialMinionSpawnWeight", new List<int> { 1 });
+        Set(boss, "minionMultipleCount", new List<int> { 3 });
+        var alert = Child<BossHelper>("Alert", go.transform);
+        alert.gameObject.tag = "BossAlert";
+        alert.gameObject.AddComponent<SphereCollider>().radius = 4f;
+        Set(alert, "boss", boss);
+        return boss;
+    }
+
+    static void SubSummoner(string name)
+    {
+        var go = new GameObject(name, typeof(AudioSource), typeof(SphereCollider));
+        go.transform.position = new Vector3(name.Contains("Left") ? -4f : 4f, 0f, -7f);
+        var sub = go.AddComponent<SubSummonerBehaviour>();
+        var models = new Animator[3];
+        for (int i = 0; i < 3; i++)
+        {
+            models[i] = Child<Animator>("Model " + i, go.transform);
+            models[i].gameObject.SetActive(false);
+        }
+        Set(sub, "summonerModels", models);
+        Set(sub, "spawnPos", Child<Transform>("SpawnPos", go.transform));
+        Set(sub, "attackRate", 1.5f);
+        Set(sub, "summonRate", 6f);
+        Set(sub, "minionSpawnWeight", new List<int> { 5, 3, 2 });
+    }
+
+    static SkillButton SkillButtonFor(int index, bool tutorial)
+    {
+        var go = new GameObject("SkillButton " + index, typeof(AudioSource));
+        go.SetActive(false);
+        var button = go.AddComponent<SkillButton>();
+        button.buttonIndex = index;
+        Set(button, "istutorial", tutorial);
+        Set(button, "landMask", (LayerMask)(1 << LandLayer));
+        Set(button, "bossMask", (LayerMask)(1 << BossLayer));
+        Set(button, "pointTargetIndicator", new GameObject("PointTarget", typeof(MeshRenderer)));
+        return button;
+    }
+    #endregion
+
+    #region Win screens and tutorial home
+    public static void StageWin() { Win(false); }
+
+    public static void TutorialWin() { Win(true); }
+
+    /// <summary>
+    /// The win screen: three star and loot slots, and for a stage the loot table it draws from. The
+    /// stars take two with half the HP left within 2 minutes, three with 80% within 90 seconds.
+    /// </summary>
+    static void Win(bool tutorial)
+    {
+        var dialogue = Add<DialogueManager>("DialogueManager");
+        Set(dialogue, "dialogues", new Dialogue[0]);
+        if (!tutorial) AddLootTable();
+        var win = new GameObject("WinMenu");
+        win.SetActive(false);
+        var menu = win.AddComponent<WinMenuController>();
+        menu.isTutorial = tutorial;
+        menu.loadScene = Add<LoadScene>("LoadScene");
+        menu.HomeScene = "Home";
+        menu.goldAmount = 100;
+        menu.soulAmount = 50;
+        menu.star2Time = 120f;
+        menu.star2HpRate = 0.5f;
+        menu.star3Time = 90f;
+        menu.star3HpRate = 0.8f;
+        menu.lootPic = new Image[3];
+        menu.stars = new GameObject[3];
+        menu.amountText = new Text[3];
+        menu.newLoot = new Animator[3];
+        menu.oldLoot = new Animator[3];
+        menu.newCardIndicator = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            Transform slot = Child<RectTransform>("LootSlot " + i, win.transform);
+            menu.lootPic[i] = Child<Image>("LootPic", slot);
+            menu.amountText[i] = Child<Text>("Amount", slot);
+            menu.stars[i] = Child<RectTransform>("Star " + i, win.transform).gameObject;
+            menu.newLoot[i] = Child<Animator>("NewLoot", slot);
+            menu.oldLoot[i] = Child<Animator>("OldLoot", slot);
+            menu.newCardIndicator[i] = Child<RectTransform>("NewCard", slot).gameObject;
+        }
+        Set(menu, "eventDisableGO", new GameObject[0]);
+        win.SetActive(true);
+    }
+
+    /// <summary>Per world: a summoner card, a card of each minion and an enhancement card; gold and soul.</summary>
+    static void AddLootTable()
+    {
+        var table = Add<LootTable>("LootTable");
+        table.gold = new Loot { name = "Gold", type = Loot.LootType.Gold, amount = 100, dropWeight = 40 };
+        table.soul = new Loot { name = "Soul", type = Loot.LootType.Soul, amount = 50, dropWeight = 30 };
+        table.worldList = new WorldLoot[5];
+        table.worldBonusList = new WorldBonusLoot[5];
+        for (int w = 0; w < 5; w++)
+        {
+            var minions = new Loot[3];
+            for (int m = 0; m < 3; m++)
+                minions[m] = new Loot { name = MinionName(m), type = Loot.LootType.MinionCard, amount = 3, dropWeight = 10, summonerID = 1, minionID = m };
+            table.worldList[w] = new WorldLoot
+            {
+                summonerCardLoot = new[] { new Loot { name = "Summoner 1", type = Loot.LootType.summonerCard, amount = 2, dropWeight = 5, summonerID = 1 } },
+                minionCardLoot = minions,
+                enhancementCardLoot = new[] { new Loot { name = "Enhancement 0", type = Loot.LootType.EnhancementCard, amount = 2, dropWeight = 5 } }
+            };
+            var stages = new StageBonusLoot[10];
+            for (int s = 0; s < 10; s++)
+                stages[s] = new StageBonusLoot { easyLoot = new BonusLootInfo[0], normalLoot = new BonusLootInfo[0], hardLoot = new BonusLootInfo[0] };
+            table.worldBonusList[w] = new WorldBonusLoot { stageLootList = stages };
+        }
+    }
+
+    /// <summary>The home tutorial after the first battle: its guide, the starter summoner pick and the way home.</summary>
+    public static void TutorialHome2()
+    {
+        var dialogue = Add<DialogueManager>("DialogueManager");
+        Set(dialogue, "dialogues", new Dialogue[0]);
+        var go = new GameObject("Home2TutorialManager");
+        go.SetActive(false);
+        var guide = go.AddComponent<Home2TutorialManager>();
+        guide.loadScene = Add<LoadScene>("LoadScene");
+        var portraits = new Image[3];
+        var buttons = new Button[3];
+        var thumbnails = new Image[3];
+        var rewards = new RewardObjectBehaviour[3];
+        var arrows = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            portraits[i] = Child<Image>("Portrait " + i, go.transform);
+            buttons[i] = Child<Button>("SummonerButton " + i, go.transform);
+            thumbnails[i] = Child<Image>("Thumbnail " + i, go.transform);
+            arrows[i] = Child<RectTransform>("Arrow " + i, go.transform).gameObject;
+            rewards[i] = Child<RewardObjectBehaviour>("SummonerReward " + i, go.transform);
+            rewards[i].gameObject.AddComponent<SphereCollider>();
+            rewards[i].gameObject.SetActive(false);
+        }
+        Set(guide, "summonerPotrait", portraits);
+        Set(guide, "summonerButton", buttons);
+        Set(guide, "summonerThumnbail", thumbnails);
+        Set(guide, "summoner", rewards);
+        Set(guide, "summonerArrow", arrows);
+        Set(guide, "chest", Child<SphereCollider>("Chest", go.transform));
+        go.SetActive(true);
+    }
+    #endregion
+
+    #region Building helpers
+    /// <summary>A component on an active child object.</summary>
+    static T Child<T>(string name, Transform parent) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
+    }
+
+    /// <summary>An inactive holder for prefabs: what sits in it never wakes; Instantiate gives live copies.</summary>
+    static Transform Container(string name, Transform parent)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go.transform;
+    }
+
+    static T Prefab<T>(string name, Transform container) where T : Component
+    {
+        return Child<T>(name, container);
+    }
+
+    /// <summary>A component on a root object that wakes only when the caller activates it, after its fields are set.</summary>
+    static T Inactive<T>(string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>Sets a serialized field, as the scene file would.</summary>
+    static void Set(object target, string field, object value)
+    {
+        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new System.ArgumentException(field);
+    }
+    #endregion
+}

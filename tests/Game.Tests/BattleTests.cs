@@ -1,0 +1,95 @@
+// The classic battle (F1-F8), its tutorials (E1-E4) and boss dialogues (E6), through the host's scenes:
+// touches go through Input, animation events and triggers are delivered as the engine would.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BattleTests : GameTest
+{
+    static readonly Vector3 land = new Vector3(0f, 0f, 2f);
+
+    /// <summary>The first scene with the classic managers, and the player's daily quests.</summary>
+    static void Classic()
+    {
+        Scenes.RegisterAll();
+        Scenes.FirstScene();
+        Scenes.ClassicManagers();
+        EngineLoop.RunFrames(2);
+        for (int i = 0; i < 7; i++) SaveDataManager.singleton.saveData.activeQuestSaveDatas.Add(new ActiveQuestSaveData("q" + i, 0, false));
+    }
+
+    /// <summary>Loads a stage as the home's start button does, with the chosen difficulty and summoner.</summary>
+    static void Battle(int difficulty = 0, int summoner = 0, string scene = "U_Lv2")
+    {
+        SelectedStage.instance.selectedDifficulty = difficulty;
+        SelectedStage.instance.stageSceneName = scene;
+        SaveDataManager.singleton.saveData.selectedSummonerIndex = summoner;
+        Load(scene);
+    }
+
+    static void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        EngineLoop.RunFrames(2);
+    }
+
+    static Vector2 ScreenOf(Vector3 world)
+    {
+        Vector3 v = Camera.main.WorldToViewportPoint(world);
+        return new Vector2(v.x * Screen.width, v.y * Screen.height);
+    }
+
+    static void Touch(Vector3 world, TouchPhase phase, int finger = 0)
+    {
+        Input.SetTouches(new Touch { fingerId = finger, position = ScreenOf(world), phase = phase });
+        EngineLoop.RunFrames(1);
+    }
+
+    static void Hold(Vector3 world, float seconds)
+    {
+        Touch(world, TouchPhase.Began);
+        EngineLoop.RunFor(seconds);
+        Touch(world, TouchPhase.Ended);
+    }
+
+    static MinionBehaviour[] Allies() { return MinionPoolManager.singleton.aliveFriendlyMinion.ToArray(); }
+
+    [Fact]
+    public void F1_BattleSetsUpTheBossSetOfTheDifficultyAndTheHeroWithPassives()
+    {
+        Classic();
+        Battle(difficulty: 2);
+        var bosses = DifficultyBossActivation.instance;
+        Assert.False(bosses.easyBoss.gameObject.activeSelf);
+        Assert.False(bosses.mediumBoss.gameObject.activeSelf);
+        Assert.Same(bosses.hardBoss, MinionSpawner.singleton.mainBoss);
+        Assert.Same(bosses.hardLeftBoss, MinionSpawner.singleton.leftBoss);
+        Assert.True(bosses.hardRightBoss.alive);
+        Assert.Equal(300f, PlayerStat.instance.maxHealth);
+        Assert.Equal(150f, PlayerStat.instance.mana);
+        Assert.True(GameStarter.singleton.gameIsReady);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void F2_PressHoldAndReleaseSummonsOneOfThreeMinionsForItsMana()
+    {
+        Classic();
+        var minions = SummonerManager.singleton.summonerList[0].minion;
+        minions[1].unlocked = minions[2].unlocked = true;
+        Battle();
+        var stat = PlayerStat.instance;
+
+        Hold(land, 0.2f);
+        Assert.Empty(Allies());
+        Hold(land, 0.6f);
+        Hold(land, 1.1f);
+        Hold(land, 1.6f);
+        Assert.Equal(new[] { "Minion 1(Clone)", "Minion 2(Clone)", "Minion 3(Clone)" }, Allies().Select(m => m.gameObject.name));
+        Assert.InRange(stat.mana, 150 - 10 - 30 - 50, 150 - 30 - 50);
+        Assert.Equal(3, SaveDataManager.singleton.saveData.activeQuestSaveDatas[1].currentCount);
+        Assert.True(Vector3.Distance(land, Allies()[0].transform.position) < 0.01f);
+        Assert.Empty(EngineLoop.errors);
+    }
+}
