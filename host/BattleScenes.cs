@@ -125,15 +125,14 @@ public static partial class Scenes
     static SkillNEW ProjectileSkill(Transform holder)
     {
         var skill = Skill("Meteor", SkillType.Projectile, holder);
-        var collider = skill.gameObject.AddComponent<SphereCollider>();
-        collider.radius = 3.7f;
         var projectile = skill.gameObject.AddComponent<SkillProjectileNEW>();
-        projectile.myCollider = collider;
+        projectile.myCollider = skill.gameObject.AddComponent<SphereCollider>();
         projectile.manaCost = 20;
         projectile.cooldown = 5;
         projectile.damage = 50;
-        projectile.duration = 1;
-        projectile.isStatic = true;
+        projectile.isMoving = true;
+        projectile.travelSpeed = 15;
+        Set(projectile, "startPos", new Vector3(0f, 1f, -7f));
         projectile.projectileParticles = projectile.allDespawnParticles = new ParticleSystem[0];
         projectile.hitBossDespawnParticles = projectile.hitMinionDespawnParticles = new ParticleSystem[0];
         return Wake(skill);
@@ -282,6 +281,7 @@ public static partial class Scenes
             var skill2 = SkillButtonFor(1, false);
             Set(skill1, "anotherButton", skill2);
             Set(skill2, "anotherButton", skill1);
+            skill2.gameObject.SetActive(true);
         }
         skill1.gameObject.SetActive(true);
     }

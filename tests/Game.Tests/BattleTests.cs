@@ -92,4 +92,77 @@ public class BattleTests : GameTest
         Assert.True(Vector3.Distance(land, Allies()[0].transform.position) < 0.01f);
         Assert.Empty(EngineLoop.errors);
     }
+
+    [Fact]
+    public void F3_TheHerosAttackShootsTheNearestEnemyWhoseDeathGivesMana()
+    {
+        Classic();
+        Battle();
+        Assert.True(EngineLoop.RunUntil(() => GameObject.FindWithTag("Enemy") != null, 20f));
+        MinionBehaviour enemy = null;
+        PlayerStat.instance.ConsumeMana(100);
+        var attackState = ScriptableObject.CreateInstance<PlayerAttackAnimationBehaviour>();
+        for (int shot = 0; shot < 2; shot++)
+        {
+            MinionSpawner.singleton.SpawnProjectile();
+            Assert.True(PlayerStat.instance.playerAnimator.GetCurrentAnimatorStateInfo(0).IsName("attack"));
+            attackState.OnStateEnter(PlayerStat.instance.playerAnimator, default, 0);
+            EngineLoop.RunFor(0.6f);
+            var projectile = Object.FindObjectsOfType<PlayerProjectileBehaviour>().Single();
+            enemy = enemy ?? projectile.targetBehaviour;
+            Assert.Same(enemy, projectile.targetBehaviour);
+            Assert.False(enemy.isFriendly);
+            projectile.SendMessage("OnTriggerEnter", enemy.GetComponent<Collider>());
+        }
+        Assert.False(enemy.alive);
+        Assert.Equal(1, SaveDataManager.singleton.saveData.activeQuestSaveDatas[0].currentCount);
+        float mana = PlayerStat.instance.mana;
+        EngineLoop.RunFor(3f);
+        Assert.InRange(PlayerStat.instance.mana, mana + 10, mana + 17);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    static SkillButton[] SkillButtons() { return Object.FindObjectsOfType<SkillButton>().OrderBy(b => b.buttonIndex).ToArray(); }
+
+    [Fact]
+    public void F4_EachKindOfSkillIsCastForItsManaAndThenCoolsDown()
+    {
+        Classic();
+        Battle(summoner: 0);
+        var boss = MinionSpawner.singleton.mainBoss;
+        var buttons = SkillButtons();
+        buttons[0].PrepareSkill();
+        Assert.False(MinionSpawner.singleton.minionSpawnEnable);
+        EngineLoop.RunFor(0.3f);
+        Touch(land, TouchPhase.Began);
+        Touch(land, TouchPhase.Ended);
+        EngineLoop.RunFor(0.6f);
+        var meteor = Object.FindObjectsOfType<SkillProjectileNEW>().Single();
+        meteor.SendMessage("OnTriggerEnter", boss.GetComponent<Collider>());
+        Assert.Equal(950, boss.bossHP);
+        Assert.True(buttons[0].isOnCooldown);
+        Assert.True(MinionSpawner.singleton.minionSpawnEnable);
+
+        buttons[1].PrepareSkill();
+        EngineLoop.RunFor(1f);
+        Assert.Equal(10f, PlayerStat.instance.GetExtraSkillDmg());
+        Assert.InRange(PlayerStat.instance.mana, 150 - 20 - 15, 150 - 20 - 15 + 5);
+        EngineLoop.RunFor(3f);
+        Assert.Equal(0f, PlayerStat.instance.GetExtraSkillDmg());
+
+        Battle(summoner: 1);
+        boss = MinionSpawner.singleton.mainBoss;
+        buttons = SkillButtons();
+        buttons[0].PrepareSkill();
+        EngineLoop.RunFor(0.3f);
+        Touch(boss.transform.position, TouchPhase.Began);
+        EngineLoop.RunFor(0.6f);
+        Assert.Equal(940, boss.bossHP);
+        buttons[1].PrepareSkill();
+        EngineLoop.RunFor(0.6f);
+        Assert.Single(Allies());
+        Assert.InRange(PlayerStat.instance.mana, 150 - 25 - 30, 150 - 25 - 30 + 5);
+        Assert.True(buttons[1].isOnCooldown);
+        Assert.Empty(EngineLoop.errors);
+    }
 }
