@@ -16,6 +16,7 @@ public class BattleTests : GameTest
         Scenes.FirstScene();
         Scenes.ClassicManagers();
         EngineLoop.RunFrames(2);
+        Random.InitState(6);
         for (int i = 0; i < 7; i++) SaveDataManager.singleton.saveData.activeQuestSaveDatas.Add(new ActiveQuestSaveData("q" + i, 0, false));
     }
 
@@ -163,6 +164,77 @@ public class BattleTests : GameTest
         Assert.Single(Allies());
         Assert.InRange(PlayerStat.instance.mana, 150 - 25 - 30, 150 - 25 - 30 + 5);
         Assert.True(buttons[1].isOnCooldown);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    static MinionBehaviour FirstEnemy()
+    {
+        Assert.True(EngineLoop.RunUntil(() => GameObject.FindWithTag("Enemy") != null, 20f));
+        return GameObject.FindWithTag("Enemy").GetComponent<MinionBehaviour>();
+    }
+
+    [Fact]
+    public void F5_SubSummonersSendMinionsOrShootTheEnemiesInRange()
+    {
+        Classic();
+        SaveDataManager.singleton.saveData.selectedSubSummonerIndex = new[] { 1, 2 };
+        Battle();
+        var left = GameObject.Find("LeftSubSummoner").GetComponent<SubSummonerBehaviour>();
+        var right = GameObject.Find("RightSubSummoner").GetComponent<SubSummonerBehaviour>();
+        Assert.True(right.transform.Find("Model 2").gameObject.activeSelf);
+        EngineLoop.RunFor(6.2f);
+        var sent = Allies().Single();
+        Assert.Equal(left.transform.Find("SpawnPos").position, sent.transform.position);
+        Assert.Equal(MinionSpawner.singleton.mainBoss.transform.position, sent.bossPosition);
+
+        var enemy = FirstEnemy();
+        right.SendMessage("OnTriggerEnter", enemy.GetComponent<Collider>());
+        EngineLoop.RunFrames(1);
+        var model = right.transform.Find("Model 2").GetComponent<Animator>();
+        Assert.True(model.GetCurrentAnimatorStateInfo(0).IsName("attack"));
+        ScriptableObject.CreateInstance<PlayerAttackAnimationBehaviour>().OnStateEnter(model, default, 0);
+        EngineLoop.RunFor(0.6f);
+        Assert.Same(enemy, Object.FindObjectsOfType<PlayerProjectileBehaviour>().Single().targetBehaviour);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void F6_TheBossFightEndsInAWinWhenTheMainBossDiesAfterItsGuards()
+    {
+        Classic();
+        SelectedStage.instance.selectedBossIndex = 0;
+        Battle(difficulty: 2);
+        var spawner = MinionSpawner.singleton;
+        BossBehaviour main = spawner.mainBoss, left = spawner.leftBoss, right = spawner.rightBoss;
+        EngineLoop.RunFor(2.5f);
+        main.TakeDamage(100);
+        Assert.Equal(1000, main.bossHP);
+
+        Hold(land, 0.6f);
+        var minion = Allies().Single();
+        minion.SendMessage("OnTriggerEnter", right.GetComponent<Collider>());
+        ScriptableObject.CreateInstance<MinionAttackAnimationBehaviour>().OnStateEnter(minion.GetComponentInChildren<Animator>(), default, 0);
+        EngineLoop.RunFor(0.6f);
+        Assert.Equal(295, right.bossHP);
+
+        BossSkillManager.instance.CastSkill1();
+        EngineLoop.RunFor(0.6f);
+        var fireball = Object.FindObjectsOfType<SkillProjectileNEW>().Single();
+        fireball.SendMessage("OnTriggerEnter", PlayerStat.instance.GetComponent<Collider>());
+        Assert.Equal(250f, PlayerStat.instance.health);
+
+        left.Kill();
+        right.Kill();
+        EngineLoop.RunFor(1.2f);
+        Assert.False(left.gameObject.activeSelf);
+        Assert.Equal(290f, PlayerStat.instance.health);
+        main.Kill();
+        Assert.False(main.alive);
+        EngineLoop.RunFor(1.2f);
+        Assert.True(PlayerStat.instance.gameEnded);
+        Assert.Equal(1, SaveDataManager.singleton.saveData.activeQuestSaveDatas[2].currentCount);
+        Assert.True(SelectedStage.instance.wonStage);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Win", 8f));
         Assert.Empty(EngineLoop.errors);
     }
 }
