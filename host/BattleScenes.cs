@@ -472,13 +472,13 @@ public static partial class Scenes
         menu.newCardIndicator = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            Transform slot = Child<RectTransform>("LootSlot " + i, win.transform);
-            menu.lootPic[i] = Child<Image>("LootPic", slot);
-            menu.amountText[i] = Child<Text>("Amount", slot);
-            menu.stars[i] = Child<RectTransform>("Star " + i, win.transform).gameObject;
-            menu.newLoot[i] = Child<Animator>("NewLoot", slot);
-            menu.oldLoot[i] = Child<Animator>("OldLoot", slot);
-            menu.newCardIndicator[i] = Child<RectTransform>("NewCard", slot).gameObject;
+            Transform slot = Hidden<RectTransform>("LootSlot " + i, win.transform);
+            menu.lootPic[i] = Hidden<Image>("LootPic", slot);
+            menu.amountText[i] = Hidden<Text>("Amount", slot);
+            menu.stars[i] = Hidden<RectTransform>("Star " + i, win.transform).gameObject;
+            menu.newLoot[i] = Hidden<Animator>("NewLoot", win.transform);
+            menu.oldLoot[i] = Hidden<Animator>("OldLoot", win.transform);
+            menu.newCardIndicator[i] = Hidden<RectTransform>("NewCard", slot).gameObject;
         }
         Set(menu, "eventDisableGO", new GameObject[0]);
         win.SetActive(true);
@@ -551,6 +551,14 @@ public static partial class Scenes
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);
         return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
+    }
+
+    /// <summary>A component on a child object the scene starts hidden.</summary>
+    static T Hidden<T>(string name, Transform parent) where T : Component
+    {
+        T part = Child<T>(name, parent);
+        part.gameObject.SetActive(false);
+        return part;
     }
 
     /// <summary>An inactive holder for prefabs: what sits in it never wakes; Instantiate gives live copies.</summary>

@@ -237,4 +237,97 @@ public class BattleTests : GameTest
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Win", 8f));
         Assert.Empty(EngineLoop.errors);
     }
+
+    [Fact]
+    public void F7_PauseFreezesTheTimerRetrySpendsStaminaAndQuitGoesHome()
+    {
+        Classic();
+        Battle();
+        var save = SaveDataManager.singleton.saveData;
+        var stamina = PlayStamina.singleton;
+        var ui = UIController.instance;
+        var timer = InGameTime.instance;
+        EngineLoop.RunFor(1.5f);
+        Assert.Equal("02:58", timer.MinuteLabel.text + timer.SecondLabel.text);
+        ui.pausebtn();
+        EngineLoop.RunFor(2f);
+        Assert.True(ui.pauseMenu.activeSelf);
+        Assert.Equal("02:58", timer.MinuteLabel.text + timer.SecondLabel.text);
+        ui.resumeBtn();
+        Assert.Equal(1.1f, Time.timeScale);
+
+        ui.retryBtn();
+        Assert.Equal(4, stamina.GetWorldCurrentStamina(0));
+        EngineLoop.RunFor(3f);
+        Assert.Equal("U_Lv2", SceneManager.GetActiveScene().name);
+        Assert.NotSame(ui, UIController.instance);
+        ui = UIController.instance;
+
+        stamina.ConsumeWorldStamina(0, 4);
+        save.totalDiamond = 1;
+        ui.retryBtn();
+        Assert.True(ui.recoverStaminaPanel.activeSelf);
+        ui.RecoverWorldStaminaYes();
+        Assert.Equal(0, save.totalDiamond);
+        Assert.True(stamina.GetWorldCurrentStamina(0) > 0);
+
+        ui.quitBtn();
+        EngineLoop.RunFor(3f);
+        Assert.Equal("Home", SceneManager.GetActiveScene().name);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    /// <summary>Everything a win can add to the save: currencies, cards, pieces and unlocks.</summary>
+    static int Wealth(SaveData save)
+    {
+        return save.totalGold + save.totalSoul + save.summonerData.Sum(d => d.totalCard + (d.unlocked ? 1 : 0) + d.minionData.Sum(m => m.totalPieces + (m.unlocked ? 1 : 0)))
+            + save.enhancementData.Sum(e => e.totalPieces + (e.unLocked ? 1 : 0));
+    }
+
+    [Fact]
+    public void F8_AQuickFullHealthWinGivesThreeStarsAndThreeLootsIntoTheSave()
+    {
+        Classic();
+        Battle();
+        var save = SaveDataManager.singleton.saveData;
+        int wealth = Wealth(save);
+        EngineLoop.RunFor(2.5f);
+        MinionSpawner.singleton.mainBoss.Kill();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Win", 10f));
+        EngineLoop.RunFrames(1);
+        Assert.Equal(3, SelectedStage.instance.wonStarRank);
+        Assert.True(save.underworldStagePerfectScore[0]);
+        EngineLoop.RunFor(6f);
+        var win = Object.FindObjectOfType<WinMenuController>();
+        Assert.All(win.stars, star => Assert.True(star.activeSelf));
+        Assert.All(win.amountText, text => Assert.StartsWith("x ", text.text));
+        Assert.True(win.continueButton.interactable);
+        Assert.True(Wealth(save) >= wealth + 3);
+        var saved = SaveFileManager.singleton.ReadSaveFile<SaveData>(Application.persistentDataPath + "/tsdata.dat");
+        Assert.Equal(Wealth(save), Wealth(saved));
+
+        win.returnBtn();
+        EngineLoop.RunFor(1f);
+        Assert.Equal("Home", SceneManager.GetActiveScene().name);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Theory]
+    [InlineData(1.0f, 60f, 3)]
+    [InlineData(0.7f, 60f, 2)]
+    [InlineData(1.0f, 100f, 2)]
+    [InlineData(0.4f, 30f, 1)]
+    [InlineData(1.0f, 130f, 1)]
+    public void StarRankNeedsTheHpLeftWithinTheTimeOfEachStar(float hpRatio, float usedTime, int stars)
+    {
+        Classic();
+        var details = Add<EndGameDetails>();
+        details.hpRatio = hpRatio;
+        details.usedTime = usedTime;
+        Load("Win");
+        Assert.Equal(stars, SelectedStage.instance.wonStarRank);
+        EngineLoop.RunFor(6f);
+        Assert.Equal(stars, Object.FindObjectOfType<WinMenuController>().stars.Count(star => star.activeSelf));
+        Assert.Empty(EngineLoop.errors);
+    }
 }
