@@ -208,7 +208,7 @@ public static partial class Scenes
         land.gameObject.layer = LandLayer;
         land.gameObject.tag = "SummonArea";
 
-        Set(Add<DialogueManager>("DialogueManager"), "dialogues", new Dialogue[0]);
+        Dialogues();
         Add<bl_HUDText>("HUDText");
         AddBattlePools(prefabs);
 
@@ -220,6 +220,7 @@ public static partial class Scenes
         ui.loadScene = Add<LoadScene>("LoadScene");
         ui.GameTime = hud;
         ui.SpawnLand = land.gameObject;
+        Hide(ui.Transition, ui.pauseMenu, ui.recoverStaminaPanel, ui.WinPanel, ui.LosePanel);
         hud.UIControl = ui;
         Add<Image>("BossHPBar");
         Add<Text>("BossHPValue");
@@ -275,6 +276,8 @@ public static partial class Scenes
             var guide = Add<BattleTutorialManager>("BattleTutorialManager");
             Set(guide, "boss", boss);
             Set(guide, "skill1Button", skill1);
+            HideFields(guide, "spawnIndicator", "attackIndicator", "spawnText", "holdText", "manaHpIndicator", "timeIndicator",
+                "upperBlocker", "lowerBlocker", "blockerClicker", "skill1Indicator", "skill2Indicator", "bossIndicator", "bossKill");
         }
         else
         {
@@ -449,8 +452,7 @@ public static partial class Scenes
     /// </summary>
     static void Win(bool tutorial)
     {
-        var dialogue = Add<DialogueManager>("DialogueManager");
-        Set(dialogue, "dialogues", new Dialogue[0]);
+        Dialogues();
         if (!tutorial) AddLootTable();
         var win = new GameObject("WinMenu");
         win.SetActive(false);
@@ -481,6 +483,8 @@ public static partial class Scenes
             menu.newCardIndicator[i] = Hidden<RectTransform>("NewCard", slot).gameObject;
         }
         Set(menu, "eventDisableGO", new GameObject[0]);
+        Hide(menu.Transition, menu.outOfStaminaPanel);
+        HideFields(menu, "recoverStaminaPanel");
         win.SetActive(true);
     }
 
@@ -513,8 +517,7 @@ public static partial class Scenes
     /// <summary>The home tutorial after the first battle: its guide, the starter summoner pick and the way home.</summary>
     public static void TutorialHome2()
     {
-        var dialogue = Add<DialogueManager>("DialogueManager");
-        Set(dialogue, "dialogues", new Dialogue[0]);
+        Dialogues();
         var go = new GameObject("Home2TutorialManager");
         go.SetActive(false);
         var guide = go.AddComponent<Home2TutorialManager>();
@@ -540,11 +543,34 @@ public static partial class Scenes
         Set(guide, "summoner", rewards);
         Set(guide, "summonerArrow", arrows);
         Set(guide, "chest", Child<SphereCollider>("Chest", go.transform));
+        HideFields(guide, "summonerSelectionPanel", "cardIndicator", "minionIndicator", "upgradeIndicator", "chestIndicator",
+            "shopIndicator", "buyIndicator", "transition");
         go.SetActive(true);
     }
     #endregion
 
     #region Building helpers
+    /// <summary>The dialogue box, hidden until a dialogue starts. The lines themselves are not in the code: none are held here.</summary>
+    public static DialogueManager Dialogues()
+    {
+        var dialogue = Add<DialogueManager>("DialogueManager");
+        Set(dialogue, "dialogues", new Dialogue[0]);
+        Set(dialogue, "dialoguePanel", Hidden<RectTransform>("DialoguePanel", dialogue.transform).gameObject);
+        return dialogue;
+    }
+
+    static void Hide(params GameObject[] objects)
+    {
+        foreach (GameObject go in objects) go.SetActive(false);
+    }
+
+    /// <summary>Hides the panels and indicators a scene starts without (GameObject fields).</summary>
+    static void HideFields(Component owner, params string[] fields)
+    {
+        foreach (string field in fields)
+            ((GameObject)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner)).SetActive(false);
+    }
+
     /// <summary>A component on an active child object.</summary>
     static T Child<T>(string name, Transform parent) where T : Component
     {

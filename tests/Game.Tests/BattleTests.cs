@@ -3,6 +3,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class BattleTests : GameTest
@@ -21,12 +22,20 @@ public class BattleTests : GameTest
     }
 
     /// <summary>Loads a stage as the home's start button does, with the chosen difficulty and summoner.</summary>
-    static void Battle(int difficulty = 0, int summoner = 0, string scene = "U_Lv2")
+    /// <summary>Loads a stage as the home's start button does; a stage may hold a shorter timer.</summary>
+    static void Battle(int difficulty = 0, int summoner = 0, string scene = "U_Lv2", int timerSeconds = 0)
     {
         SelectedStage.instance.selectedDifficulty = difficulty;
         SelectedStage.instance.stageSceneName = scene;
         SaveDataManager.singleton.saveData.selectedSummonerIndex = summoner;
-        Load(scene);
+        SceneManager.LoadScene(scene);
+        EngineLoop.RunFrames(1);
+        if (timerSeconds > 0)
+        {
+            InGameTime.instance.TimerMin = 0;
+            InGameTime.instance.TimerSec = timerSeconds;
+        }
+        EngineLoop.RunFrames(1);
     }
 
     static void Load(string scene)
@@ -328,6 +337,43 @@ public class BattleTests : GameTest
         Assert.Equal(stars, SelectedStage.instance.wonStarRank);
         EngineLoop.RunFor(6f);
         Assert.Equal(stars, Object.FindObjectOfType<WinMenuController>().stars.Count(star => star.activeSelf));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void ManaNeverGoesBelowZeroSummonsAndSkillsWaitForIt()
+    {
+        Classic();
+        Battle();
+        var stat = PlayerStat.instance;
+        stat.ConsumeMana(stat.mana - 5);
+        Hold(land, 0.6f);
+        Assert.Empty(Allies());
+        Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "No mana");
+        SkillButtons()[0].PrepareSkill();
+        Assert.False(SkillButtons()[0].isOnStandby);
+        Assert.InRange(stat.mana, 5, 7);
+        EngineLoop.RunFor(3f);
+        Hold(land, 0.6f);
+        Assert.Single(Allies());
+        Assert.InRange(stat.mana, 0, 5);
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TheBattleIsLostWhenTimeRunsOutOrTheHeroFalls(bool timeOut)
+    {
+        Classic();
+        Battle(timerSeconds: 20);
+        if (timeOut) EngineLoop.RunFor(20.5f);
+        else PlayerStat.instance.ReduceHP(300);
+        Assert.True(UIController.instance.LosePanel.activeSelf);
+        Assert.False(UIController.instance.WinPanel.activeSelf);
+        Assert.Equal(timeOut ? "00:00" : "00:19", InGameTime.instance.MinuteLabel.text + InGameTime.instance.SecondLabel.text);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Lose", 8f));
+        Assert.False(SelectedStage.instance.wonStage);
         Assert.Empty(EngineLoop.errors);
     }
 }
