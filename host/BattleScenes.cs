@@ -1,5 +1,5 @@
 // The classic battle's scenes: a stage battle (its boss set chosen by difficulty), its win screen and the
-// tutorial chain Tutorial_Battle, Tutorial_Win, Tutorial_Home2; and the persistent classic data (summoners,
+// tutorial chain Tutorial_Home, Tutorial_Battle, Tutorial_Win, Tutorial_Home2; and the persistent classic data (summoners,
 // their minion and skill prefabs, stamina) the first scene holds for them. A prefab is an inactive object
 // that Instantiate copies; art is left to the blank placeholders. No game logic lives here.
 using System.Collections.Generic;
@@ -197,11 +197,7 @@ public static partial class Scenes
         Transform prefabs = Container("Prefabs", null);
         Add<GameStarter>("GameStarter");
         Add<EndGameDetails>("EndGameDetails");
-        var camera = Add<Camera>("Main Camera");
-        camera.gameObject.tag = "MainCamera";
-        camera.orthographicSize = 12f;
-        camera.transform.position = new Vector3(0f, 30f, 3f);
-        camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        AddCamera();
 
         var land = Add<SphereCollider>("SummonLand");
         land.radius = 8f;
@@ -251,6 +247,10 @@ public static partial class Scenes
         if (tutorial)
         {
             boss = Boss("Boss", true, new Vector3(0f, 0f, 14f), null, null, prefabs);
+            Set(boss, "useSkill1MinChance", 0f);
+            Set(boss, "useSkill1MaxChance", 0f);
+            Set(boss, "useSkill2MinChance", 0f);
+            Set(boss, "useSkill2MaxChance", 0f);
             boss.gameObject.SetActive(true);
             spawner.mainBoss = boss;
         }
@@ -289,29 +289,45 @@ public static partial class Scenes
         skill1.gameObject.SetActive(true);
     }
 
-    /// <summary>The pools for damage texts, mana objects, minion death effects and minion infos.</summary>
-    static void AddBattlePools(Transform prefabs)
+    /// <summary>The camera looks straight down on the ground, the hero at the bottom and the boss at the top.</summary>
+    static void AddCamera()
+    {
+        var camera = Add<Camera>("Main Camera");
+        camera.gameObject.tag = "MainCamera";
+        camera.orthographicSize = 12f;
+        camera.transform.position = new Vector3(0f, 30f, 3f);
+        camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+    }
+
+    static UIPool TextPool(Transform prefabs)
     {
         var text = Prefab<TextPoolObject>("DamageText", prefabs);
         text.gameObject.AddComponent<RectTransform>();
         text.gameObject.AddComponent<AudioSource>();
-        var mana = Prefab<UIPoolObject>("ManaObject", prefabs);
-        mana.gameObject.AddComponent<RectTransform>();
-        Set(Add<UIPoolManager>("UIPoolManager"), "poolList", new List<UIPool>
-        {
-            new UIPool { name = "DamageText", prefab = text, startingPoolSize = 5 },
-            new UIPool { name = "ManaObject", prefab = mana }
-        });
+        return new UIPool { name = "DamageText", prefab = text, startingPoolSize = 5 };
+    }
+
+    static void TextSpawner()
+    {
         var texts = Add<UIElementSpawner>("UIElementSpawner");
         Set(texts, "referenceResolution", new Vector2(720, 1280));
         Set(texts, "txtPoolName", "DamageText");
+    }
+
+    /// <summary>The pools for damage texts, mana objects, minion death effects and minion infos.</summary>
+    static void AddBattlePools(Transform prefabs)
+    {
+        var mana = Prefab<UIPoolObject>("ManaObject", prefabs);
+        mana.gameObject.AddComponent<RectTransform>();
+        Set(Add<UIPoolManager>("UIPoolManager"), "poolList", new List<UIPool> { TextPool(prefabs), new UIPool { name = "ManaObject", prefab = mana } });
+        TextSpawner();
 
         Set(Add<PoolManager>("PoolManager"), "poolList", new List<Pool> { new Pool { name = "MinionDie", prefab = Prefab<PoolObject>("MinionDie", prefabs) } });
         Set(Add<MinionDieParticleSpawner>("MinionDieParticleSpawner"), "poolName", "MinionDie");
 
         var infos = Add<MinionPoolManager>("MinionPoolManager");
-        infos.minioninfo = Prefab<MinionInfoIndicator>("MinionInfo", prefabs);
-        infos.minioninfo_e = Prefab<MinionInfoIndicator>("EnemyMinionInfo", prefabs);
+        infos.minioninfo = Prefab<RectTransform>("MinionInfo", prefabs).gameObject.AddComponent<MinionInfoIndicator>();
+        infos.minioninfo_e = Prefab<RectTransform>("EnemyMinionInfo", prefabs).gameObject.AddComponent<MinionInfoIndicator>();
     }
 
     /// <summary>The minion spawner with two charge circles and two preview models, one per finger.</summary>
@@ -488,7 +504,7 @@ public static partial class Scenes
         win.SetActive(true);
     }
 
-    /// <summary>Per world: a summoner card, a card of each minion and an enhancement card; gold and soul.</summary>
+    /// <summary>Per world (three summoners each): a summoner card, a card of each of their minions and an enhancement card; gold and soul.</summary>
     static void AddLootTable()
     {
         var table = Add<LootTable>("LootTable");
@@ -498,12 +514,12 @@ public static partial class Scenes
         table.worldBonusList = new WorldBonusLoot[5];
         for (int w = 0; w < 5; w++)
         {
-            var minions = new Loot[3];
-            for (int m = 0; m < 3; m++)
-                minions[m] = new Loot { name = MinionName(m), type = Loot.LootType.MinionCard, amount = 3, dropWeight = 10, summonerID = 1, minionID = m };
+            var minions = new Loot[9];
+            for (int m = 0; m < 9; m++)
+                minions[m] = new Loot { name = MinionName(m % 3), type = Loot.LootType.MinionCard, amount = 3, dropWeight = 10, summonerID = 3 * w + m / 3, minionID = m % 3 };
             table.worldList[w] = new WorldLoot
             {
-                summonerCardLoot = new[] { new Loot { name = "Summoner 1", type = Loot.LootType.summonerCard, amount = 2, dropWeight = 5, summonerID = 1 } },
+                summonerCardLoot = new[] { new Loot { name = "Summoner " + (3 * w + 1), type = Loot.LootType.summonerCard, amount = 2, dropWeight = 5, summonerID = 3 * w + 1 } },
                 minionCardLoot = minions,
                 enhancementCardLoot = new[] { new Loot { name = "Enhancement 0", type = Loot.LootType.EnhancementCard, amount = 2, dropWeight = 5 } }
             };
@@ -514,14 +530,53 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>The home tutorial after the first battle: its guide, the starter summoner pick and the way home.</summary>
-    public static void TutorialHome2()
+    /// <summary>The first home tutorial: its guide points the way to the first battle.</summary>
+    public static void TutorialHome()
     {
         Dialogues();
+        var guide = Inactive<HomeTutorialManager>("HomeTutorialManager");
+        HideFields(guide, "battleIndicator", "worldIndicator", "stageIndicator", "startIndicator");
+        guide.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// The home tutorial after the first battle: its guide over the home pieces it drives (the starter
+    /// summoners' gold rewards, the chest, the currencies), then the way home.
+    /// </summary>
+    public static void TutorialHome2()
+    {
+        Transform prefabs = Container("Prefabs", null);
+        AddCamera();
+        Dialogues();
+        AddLootTable();
+        Add<HomeDisplayUI>("HomeDisplayUI");
+        var pools = new List<UIPool> { TextPool(prefabs) };
+        foreach (string reward in new[] { "Gold", "Soul", "Diamond" })
+        {
+            var coin = Prefab<RectTransform>(reward, prefabs).gameObject.AddComponent<RewardObject>();
+            Set(coin, "type", System.Enum.Parse(typeof(RewardObject).GetNestedType("RewardType", BindingFlags.NonPublic), reward));
+            pools.Add(new UIPool { name = reward, prefab = coin });
+        }
+        Set(Add<UIPoolManager>("UIPoolManager"), "poolList", pools);
+        TextSpawner();
+        var summonerUi = Inactive<SummonerUIManager>("SummonerUIManager");
+        summonerUi.isTutorial = true;
+        summonerUi.gameObject.SetActive(true);
+
+        var rewardManager = new GameObject("RewardManager", typeof(AudioSource)).AddComponent<RewardManager>();
+        Set(rewardManager, "rayCastMask", (LayerMask)~0);
+        Set(rewardManager, "resourceAddedSound", new AudioClip[2]);
+        Set(rewardManager, "lootAmountText", new[] { Child<Text>("LootAmount 0", rewardManager.transform), Child<Text>("LootAmount 1", rewardManager.transform) });
+        Set(rewardManager, "lootPic", new[] { Child<Image>("LootPic 0", rewardManager.transform), Child<Image>("LootPic 1", rewardManager.transform) });
+        Set(rewardManager, "showLootGO", Rects("ShowLoot ", 2, rewardManager.transform));
+
         var go = new GameObject("Home2TutorialManager");
         go.SetActive(false);
         var guide = go.AddComponent<Home2TutorialManager>();
         guide.loadScene = Add<LoadScene>("LoadScene");
+        guide.chestGold = 200;
+        guide.chestSoul = 20;
+        guide.chestDiamond = 5;
         var portraits = new Image[3];
         var buttons = new Button[3];
         var thumbnails = new Image[3];
@@ -532,20 +587,37 @@ public static partial class Scenes
             portraits[i] = Child<Image>("Portrait " + i, go.transform);
             buttons[i] = Child<Button>("SummonerButton " + i, go.transform);
             thumbnails[i] = Child<Image>("Thumbnail " + i, go.transform);
-            arrows[i] = Child<RectTransform>("Arrow " + i, go.transform).gameObject;
-            rewards[i] = Child<RewardObjectBehaviour>("SummonerReward " + i, go.transform);
-            rewards[i].gameObject.AddComponent<SphereCollider>();
+            arrows[i] = Hidden<RectTransform>("Arrow " + i, go.transform).gameObject;
+            rewards[i] = RewardObject("SummonerReward " + i, new Vector3(4f * i - 4f, 0f, 0f), false);
+            Set(rewards[i], "summonerId", i);
+            Set(rewards[i], "baseGoldAmount", 10);
             rewards[i].gameObject.SetActive(false);
         }
+        var chest = RewardObject("Chest", new Vector3(0f, 0f, 6f), true);
+        Set(rewardManager, "chests", new[] { chest });
         Set(guide, "summonerPotrait", portraits);
         Set(guide, "summonerButton", buttons);
         Set(guide, "summonerThumnbail", thumbnails);
         Set(guide, "summoner", rewards);
         Set(guide, "summonerArrow", arrows);
-        Set(guide, "chest", Child<SphereCollider>("Chest", go.transform));
+        Set(guide, "chest", chest.GetComponent<Collider>());
         HideFields(guide, "summonerSelectionPanel", "cardIndicator", "minionIndicator", "upgradeIndicator", "chestIndicator",
             "shopIndicator", "buyIndicator", "transition");
+
         go.SetActive(true);
+    }
+
+    /// <summary>A tappable reward on the home ground: a starter summoner's gold, or the chest.</summary>
+    static RewardObjectBehaviour RewardObject(string name, Vector3 position, bool chest)
+    {
+        var go = new GameObject(name, typeof(SphereCollider), typeof(MeshRenderer));
+        go.tag = "RewardObject";
+        go.transform.position = position;
+        go.SetActive(false);
+        var reward = go.AddComponent<RewardObjectBehaviour>();
+        Set(reward, "isChest", chest);
+        go.SetActive(true);
+        return reward;
     }
     #endregion
 
@@ -609,13 +681,17 @@ public static partial class Scenes
         return go.AddComponent<T>();
     }
 
-    /// <summary>Sets a serialized field, as the scene file would.</summary>
+    /// <summary>Sets a serialized field, as the scene file would; the blank placeholder it held goes.</summary>
     static void Set(object target, string field, object value)
     {
         for (System.Type t = target.GetType(); t != null; t = t.BaseType)
         {
             FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
+            if (f == null) continue;
+            GameObject blank = f.GetValue(target) as GameObject ?? (f.GetValue(target) as Component)?.gameObject;
+            f.SetValue(target, value);
+            if (blank != null && blank.name == field && target is Component owner && blank.transform.parent == owner.transform) Object.DestroyImmediate(blank);
+            return;
         }
         throw new System.ArgumentException(field);
     }

@@ -10,6 +10,7 @@ public static partial class Scenes
         SceneManager.RegisterSetup("Home", Home);
         foreach (string stage in StageScenes) SceneManager.RegisterSetup(stage, StageBattle);
         SceneManager.RegisterSetup("Win", StageWin);
+        SceneManager.RegisterSetup("Tutorial_Home", TutorialHome);
         SceneManager.RegisterSetup("Tutorial_Battle", TutorialBattle);
         SceneManager.RegisterSetup("Tutorial_Win", TutorialWin);
         SceneManager.RegisterSetup("Tutorial_Home2", TutorialHome2);

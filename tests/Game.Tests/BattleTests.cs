@@ -376,4 +376,122 @@ public class BattleTests : GameTest
         Assert.False(SelectedStage.instance.wonStage);
         Assert.Empty(EngineLoop.errors);
     }
+
+    static T Get<T>(object owner, string field)
+    {
+        return (T)owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
+    }
+
+    /// <summary>Gives the scene's dialogue box one line per dialogue (its own name), so each waits for a tap.</summary>
+    static void Lines(params string[] names)
+    {
+        Set(DialogueManager.instance, "dialogues", names.Select(n => new Dialogue { name = n, sentences = new[] { n } }).ToArray());
+    }
+
+    /// <summary>Waits for the dialogue box to show a line, taps it away and answers the line.</summary>
+    static string Say(float maxSeconds = 12f)
+    {
+        Assert.True(EngineLoop.RunUntil(() => Get<GameObject>(DialogueManager.instance, "dialoguePanel").activeSelf, maxSeconds));
+        string line = Get<Text>(DialogueManager.instance, "sentenceText").text;
+        DialogueManager.instance.BtnNextSentence();
+        return line;
+    }
+
+    static string[] Tutorials(params object[] steps) { return steps.Select(s => "Tutorial " + s).ToArray(); }
+
+    [Fact]
+    public void E1_E4_TheTutorialsLeadFromTheFirstHomeThroughTheFirstBattleAndWinToHome()
+    {
+        var server = GameServer.Start();
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        Classic();
+        Load("Tutorial_Home");
+        Lines(Tutorials(1, 2, 3, 4));
+        var home = Object.FindObjectOfType<HomeTutorialManager>();
+        Assert.Equal("Tutorial 1", Say());
+        home.BtnShowWorldIndicator();
+        Assert.Equal("Tutorial 2", Say());
+        home.BtnShowStageIndicator();
+        Assert.Equal("Tutorial 3", Say());
+        home.BtnShowStartIndicator();
+        Assert.Equal("Tutorial 4", Say());
+        Assert.False(Get<GameObject>(home, "startBlocker").activeSelf);
+        home.BtnLoadBattleScene();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Tutorial_Battle", 5f));
+
+        Lines(Tutorials(5, 6, 7, 8, "Projectile", "Projectile Kill", 9, 10, 11, 12, 13, 14, 15));
+        var guide = BattleTutorialManager.singleton;
+        Assert.Equal("Tutorial 5", Say());
+        Hold(land, 0.6f);
+        Assert.True(guide.firstMinionSpawned);
+        Assert.Equal("Tutorial 6", Say());
+        Assert.Equal("Tutorial 7", Say());
+        guide.PtrDisableMinionHighlight();
+        Assert.Equal("Tutorial 8", Say());
+        guide.PtrDisableMinionHighlight();
+        Assert.Equal("Tutorial Projectile", Say());
+        var attackState = ScriptableObject.CreateInstance<PlayerAttackAnimationBehaviour>();
+        while (guide.secondMinion.alive)
+        {
+            MinionSpawner.singleton.SpawnProjectile();
+            attackState.OnStateEnter(PlayerStat.instance.playerAnimator, default, 0);
+            EngineLoop.RunFor(0.6f);
+            var shot = Object.FindObjectsOfType<PlayerProjectileBehaviour>().Single();
+            shot.SendMessage("OnTriggerEnter", shot.targetBehaviour.GetComponent<Collider>());
+        }
+        Assert.Equal(Tutorials("Projectile Kill", 9, 10, 11), new[] { Say(), Say(), Say(), Say() });
+        Hold(land, 1.1f);
+        Assert.Equal("Tutorial 12", Say());
+        var skill = SkillButtons().Single();
+        skill.PrepareSkill();
+        guide.BtnHideSkill1Indicator();
+        Assert.Equal("Tutorial 13", Say());
+        EngineLoop.RunFor(0.3f);
+        Touch(land, TouchPhase.Began);
+        Touch(land, TouchPhase.Ended);
+        EngineLoop.RunFor(0.6f);
+        Object.FindObjectsOfType<SkillProjectileNEW>().Single().SendMessage("OnTriggerEnter", MinionSpawner.singleton.mainBoss.GetComponent<Collider>());
+        Assert.Equal("Tutorial 14", Say());
+        guide.BtnKillBoss();
+        Assert.Equal("Tutorial 15", Say());
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Tutorial_Win", 8f));
+
+        var save = SaveDataManager.singleton.saveData;
+        Lines(Tutorials(16));
+        Assert.Equal("Tutorial 16", Say());
+        Assert.Equal(100, save.totalGold);
+        Assert.Equal(50, save.totalSoul);
+        Object.FindObjectOfType<WinMenuController>().returnLevel();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Tutorial_Home2", 3f));
+
+        Lines(Tutorials(17, 18, 24, 27));
+        var home2 = Home2TutorialManager.singleton;
+        Assert.Equal("Tutorial 17", Say());
+        home2.BtnViewSummoner(1);
+        Assert.Equal("Summoner 1", Get<Text>(home2, "summonerName").text);
+        home2.BtnSelectSummoner();
+        Assert.Equal("Tutorial 18", Say());
+        home2.BtnEnableGoldRewardIndicator();
+        EngineLoop.RunFor(1f);
+        Assert.True(RewardManager.singleton.canGetServerTime);
+        Touch(GameObject.Find("SummonerReward 1").transform.position, TouchPhase.Began);
+        Assert.Equal(110, save.totalGold);
+        Assert.Equal("Tutorial 24", Say());
+        EngineLoop.RunFor(1f);
+        Touch(GameObject.Find("Chest").transform.position, TouchPhase.Began);
+        Assert.Equal(100 + 10 + 200, save.totalGold);
+        Assert.Equal(5, save.totalDiamond);
+        Assert.True(save.summonerData[1].minionData[1].unlocked);
+        Assert.Equal(2, save.summonerData[1].minionData[1].totalPieces);
+        home2.EndTutorial();
+        Assert.Equal("Tutorial 27", Say());
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Home", 4f));
+        var saved = SaveFileManager.singleton.ReadSaveFile<SaveData>(Application.persistentDataPath + "/tsdata.dat");
+        Assert.False(saved.firstTime);
+        Assert.True(saved.summonerData[1].unlocked);
+        Assert.Equal(1, saved.selectedSummonerIndex);
+        Assert.Equal(310, saved.totalGold);
+        server.Stop();
+        Assert.Empty(EngineLoop.errors);
+    }
 }
