@@ -494,4 +494,31 @@ public class BattleTests : GameTest
         server.Stop();
         Assert.Empty(EngineLoop.errors);
     }
+
+    [Fact]
+    public void E6_BossesSpeakBeforeTheFightAfterALossAndWhenFirstBeaten()
+    {
+        Classic();
+        Battle(scene: "U_Lv2");
+        Lines("Fight Bomoh", "Win Bomoh");
+        var stage = new GameObject("Stage", typeof(Button)).AddComponent<StageDetails>();
+        stage.easyLootListId = "UW_STAGE2_EASY";
+        Statics.selectedStageDetail = stage;
+        var boss = Add<DialogueController>();
+        Assert.Equal("Fight Bomoh", Say(1f));
+        boss.LoseDialogue();
+        Assert.Equal("Win Bomoh", Say(1f));
+        EngineLoop.RunFor(2f);
+        MinionSpawner.singleton.mainBoss.Kill();
+        Assert.Equal("Win Bomoh", Say(1f));
+
+        SaveDataManager.singleton.saveData.underworldStageCompleted[1] = true;
+        Battle(scene: "U_Lv2");
+        Lines("Win Bomoh");
+        EngineLoop.RunFor(2f);
+        MinionSpawner.singleton.mainBoss.Kill();
+        Assert.False(EngineLoop.RunUntil(() => Get<GameObject>(DialogueManager.instance, "dialoguePanel").activeSelf, 1f));
+        Statics.selectedStageDetail = null;
+        Assert.Empty(EngineLoop.errors);
+    }
 }
