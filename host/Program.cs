@@ -14,10 +14,18 @@ public static class Program
         var server = StartServer();
         Scenes.RegisterAll();
         Scenes.FirstScene();
-        EngineLoop.RunFor(seconds);
+        // Frames run at game speed, so that the server's answers arrive as they would in play.
+        while (Time.unscaledTime < seconds && !Application.isQuitting)
+        {
+            EngineLoop.Frame();
+            System.Threading.Thread.Sleep((int)(EngineLoop.frameStep * 1000));
+        }
         Debug.Log("Host: ran " + Time.frameCount + " frames, scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         foreach (var go in UnityEngine.Object.FindObjectsOfType<GameObject>())
             if (go.transform.parent == null) Debug.Log("Host: alive " + go.name);
+        // No rendering: the texts on screen stand for what a player would see.
+        foreach (var text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+            if (text.text != "") Debug.Log("Host: shows " + text.name + " = " + text.text);
         server?.Stop();
         return 0;
     }

@@ -2,6 +2,7 @@
 // only the values a scene would hold that the code can't run without. No game logic lives here.
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using WelviLio.GoogleMusts;
 
 public static partial class Scenes
 {
@@ -19,20 +20,23 @@ public static partial class Scenes
     /// <summary>The first scene: the splash Preloader and the managers that later scenes expect alive.</summary>
     public static void FirstScene()
     {
-        Add<SaveFileManager>("SaveFileManager");
+        // SaveFileManager and DatabaseConnectionManager sit on the objects of the managers that keep them across loads.
+        Add<SaveFileManager>("SaveDataManager").gameObject.AddComponent<SaveDataManager>();
         Add<ServerTimeGetter>("ServerTimeGetter");
-        Add<SaveDataManager>("SaveDataManager");
-        Add<SaveDataManagerN>("SaveDataManagerN");
+        Add<SaveDataManagerN>("SaveDataManagerN").saveData = new SaveDataN();
         Add<TSGameServiceManager>("TSGameServiceManager");
-        Add<DatabaseConnectionManager>("DatabaseConnectionManager");
-        Add<SQLManagerN>("SQLManagerN");
+        Add<DatabaseConnectionManager>("SQLManagerN").gameObject.AddComponent<SQLManagerN>();
+        GameObject googleMusts = Add<GoogleMusts>("GoogleMusts").gameObject;
+        googleMusts.AddComponent<GoogleMustsDebugging>();
+        googleMusts.AddComponent<GoogleMustsFirebaseLogin>();
+        googleMusts.AddComponent<GoogleMustsLogin>();
+        googleMusts.AddComponent<GoogleMustsStarter>();
+        Add<FirebaseDB>("FirebaseDB");
+        Add<AdsManager>("AdsManager");
+        Add<SQLManager>("SQLManager");
         Add<SelectedStage>("SelectedStage");
         Add<SceneLoader>("SceneLoader");
         Add<Preloader>("Preloader").SceneName = "Home";
-    }
-
-    public static void Home()
-    {
     }
 
     public static T Add<T>(string name) where T : Component
