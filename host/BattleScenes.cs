@@ -1,18 +1,18 @@
-// The classic battle's scenes: a stage battle (its boss set chosen by difficulty), its win screen and the
-// tutorial chain Tutorial_Home, Tutorial_Battle, Tutorial_Win, Tutorial_Home2; and the persistent classic data (summoners,
-// their minion and skill prefabs, stamina) the first scene holds for them. A prefab is an inactive object
-// that Instantiate copies; art is left to the blank placeholders. No game logic lives here.
+// The classic battle's scenes: a stage battle (its boss set chosen by difficulty), its win screen and the tutorial
+// chain Tutorial_Home, Tutorial_Battle, Tutorial_Win, Tutorial_Home2; and the persistent classic data (summoners,
+// their minion and skill prefabs, stamina, projectile pools) the battles need alive. A prefab sits in an inactive
+// container, so only its Instantiate copies wake; art is left to the blank placeholders. No game logic lives here.
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    /// <summary>Stage scene names the code names (StageDetails.stageSceneName values).</summary>
-    public static readonly string[] StageScenes =
-        { "U_Lv2", "U_Lv3", "U_Lv4", "U_Lv5", "H_Lv2", "H_Lv5", "H_Lv6", "H_Lv8", "H_Lv9", "E_Lv2", "E_Lv3", "E_Lv6", "E_Lv7", "E_Lv8" };
+    /// <summary>The stage scenes (StageDetails.stageSceneName): U_Lv1-7, H_Lv1-9 and E_Lv1-8, as many as the save's stages.</summary>
+    public static readonly string[] StageScenes = new[] { "U", "H", "E" }
+        .SelectMany((world, w) => Enumerable.Range(1, new[] { 7, 9, 8 }[w]).Select(stage => world + "_Lv" + stage)).ToArray();
 
     const int LandLayer = 8, BossLayer = 9;
 

@@ -10,7 +10,7 @@ public class BattleTests : GameTest
 {
     static readonly Vector3 land = new Vector3(0f, 0f, 2f);
 
-    /// <summary>The first scene with the classic managers, and the player's daily quests.</summary>
+    /// <summary>The first scene with the classic managers, and the player's daily quests (as the home's quest manager keeps them).</summary>
     static void Classic()
     {
         Scenes.RegisterAll();
@@ -21,7 +21,6 @@ public class BattleTests : GameTest
         for (int i = 0; i < 7; i++) SaveDataManager.singleton.saveData.activeQuestSaveDatas.Add(new ActiveQuestSaveData("q" + i, 0, false));
     }
 
-    /// <summary>Loads a stage as the home's start button does, with the chosen difficulty and summoner.</summary>
     /// <summary>Loads a stage as the home's start button does; a stage may hold a shorter timer.</summary>
     static void Battle(int difficulty = 0, int summoner = 0, string scene = "U_Lv2", int timerSeconds = 0)
     {
@@ -50,9 +49,9 @@ public class BattleTests : GameTest
         return new Vector2(v.x * Screen.width, v.y * Screen.height);
     }
 
-    static void Touch(Vector3 world, TouchPhase phase, int finger = 0)
+    static void Touch(Vector3 world, TouchPhase phase)
     {
-        Input.SetTouches(new Touch { fingerId = finger, position = ScreenOf(world), phase = phase });
+        Input.SetTouches(new Touch { position = ScreenOf(world), phase = phase });
         EngineLoop.RunFrames(1);
     }
 
