@@ -74,8 +74,9 @@ public class FacebookManager : MonoBehaviour
     public void FacebookLogin()
     {
         var perms = new List<string>() { "public_profile", "email", "user_friends" };
-        FB.LogInWithReadPermissions(perms, AuthCallback);
+        // Set before the call, so a callback that answers at once is not overwritten.
         connected = -1;
+        FB.LogInWithReadPermissions(perms, AuthCallback);
     }
 
     public void FacebookLogout()

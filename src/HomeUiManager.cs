@@ -35,7 +35,6 @@ public class HomeUiManager : MonoBehaviour
     [SerializeField] private int questPointMax = 100;
 
     [Header("Stamina")]
-    public StaminaN arenaStamina;
     [SerializeField] private GameObject outOfStaminaPanel;
     [SerializeField] private Text outOfStaminaText;
 
@@ -45,6 +44,17 @@ public class HomeUiManager : MonoBehaviour
     public Text rankLevel;
     public Text summonerName;
 
+    [Header("Stage")]
+    [SerializeField] private LoadScene loadScene;
+
+    /// <summary>
+    /// Read from the database each time, as the server's stamina replaces the database's entries.
+    /// </summary>
+    public StaminaN arenaStamina
+    {
+        get { return StaminaDatabase.instance.GetStamina("ARENA_STAMINA"); }
+    }
+
     private void Awake()
     {
         instance = this;
@@ -52,7 +62,6 @@ public class HomeUiManager : MonoBehaviour
 
     private void Start()
     {
-        arenaStamina = StaminaDatabase.instance.GetStamina("ARENA_STAMINA");
         UpdateCurrencyTexts();
         SetupQuestPointAccumulated();
     }
@@ -186,5 +195,70 @@ public class HomeUiManager : MonoBehaviour
         outOfStaminaPanel.SetActive(true);
         StaminaN _stamina = StaminaDatabase.instance.GetStamina(_staminaId);
         outOfStaminaText.text = _stamina.GetCurrentStamina() + "/" + _stamina.maxStamina;
+    }
+
+    public void SelectWorld(int _world)
+    {
+        SaveDataManagerN.instance.saveData.battleWorldChosen = _world;
+    }
+
+    public void SelectSummoner(string _summonerId)
+    {
+        SaveDataManagerN.instance.saveData.summonerChosen = _summonerId;
+    }
+
+    /// <summary>
+    /// An empty id leaves the support slot empty.
+    /// </summary>
+    public void SelectSupport1(string _summonerId)
+    {
+        SaveDataManagerN.instance.saveData.support1Chosen = _summonerId;
+    }
+
+    public void SelectSupport2(string _summonerId)
+    {
+        SaveDataManagerN.instance.saveData.support2Chosen = _summonerId;
+    }
+
+    public void SelectArenaSummoner(string _summonerId)
+    {
+        SaveDataManagerN.instance.saveData.arenaSummonerChosen = _summonerId;
+    }
+
+    /// <summary>
+    /// Every opening resets the difficulty to easy.
+    /// </summary>
+    public void OpenMatchPanel(StageDetails _detail)
+    {
+        Statics.selectedStageDetail = _detail;
+        Statics.chosenStageDifficulty = Difficulty.easy;
+    }
+
+    public void ChangeDifficulty(int _difficulty)
+    {
+        Statics.chosenStageDifficulty = (Difficulty)_difficulty;
+    }
+
+    /// <summary>
+    /// A match costs 3, 5 or 7 world stamina by difficulty, as a retry does; it hands gameplayN the stage's
+    /// loot list of that difficulty.
+    /// </summary>
+    public void StartMatch()
+    {
+        StaminaN _stamina = StaminaDatabase.instance.GetStamina("WORLD_STAMINA");
+        int _cost = 3 + 2 * (int)Statics.chosenStageDifficulty;
+        if (_stamina.GetCurrentStamina() < _cost)
+        {
+            ShowOutOfStaminaPanel("WORLD_STAMINA");
+            return;
+        }
+        _stamina.UseStamina(_cost);
+        SQLManagerN.instance.UpdateStaminaCorou();
+
+        StageDetails _detail = Statics.selectedStageDetail;
+        string[] _lootListIds = { _detail.easyLootListId, _detail.normalLootListId, _detail.hardLootListId };
+        LootListDatabaseN.instance.SetCurrentStageLootList(LootListDatabaseN.instance.GetLootList(_lootListIds[(int)Statics.chosenStageDifficulty]));
+        loadScene.SetSceneToLoadName("gameplayN");
+        loadScene.StartLoadSceneSequence();
     }
 }

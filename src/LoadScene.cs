@@ -3,13 +3,14 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Loads the scene named by SetSceneToLoadName, showing the loading screen while the load runs.
+/// Loads the scene preset in the scene or named by SetSceneToLoadName, showing the loading screen while the load runs.
 /// </summary>
 public class LoadScene : MonoBehaviour
 {
     [SerializeField]
     private GameObject loadingScreen;
 
+    [SerializeField]
     private string sceneToLoadName;
 
     public void SetSceneToLoadName(string _sceneName)
