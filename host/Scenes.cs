@@ -9,6 +9,7 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         SceneManager.RegisterSetup("Home", Home);
+        SceneManager.RegisterSetup("throneRoomN", ThroneRoom);
     }
 
     /// <summary>The first scene: the splash Preloader and the managers that later scenes expect alive.</summary>
@@ -17,10 +18,11 @@ public static partial class Scenes
         Add<SaveFileManager>("SaveFileManager");
         Add<ServerTimeGetter>("ServerTimeGetter");
         Add<SaveDataManager>("SaveDataManager");
-        Add<SaveDataManagerN>("SaveDataManagerN");
+        Add<SaveDataManagerN>("SaveDataManagerN").saveData = NewSaveDataN();
         Add<TSGameServiceManager>("TSGameServiceManager");
         Add<DatabaseConnectionManager>("DatabaseConnectionManager");
         Add<SQLManagerN>("SQLManagerN");
+        NManagers();
         GameObject googleMusts = Add<GoogleMusts>("GoogleMusts").gameObject;
         googleMusts.AddComponent<GoogleMustsDebugging>();
         googleMusts.AddComponent<GoogleMustsFirebaseLogin>();

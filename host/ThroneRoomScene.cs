@@ -1,0 +1,172 @@
+// The N generation's scenes: the managers and catalogues the first scene keeps alive for it, and the N home
+// "throneRoomN" with HomeUiManager, its panels and the panels of the account, event, arena and news jobs.
+// Panels start hidden, as a button opens them; each value set here is one the scene would hold.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    /// <summary>A new save as the first scene holds it: the starting summoner chosen, no supports.</summary>
+    public static SaveDataN NewSaveDataN()
+    {
+        return new SaveDataN { summonerChosen = "summoner_1", arenaSummonerChosen = "summoner_1", support1Chosen = "", support2Chosen = "" };
+    }
+
+    /// <summary>
+    /// The N managers and catalogues kept across scenes; the next scene's SceneCoreInitializer loads the catalogues
+    /// from Resources/JsonData.
+    /// </summary>
+    public static void NManagers()
+    {
+        Add<StaminaDatabase>("StaminaDatabase").staminas = new[]
+        {
+            new StaminaN { id = "WORLD_STAMINA", maxStamina = 30, recoverInterval = 300 },
+            new StaminaN { id = "ARENA_STAMINA", maxStamina = 5, recoverInterval = 1800 },
+        };
+        Add<ArenaDatabase>("ArenaDatabase").day = 7;
+        var christmas = Add<ChristmasEventData>("ChristmasEventData");
+        Serialized(christmas, "data", new ChristmasEventDataN { pointRequired = 100 });
+        Serialized(christmas, "pointUpgrade", 20f);
+        Add<DailyLoginDatabase>("DailyLoginDatabase").dailyLoginList = new[]
+        {
+            new DailyLoginData
+            {
+                dailyLogName = "ChristmasLogin", showPerPanel = 7, dailyLoginRewardItem = new[]
+                {
+                    Reward(DailyLoginRewardItem.DailyLoginRewardType.Gold, "", 500),
+                    Reward(DailyLoginRewardItem.DailyLoginRewardType.Diamond, "", 10),
+                    Reward(DailyLoginRewardItem.DailyLoginRewardType.Soul, "", 100),
+                    Reward(DailyLoginRewardItem.DailyLoginRewardType.Minion, "minion_1", 5),
+                    Reward(DailyLoginRewardItem.DailyLoginRewardType.Gold, "", 1000),
+                    Reward(DailyLoginRewardItem.DailyLoginRewardType.Summoner, "summoner_2", 1),
+                    Reward(DailyLoginRewardItem.DailyLoginRewardType.Chest, "DailyLoginChest1", 1),
+                },
+            },
+        };
+        Add<RollLootsManager>("RollLootsManager");
+        Add<FacebookManager>("FacebookManager").fbProfile = new FacebookProfile();
+
+        Add<TraitDatabase>("TraitDatabase").traits = new[] { new MinionTraitN { id = "trait_1" }, new MinionTraitN { id = "trait_2" }, new MinionTraitN { id = "trait_3" } };
+        var skills = new SkillN[8];
+        for (int i = 0; i < skills.Length; i++) skills[i] = new SkillN { id = "skill_" + (i + 1), level = i % 4 == 0 ? 1 : 0 };
+        Add<SkillDatabase>("SkillDatabase").skills = skills;
+        for (int i = 1; i <= 6; i++)
+        {
+            var prefab = new GameObject("minion_" + i);
+            UnityEngine.Object.DontDestroyOnLoad(prefab);
+            Resources.Register("Prefabs/AllyMinion/minion_" + i, prefab);
+        }
+        Add<MinionDatabaseN>("MinionDatabaseN");
+        Add<SummonerDatabaseN>("SummonerDatabaseN");
+        var loot = Add<LootListDatabaseN>("LootListDatabaseN");
+        string[] summoners = { "summoner_1", "summoner_2" };
+        string[] minions = { "minion_1", "minion_2", "minion_3", "minion_4", "minion_5", "minion_6" };
+        loot.world1SummonerLootIds = loot.world2SummonerLootIds = loot.world3SummonerLootIds = loot.world4SummonerLootIds = loot.world5SummonerLootIds = loot.allSummonerLootIds = summoners;
+        loot.world1MinionLootIds = loot.world2MinionLootIds = loot.world3MinionLootIds = loot.world4MinionLootIds = loot.world5MinionLootIds = loot.allMinionLootIds = minions;
+    }
+
+    public static void ThroneRoom()
+    {
+        Add<SceneCoreInitializer>("SceneCoreInitializer");
+        var home = Add<HomeUiManager>("HomeUiManager");
+        Serialized(home, "loadScene", Add<LoadScene>("LoadScene"));
+        Serialized(home, "chestLootListId", "THRONE_CHEST");
+        Serialized(home, "dailyChestLootListIds", new[] { "DAILY_CHEST" });
+        Serialized(home, "christmasLootListId", "CHRISTMAS_GIFT");
+        Serialized(home, "chestAdsPanel", Panel<ChestAdsPanel>("ChestAdsPanel").gameObject);
+        Serialized(home, "outOfStaminaPanel", Children(home.gameObject, "OutOfStaminaPanel", 1)[0]);
+        home.newsDescriptionPanel = Panel<NewsDetail>("NewsDescriptionPanel").gameObject;
+        ArenaDetails arenaDescription = Panel<ArenaDetails>("ArenaDescriptionPanel");
+        arenaDescription.rankReward = Children(arenaDescription.gameObject, "RankReward", 5);
+        home.arenaDescriptionPanel = arenaDescription.gameObject;
+
+        var stage = Add<Button>("Stage1").gameObject.AddComponent<StageDetails>();
+        stage.stageName = "Stage 1";
+        stage.isNext = true;
+        stage.easyLootListId = "UW_STAGE1_EASY";
+        stage.normalLootListId = "UW_STAGE1_NORMAL";
+        stage.hardLootListId = "UW_STAGE1_HARD";
+
+        Add<Reward_Object_Raycasting>("RewardChest").refreshTime = 8;
+        var bomohChest = Add<Reward_Object_Raycasting>("BomohChest");
+        bomohChest.rewardCategories = Reward_Object_Raycasting.RewardCategories.Bomoh;
+        bomohChest.refreshTime = 24;
+
+        var news = Add<NewsDetail>("News1");
+        news.id = "news_1";
+        news.descriptionContent = "The arena season has begun.";
+        var arenaNews = Add<ArenaDetails>("ArenaNews1");
+        arenaNews.id = "arena_season_1";
+        arenaNews.rank = 1;
+
+        ArenaManager arena = Panel<ArenaManager>("ArenaPanel");
+        arena.enemyPVPDetailGO = Add<ArenaPlayerDetail>("EnemyPVPDetail").gameObject;
+        LoadScene arenaLoad = arena.gameObject.AddComponent<LoadScene>();
+        arenaLoad.SetSceneToLoadName("arenaN");
+        Serialized(arena, "loadLevel", arenaLoad);
+        Serialized(arena, "winLose", Children(arena.gameObject, "WinLose", 2));
+
+        ChristmasEvent christmas = Panel<ChristmasEvent>("ChristmasEventPanel");
+        EventDailyLogin login = Panel<EventDailyLogin>("DailyLoginPanel");
+        Serialized(login, "dailyLoginName", "ChristmasLogin");
+        Serialized(login, "dayText", Children<Text>(login.gameObject, "Day", 7));
+        Serialized(login, "item", Children<Image>(login.gameObject, "Item", 7));
+        Serialized(login, "itemRewardText", Children<Text>(login.gameObject, "ItemReward", 7));
+        Serialized(login, "rewardGroup", Children<CanvasGroup>(login.gameObject, "RewardGroup", 7));
+        Serialized(login, "rewardAnim", Children(login.gameObject, "RewardAnim", 7));
+        EventManager events = Panel<EventManager>("EventPanel");
+        Serialized(events, "events", new[]
+        {
+            Event(events.gameObject, "CnyEventButton", new DateTime(2026, 2, 10), new DateTime(2026, 3, 1)),
+            Event(events.gameObject, "ChristmasEventButton", new DateTime(2026, 12, 1), new DateTime(2027, 1, 1)),
+            Event(events.gameObject, "DailyLoginEventButton", new DateTime(2026, 12, 1), new DateTime(2026, 12, 26)),
+        });
+        Serialized(events, "eventPanels", new[] { christmas.gameObject, login.gameObject });
+
+        Panel<DataTransferManager>("TransferDataPanel");
+        Serialized(Panel<ReportBugManager>("ReportBugPanel"), "feedback", "");
+        Panel<LinkDevicesButton>("LinkDevicesButton").disconnectedColor = new[] { Color.grey };
+    }
+
+    static DailyLoginRewardItem Reward(DailyLoginRewardItem.DailyLoginRewardType type, string id, int amount)
+    {
+        return new DailyLoginRewardItem { itemName = type.ToString(), itemType = type, rewardID = id, rewardName = type.ToString(), amount = amount };
+    }
+
+    static Events Event(GameObject parent, string button, DateTime start, DateTime end)
+    {
+        return new Events { eventButton = Children(parent, button, 1)[0], eventStartDate = new DateTimeData(start), eventEndDate = new DateTimeData(end) };
+    }
+
+    /// <summary>A hidden panel: its component wakes when a button shows it.</summary>
+    static T Panel<T>(string name) where T : Component
+    {
+        var panel = new GameObject(name);
+        panel.SetActive(false);
+        return panel.AddComponent<T>();
+    }
+
+    static GameObject[] Children(GameObject parent, string name, int count)
+    {
+        var children = new GameObject[count];
+        for (int i = 0; i < count; i++)
+        {
+            children[i] = new GameObject(name + (i + 1));
+            children[i].transform.SetParent(parent.transform, false);
+            children[i].SetActive(false);
+        }
+        return children;
+    }
+
+    static T[] Children<T>(GameObject parent, string name, int count) where T : Component
+    {
+        return Array.ConvertAll(Children(parent, name, count), child => { child.SetActive(true); return child.AddComponent<T>(); });
+    }
+
+    /// <summary>Sets a private serialized field, as the scene would.</summary>
+    static void Serialized(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+    }
+}
