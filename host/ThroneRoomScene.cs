@@ -51,12 +51,9 @@ public static partial class Scenes
         var skills = new SkillN[8];
         for (int i = 0; i < skills.Length; i++) skills[i] = new SkillN { id = "skill_" + (i + 1), level = i % 4 == 0 ? 1 : 0 };
         Add<SkillDatabase>("SkillDatabase").skills = skills;
-        for (int i = 1; i <= 6; i++)
-        {
-            var prefab = new GameObject("minion_" + i);
-            UnityEngine.Object.DontDestroyOnLoad(prefab);
-            Resources.Register("Prefabs/AllyMinion/minion_" + i, prefab);
-        }
+        for (int i = 1; i <= 6; i++) Prefab("Prefabs/AllyMinion/minion_" + i);
+        Prefab("Prefabs/projectile_1");
+        Prefab("Prefabs/projectile_2");
         Add<MinionDatabaseN>("MinionDatabaseN");
         Add<SummonerDatabaseN>("SummonerDatabaseN");
         var loot = Add<LootListDatabaseN>("LootListDatabaseN");
@@ -69,15 +66,16 @@ public static partial class Scenes
     public static void ThroneRoom()
     {
         Add<SceneCoreInitializer>("SceneCoreInitializer");
+        GameObject canvas = new GameObject("Canvas");
         var home = Add<HomeUiManager>("HomeUiManager");
         Serialized(home, "loadScene", Add<LoadScene>("LoadScene"));
         Serialized(home, "chestLootListId", "THRONE_CHEST");
         Serialized(home, "dailyChestLootListIds", new[] { "DAILY_CHEST" });
         Serialized(home, "christmasLootListId", "CHRISTMAS_GIFT");
-        Serialized(home, "chestAdsPanel", Panel<ChestAdsPanel>("ChestAdsPanel").gameObject);
+        Serialized(home, "chestAdsPanel", Panel<ChestAdsPanel>(canvas, "ChestAdsPanel").gameObject);
         Serialized(home, "outOfStaminaPanel", Children(home.gameObject, "OutOfStaminaPanel", 1)[0]);
-        home.newsDescriptionPanel = Panel<NewsDetail>("NewsDescriptionPanel").gameObject;
-        ArenaDetails arenaDescription = Panel<ArenaDetails>("ArenaDescriptionPanel");
+        home.newsDescriptionPanel = Panel<NewsDetail>(canvas, "NewsDescriptionPanel").gameObject;
+        ArenaDetails arenaDescription = Panel<ArenaDetails>(canvas, "ArenaDescriptionPanel");
         arenaDescription.rankReward = Children(arenaDescription.gameObject, "RankReward", 5);
         home.arenaDescriptionPanel = arenaDescription.gameObject;
 
@@ -100,22 +98,24 @@ public static partial class Scenes
         arenaNews.id = "arena_season_1";
         arenaNews.rank = 1;
 
-        ArenaManager arena = Panel<ArenaManager>("ArenaPanel");
+        ArenaManager arena = Panel<ArenaManager>(canvas, "ArenaPanel");
         arena.enemyPVPDetailGO = Add<ArenaPlayerDetail>("EnemyPVPDetail").gameObject;
         LoadScene arenaLoad = arena.gameObject.AddComponent<LoadScene>();
         arenaLoad.SetSceneToLoadName("arenaN");
         Serialized(arena, "loadLevel", arenaLoad);
         Serialized(arena, "winLose", Children(arena.gameObject, "WinLose", 2));
+        Hide(arena, "rankUpPanel");
 
-        ChristmasEvent christmas = Panel<ChristmasEvent>("ChristmasEventPanel");
-        EventDailyLogin login = Panel<EventDailyLogin>("DailyLoginPanel");
+        ChristmasEvent christmas = Panel<ChristmasEvent>(canvas, "ChristmasEventPanel");
+        Hide(christmas, "redeemButton");
+        EventDailyLogin login = Panel<EventDailyLogin>(canvas, "DailyLoginPanel");
         Serialized(login, "dailyLoginName", "ChristmasLogin");
         Serialized(login, "dayText", Children<Text>(login.gameObject, "Day", 7));
         Serialized(login, "item", Children<Image>(login.gameObject, "Item", 7));
         Serialized(login, "itemRewardText", Children<Text>(login.gameObject, "ItemReward", 7));
         Serialized(login, "rewardGroup", Children<CanvasGroup>(login.gameObject, "RewardGroup", 7));
         Serialized(login, "rewardAnim", Children(login.gameObject, "RewardAnim", 7));
-        EventManager events = Panel<EventManager>("EventPanel");
+        EventManager events = Panel<EventManager>(canvas, "EventPanel");
         Serialized(events, "events", new[]
         {
             Event(events.gameObject, "CnyEventButton", new DateTime(2026, 2, 10), new DateTime(2026, 3, 1)),
@@ -123,10 +123,13 @@ public static partial class Scenes
             Event(events.gameObject, "DailyLoginEventButton", new DateTime(2026, 12, 1), new DateTime(2026, 12, 26)),
         });
         Serialized(events, "eventPanels", new[] { christmas.gameObject, login.gameObject });
+        Hide(events, "loadingScreen", "noEventText");
 
-        Panel<DataTransferManager>("TransferDataPanel");
-        Serialized(Panel<ReportBugManager>("ReportBugPanel"), "feedback", "");
-        Panel<LinkDevicesButton>("LinkDevicesButton").disconnectedColor = new[] { Color.grey };
+        Hide(Panel<DataTransferManager>(canvas, "TransferDataPanel"), "transferCodeInputPanel", "transferValidatePanel", "transferSuccessPanel", "transferFailedPanel");
+        ReportBugManager report = Panel<ReportBugManager>(canvas, "ReportBugPanel");
+        Serialized(report, "feedback", "");
+        Hide(report, "submitSuccessPanel", "failedPanel");
+        Panel<LinkDevicesButton>(canvas, "LinkDevicesButton").disconnectedColor = new[] { Color.grey };
     }
 
     static DailyLoginRewardItem Reward(DailyLoginRewardItem.DailyLoginRewardType type, string id, int amount)
@@ -139,10 +142,19 @@ public static partial class Scenes
         return new Events { eventButton = Children(parent, button, 1)[0], eventStartDate = new DateTimeData(start), eventEndDate = new DateTimeData(end) };
     }
 
+    /// <summary>A blank prefab: an asset that outlives the scenes.</summary>
+    static void Prefab(string path)
+    {
+        var prefab = new GameObject(System.IO.Path.GetFileName(path));
+        UnityEngine.Object.DontDestroyOnLoad(prefab);
+        Resources.Register(path, prefab);
+    }
+
     /// <summary>A hidden panel: its component wakes when a button shows it.</summary>
-    static T Panel<T>(string name) where T : Component
+    static T Panel<T>(GameObject canvas, string name) where T : Component
     {
         var panel = new GameObject(name);
+        panel.transform.SetParent(canvas.transform, false);
         panel.SetActive(false);
         return panel.AddComponent<T>();
     }
@@ -162,6 +174,13 @@ public static partial class Scenes
     static T[] Children<T>(GameObject parent, string name, int count) where T : Component
     {
         return Array.ConvertAll(Children(parent, name, count), child => { child.SetActive(true); return child.AddComponent<T>(); });
+    }
+
+    /// <summary>Hides the component's sub-panels, as the scene holds them until the code shows them.</summary>
+    static void Hide(Component owner, params string[] fields)
+    {
+        foreach (string field in fields)
+            ((GameObject)owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner)).SetActive(false);
     }
 
     /// <summary>Sets a private serialized field, as the scene would.</summary>
