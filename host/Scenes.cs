@@ -15,13 +15,12 @@ public static partial class Scenes
     /// <summary>The first scene: the splash Preloader and the managers that later scenes expect alive.</summary>
     public static void FirstScene()
     {
-        Add<SaveFileManager>("SaveFileManager");
+        // SaveFileManager and DatabaseConnectionManager sit on the objects of the managers that keep them across loads.
+        Add<SaveFileManager>("SaveDataManager").gameObject.AddComponent<SaveDataManager>();
         Add<ServerTimeGetter>("ServerTimeGetter");
-        Add<SaveDataManager>("SaveDataManager");
         Add<SaveDataManagerN>("SaveDataManagerN").saveData = NewSaveDataN();
         Add<TSGameServiceManager>("TSGameServiceManager");
-        Add<DatabaseConnectionManager>("DatabaseConnectionManager");
-        Add<SQLManagerN>("SQLManagerN");
+        Add<DatabaseConnectionManager>("SQLManagerN").gameObject.AddComponent<SQLManagerN>();
         NManagers();
         GameObject googleMusts = Add<GoogleMusts>("GoogleMusts").gameObject;
         googleMusts.AddComponent<GoogleMustsDebugging>();
@@ -30,13 +29,10 @@ public static partial class Scenes
         googleMusts.AddComponent<GoogleMustsStarter>();
         Add<FirebaseDB>("FirebaseDB");
         Add<AdsManager>("AdsManager");
+        Add<SQLManager>("SQLManager");
         Add<SelectedStage>("SelectedStage");
         Add<SceneLoader>("SceneLoader");
         Add<Preloader>("Preloader").SceneName = "Home";
-    }
-
-    public static void Home()
-    {
     }
 
     public static T Add<T>(string name) where T : Component

@@ -26,8 +26,8 @@ public static partial class Scenes
         };
         Add<ArenaDatabase>("ArenaDatabase").day = 7;
         var christmas = Add<ChristmasEventData>("ChristmasEventData");
-        Serialized(christmas, "data", new ChristmasEventDataN { pointRequired = 100 });
-        Serialized(christmas, "pointUpgrade", 20f);
+        Set(christmas, "data", new ChristmasEventDataN { pointRequired = 100 });
+        Set(christmas, "pointUpgrade", 20f);
         Add<DailyLoginDatabase>("DailyLoginDatabase").dailyLoginList = new[]
         {
             new DailyLoginData
@@ -68,12 +68,12 @@ public static partial class Scenes
         Add<SceneCoreInitializer>("SceneCoreInitializer");
         GameObject canvas = new GameObject("Canvas");
         var home = Add<HomeUiManager>("HomeUiManager");
-        Serialized(home, "loadScene", Add<LoadScene>("LoadScene"));
-        Serialized(home, "chestLootListId", "THRONE_CHEST");
-        Serialized(home, "dailyChestLootListIds", new[] { "DAILY_CHEST" });
-        Serialized(home, "christmasLootListId", "CHRISTMAS_GIFT");
-        Serialized(home, "chestAdsPanel", Panel<ChestAdsPanel>(canvas, "ChestAdsPanel").gameObject);
-        Serialized(home, "outOfStaminaPanel", Children(home.gameObject, "OutOfStaminaPanel", 1)[0]);
+        Set(home, "loadScene", Add<LoadScene>("LoadScene"));
+        Set(home, "chestLootListId", "THRONE_CHEST");
+        Set(home, "dailyChestLootListIds", new[] { "DAILY_CHEST" });
+        Set(home, "christmasLootListId", "CHRISTMAS_GIFT");
+        Set(home, "chestAdsPanel", Panel<ChestAdsPanel>(canvas, "ChestAdsPanel").gameObject);
+        Set(home, "outOfStaminaPanel", Children(home.gameObject, "OutOfStaminaPanel", 1)[0]);
         home.newsDescriptionPanel = Panel<NewsDetail>(canvas, "NewsDescriptionPanel").gameObject;
         ArenaDetails arenaDescription = Panel<ArenaDetails>(canvas, "ArenaDescriptionPanel");
         arenaDescription.rankReward = Children(arenaDescription.gameObject, "RankReward", 5);
@@ -102,32 +102,32 @@ public static partial class Scenes
         arena.enemyPVPDetailGO = Add<ArenaPlayerDetail>("EnemyPVPDetail").gameObject;
         LoadScene arenaLoad = arena.gameObject.AddComponent<LoadScene>();
         arenaLoad.SetSceneToLoadName("arenaN");
-        Serialized(arena, "loadLevel", arenaLoad);
-        Serialized(arena, "winLose", Children(arena.gameObject, "WinLose", 2));
+        Set(arena, "loadLevel", arenaLoad);
+        Set(arena, "winLose", Children(arena.gameObject, "WinLose", 2));
         Hide(arena, "rankUpPanel");
 
         ChristmasEvent christmas = Panel<ChristmasEvent>(canvas, "ChristmasEventPanel");
         Hide(christmas, "redeemButton");
         EventDailyLogin login = Panel<EventDailyLogin>(canvas, "DailyLoginPanel");
-        Serialized(login, "dailyLoginName", "ChristmasLogin");
-        Serialized(login, "dayText", Children<Text>(login.gameObject, "Day", 7));
-        Serialized(login, "item", Children<Image>(login.gameObject, "Item", 7));
-        Serialized(login, "itemRewardText", Children<Text>(login.gameObject, "ItemReward", 7));
-        Serialized(login, "rewardGroup", Children<CanvasGroup>(login.gameObject, "RewardGroup", 7));
-        Serialized(login, "rewardAnim", Children(login.gameObject, "RewardAnim", 7));
+        Set(login, "dailyLoginName", "ChristmasLogin");
+        Set(login, "dayText", Children<Text>(login.gameObject, "Day", 7));
+        Set(login, "item", Children<Image>(login.gameObject, "Item", 7));
+        Set(login, "itemRewardText", Children<Text>(login.gameObject, "ItemReward", 7));
+        Set(login, "rewardGroup", Children<CanvasGroup>(login.gameObject, "RewardGroup", 7));
+        Set(login, "rewardAnim", Children(login.gameObject, "RewardAnim", 7));
         EventManager events = Panel<EventManager>(canvas, "EventPanel");
-        Serialized(events, "events", new[]
+        Set(events, "events", new[]
         {
             Event(events.gameObject, "CnyEventButton", new DateTime(2026, 2, 10), new DateTime(2026, 3, 1)),
             Event(events.gameObject, "ChristmasEventButton", new DateTime(2026, 12, 1), new DateTime(2027, 1, 1)),
             Event(events.gameObject, "DailyLoginEventButton", new DateTime(2026, 12, 1), new DateTime(2026, 12, 26)),
         });
-        Serialized(events, "eventPanels", new[] { christmas.gameObject, login.gameObject });
+        Set(events, "eventPanels", new[] { christmas.gameObject, login.gameObject });
         Hide(events, "loadingScreen", "noEventText");
 
         Hide(Panel<DataTransferManager>(canvas, "TransferDataPanel"), "transferCodeInputPanel", "transferValidatePanel", "transferSuccessPanel", "transferFailedPanel");
         ReportBugManager report = Panel<ReportBugManager>(canvas, "ReportBugPanel");
-        Serialized(report, "feedback", "");
+        Set(report, "feedback", "");
         Hide(report, "submitSuccessPanel", "failedPanel");
         Panel<LinkDevicesButton>(canvas, "LinkDevicesButton").disconnectedColor = new[] { Color.grey };
     }
@@ -174,18 +174,5 @@ public static partial class Scenes
     static T[] Children<T>(GameObject parent, string name, int count) where T : Component
     {
         return Array.ConvertAll(Children(parent, name, count), child => { child.SetActive(true); return child.AddComponent<T>(); });
-    }
-
-    /// <summary>Hides the component's sub-panels, as the scene holds them until the code shows them.</summary>
-    static void Hide(Component owner, params string[] fields)
-    {
-        foreach (string field in fields)
-            ((GameObject)owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner)).SetActive(false);
-    }
-
-    /// <summary>Sets a private serialized field, as the scene would.</summary>
-    static void Serialized(object target, string field, object value)
-    {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
     }
 }

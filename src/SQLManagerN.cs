@@ -17,6 +17,7 @@ public class SQLManagerN : MonoBehaviour
     public string codePlayerName;
     public DailyRewardServerData dRServerData = new DailyRewardServerData();
     public ArenaServerData[] aServerData = new ArenaServerData[0];
+    private bool updating;
 
     private void Awake()
     {
@@ -131,7 +132,21 @@ public class SQLManagerN : MonoBehaviour
         {
             return;
         }
-        StartCoroutine(Post("UpdatePlayerData", new Dictionary<string, string> { { "key", _key }, { "value", _value } }, null));
+        StartCoroutine(IEnUpdatePlayerData(_key, _value));
+    }
+
+    /// <summary>
+    /// Updates go one after another, so a later value of a key never arrives before an earlier one.
+    /// </summary>
+    private IEnumerator IEnUpdatePlayerData(string _key, string _value)
+    {
+        while (updating)
+        {
+            yield return null;
+        }
+        updating = true;
+        yield return Post("UpdatePlayerData", new Dictionary<string, string> { { "key", _key }, { "value", _value } }, null);
+        updating = false;
     }
 
     public void UpdatePlayerCurrencyCorou()
