@@ -29,11 +29,6 @@ public class HomeUiManager : MonoBehaviour
     public GameObject newsDescriptionPanel;
     public GameObject arenaDescriptionPanel;
 
-    [Header("Quest")]
-    [SerializeField] private Image questPointBar;
-    [SerializeField] private Text questPointText;
-    [SerializeField] private int questPointMax = 100;
-
     [Header("Stamina")]
     [SerializeField] private GameObject outOfStaminaPanel;
     [SerializeField] private Text outOfStaminaText;
@@ -63,7 +58,6 @@ public class HomeUiManager : MonoBehaviour
     private void Start()
     {
         UpdateCurrencyTexts();
-        SetupQuestPointAccumulated();
     }
 
     private void UpdateCurrencyTexts()
@@ -153,41 +147,6 @@ public class HomeUiManager : MonoBehaviour
     public void RedeemChristmas()
     {
         GetChest(christmasLootListId, 1);
-    }
-
-    /// <summary>
-    /// Marks the stage at _index as the next one in the world of the last battle.
-    /// </summary>
-    public void SaveNextStageAfterWon(int _index)
-    {
-        SaveDataN _saveData = SaveDataManagerN.instance.saveData;
-        switch (_saveData.battleWorldChosen)
-        {
-            case 0: _saveData.underworldStageIsNext[_index] = true; break;
-            case 1: _saveData.hellfireStageIsNext[_index] = true; break;
-            case 2: _saveData.earthStageIsNext[_index] = true; break;
-            case 3: _saveData.freezeStageIsNext[_index] = true; break;
-            case 4: _saveData.celestialStageIsNext[_index] = true; break;
-        }
-    }
-
-    /// <summary>
-    /// Unlocks the world after the one of the last battle; the last world unlocks nothing.
-    /// </summary>
-    public void WorldCompleted()
-    {
-        SaveDataN _saveData = SaveDataManagerN.instance.saveData;
-        if (_saveData.battleWorldChosen + 1 < _saveData.worldUnlocked.Length)
-        {
-            _saveData.worldUnlocked[_saveData.battleWorldChosen + 1] = true;
-        }
-    }
-
-    public void SetupQuestPointAccumulated()
-    {
-        int _points = SaveDataManagerN.instance.saveData.pointsAccumulated;
-        questPointBar.fillAmount = (float)_points / questPointMax;
-        questPointText.text = _points + "/" + questPointMax;
     }
 
     public void ShowOutOfStaminaPanel(string _staminaId)

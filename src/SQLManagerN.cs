@@ -74,10 +74,6 @@ public class SQLManagerN : MonoBehaviour
         {
             JsonUtility.FromJsonOverwrite(_player.currency, SaveDataManagerN.instance.saveData);
         }
-        if (!string.IsNullOrEmpty(_player.dailyQuest))
-        {
-            JsonUtility.FromJsonOverwrite(_player.dailyQuest, SaveDataManagerN.instance.saveData);
-        }
         if (!string.IsNullOrEmpty(_player.dailyReward))
         {
             // JsonUtility keeps no DateTime, so the times travel as ticks in field order.
@@ -158,19 +154,6 @@ public class SQLManagerN : MonoBehaviour
     public void UpdateStaminaCorou()
     {
         UpdatePlayerData("stamina", JsonUtility.ToJson(StaminaDatabase.instance));
-    }
-
-    public void UpdateDailyQuestCorou()
-    {
-        SaveDataN _save = SaveDataManagerN.instance.saveData;
-        UpdatePlayerData("dailyQuest", JsonUtility.ToJson(new DailyQuestServerData
-        {
-            activeQuestSaveDatas = _save.activeQuestSaveDatas,
-            lastRefreshedDate = _save.lastRefreshedDate,
-            pointsAccumulated = _save.pointsAccumulated,
-            chest1Claimed = _save.chest1Claimed,
-            chest2Claimed = _save.chest2Claimed
-        }));
     }
 
     public void UpdateDailyRewardCorou()
@@ -353,7 +336,6 @@ public class PlayerServerData
     public string name;
     public string currency;
     public string stamina;
-    public string dailyQuest;
     public string dailyReward;
     public string christmas;
 }
@@ -364,16 +346,6 @@ public class CurrencyServerData
     public int gold;
     public int soul;
     public int diamond;
-}
-
-[Serializable]
-public class DailyQuestServerData
-{
-    public List<ActiveQuestSaveData> activeQuestSaveDatas;
-    public DateTimeData lastRefreshedDate;
-    public int pointsAccumulated;
-    public bool chest1Claimed;
-    public bool chest2Claimed;
 }
 
 [Serializable]
