@@ -15,6 +15,7 @@ public static partial class Scenes
         SceneManager.RegisterSetup("Tutorial_Battle", TutorialBattle);
         SceneManager.RegisterSetup("Tutorial_Win", TutorialWin);
         SceneManager.RegisterSetup("Tutorial_Home2", TutorialHome2);
+        SceneManager.RegisterSetup("throneRoomN", ThroneRoom);
     }
 
     /// <summary>The first scene: the splash Preloader and the managers that later scenes expect alive.</summary>
@@ -23,9 +24,10 @@ public static partial class Scenes
         // SaveFileManager and DatabaseConnectionManager sit on the objects of the managers that keep them across loads.
         Add<SaveFileManager>("SaveDataManager").gameObject.AddComponent<SaveDataManager>();
         Add<ServerTimeGetter>("ServerTimeGetter");
-        Add<SaveDataManagerN>("SaveDataManagerN").saveData = new SaveDataN();
+        Add<SaveDataManagerN>("SaveDataManagerN").saveData = NewSaveDataN();
         Add<TSGameServiceManager>("TSGameServiceManager");
         Add<DatabaseConnectionManager>("SQLManagerN").gameObject.AddComponent<SQLManagerN>();
+        NManagers();
         GameObject googleMusts = Add<GoogleMusts>("GoogleMusts").gameObject;
         googleMusts.AddComponent<GoogleMustsDebugging>();
         googleMusts.AddComponent<GoogleMustsFirebaseLogin>();

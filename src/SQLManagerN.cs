@@ -17,6 +17,7 @@ public class SQLManagerN : MonoBehaviour
     public string codePlayerName;
     public DailyRewardServerData dRServerData = new DailyRewardServerData();
     public ArenaServerData[] aServerData = new ArenaServerData[0];
+    private bool updating;
 
     private void Awake()
     {
@@ -73,10 +74,6 @@ public class SQLManagerN : MonoBehaviour
         {
             JsonUtility.FromJsonOverwrite(_player.currency, SaveDataManagerN.instance.saveData);
         }
-        if (!string.IsNullOrEmpty(_player.dailyQuest))
-        {
-            JsonUtility.FromJsonOverwrite(_player.dailyQuest, SaveDataManagerN.instance.saveData);
-        }
         if (!string.IsNullOrEmpty(_player.dailyReward))
         {
             // JsonUtility keeps no DateTime, so the times travel as ticks in field order.
@@ -131,7 +128,21 @@ public class SQLManagerN : MonoBehaviour
         {
             return;
         }
-        StartCoroutine(Post("UpdatePlayerData", new Dictionary<string, string> { { "key", _key }, { "value", _value } }, null));
+        StartCoroutine(IEnUpdatePlayerData(_key, _value));
+    }
+
+    /// <summary>
+    /// Updates go one after another, so a later value of a key never arrives before an earlier one.
+    /// </summary>
+    private IEnumerator IEnUpdatePlayerData(string _key, string _value)
+    {
+        while (updating)
+        {
+            yield return null;
+        }
+        updating = true;
+        yield return Post("UpdatePlayerData", new Dictionary<string, string> { { "key", _key }, { "value", _value } }, null);
+        updating = false;
     }
 
     public void UpdatePlayerCurrencyCorou()
@@ -143,19 +154,6 @@ public class SQLManagerN : MonoBehaviour
     public void UpdateStaminaCorou()
     {
         UpdatePlayerData("stamina", JsonUtility.ToJson(StaminaDatabase.instance));
-    }
-
-    public void UpdateDailyQuestCorou()
-    {
-        SaveDataN _save = SaveDataManagerN.instance.saveData;
-        UpdatePlayerData("dailyQuest", JsonUtility.ToJson(new DailyQuestServerData
-        {
-            activeQuestSaveDatas = _save.activeQuestSaveDatas,
-            lastRefreshedDate = _save.lastRefreshedDate,
-            pointsAccumulated = _save.pointsAccumulated,
-            chest1Claimed = _save.chest1Claimed,
-            chest2Claimed = _save.chest2Claimed
-        }));
     }
 
     public void UpdateDailyRewardCorou()
@@ -338,7 +336,6 @@ public class PlayerServerData
     public string name;
     public string currency;
     public string stamina;
-    public string dailyQuest;
     public string dailyReward;
     public string christmas;
 }
@@ -349,16 +346,6 @@ public class CurrencyServerData
     public int gold;
     public int soul;
     public int diamond;
-}
-
-[Serializable]
-public class DailyQuestServerData
-{
-    public List<ActiveQuestSaveData> activeQuestSaveDatas;
-    public DateTimeData lastRefreshedDate;
-    public int pointsAccumulated;
-    public bool chest1Claimed;
-    public bool chest2Claimed;
 }
 
 [Serializable]
