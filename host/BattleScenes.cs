@@ -1,6 +1,6 @@
 // The classic battle's scenes: a stage battle (its boss set chosen by difficulty), its win screen and the tutorial
 // chain Tutorial_Home, Tutorial_Battle, Tutorial_Win, Tutorial_Home2; and the persistent classic data (summoners,
-// their minion and skill prefabs, stamina, projectile pools) the battles need alive. A prefab sits in an inactive
+// their minion and skill prefabs, stamina) the battles need alive. A prefab sits in an inactive
 // container, so only its Instantiate copies wake; art is left to the blank placeholders. No game logic lives here.
 using System.Collections.Generic;
 using System.Linq;
@@ -18,8 +18,9 @@ public static partial class Scenes
 
     #region Persistent classic data
     /// <summary>
-    /// The classic managers the first scene holds: three summoners with their minions, projectile and
-    /// four skills each (two to cast, two passives), stamina, enhancements and the projectile pools.
+    /// The classic managers kept across scenes that the battles read: the summoners with their minion and
+    /// projectile prefabs, four skills for each of the first three (two to cast, two passives), the
+    /// enhancements and the stamina.
     /// </summary>
     public static void ClassicManagers()
     {
@@ -70,10 +71,6 @@ public static partial class Scenes
         enhancements.allSummonerEquippedEnhancements = new SummonerEquippedEnhancement[0];
 
         Add<PlayStamina>("PlayStamina");
-        var pools = Inactive<ProjectilePoolManager>("ProjectilePoolManager");
-        Wire(pools, "dontDestroyOnLoad", true);
-        Wire(pools, "poolList", new List<ProjectilePool>());
-        pools.gameObject.SetActive(true);
         Add<SceneCoreInitializer>("SceneCoreInitializer");
     }
 
@@ -196,6 +193,10 @@ public static partial class Scenes
         Transform prefabs = Container("Prefabs", null);
         Add<GameStarter>("GameStarter");
         Add<EndGameDetails>("EndGameDetails");
+        var pools = Inactive<ProjectilePoolManager>("ProjectilePoolManager");
+        Wire(pools, "dontDestroyOnLoad", true);
+        Wire(pools, "poolList", new List<ProjectilePool>());
+        pools.gameObject.SetActive(true);
         AddCamera();
 
         var land = Add<SphereCollider>("SummonLand");

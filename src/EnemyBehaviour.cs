@@ -8,9 +8,9 @@ public class EnemyBehaviour : MonoBehaviour
 {
     public int hp;
 
-    public float damageBuff { get; private set; }
-    public float attackSpeedBuff { get; private set; }
-    public float movementSpeedBuff { get; private set; }
+    float damageBuff;
+    float attackSpeedBuff;
+    float movementSpeedBuff;
 
     public void ReceiveDamage(int _damage)
     {
