@@ -1,7 +1,7 @@
 // The classic battle's scenes: a stage battle (its boss set chosen by difficulty), its win screen and the tutorial
 // chain Tutorial_Home, Tutorial_Battle, Tutorial_Win, Tutorial_Home2; and the persistent classic data (summoners,
-// their minion and skill prefabs, stamina) the battles need alive. A prefab sits in an inactive
-// container, so only its Instantiate copies wake; art is left to the blank placeholders. No game logic lives here.
+// their minion and skill prefabs, stamina, daily quests) the home and the battles need alive. A prefab sits in an
+// inactive container, so only its Instantiate copies wake; art is left to the blank placeholders. No game logic lives here.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -18,9 +18,9 @@ public static partial class Scenes
 
     #region Persistent classic data
     /// <summary>
-    /// The classic managers kept across scenes that the battles read: the summoners with their minion and
-    /// projectile prefabs, four skills for each of the first three (two to cast, two passives), the
-    /// enhancements and the stamina.
+    /// The classic managers kept across scenes that the home and the battles read: the summoners with their
+    /// minion and projectile prefabs, four skills for each of the first three (two to cast, two passives; the
+    /// save gives their levels), the enhancements, the stamina, the daily quests and the audio mixers.
     /// </summary>
     public static void ClassicManagers()
     {
@@ -37,7 +37,7 @@ public static partial class Scenes
         {
             var summoner = new Summoner
             {
-                name = "Summoner " + s, description = "Summoner " + s, id = s, world = s % 5, maxLevel = 10,
+                name = s < 3 ? summonerNames[s] : "Summoner " + s, description = "Summoner " + s, id = s, world = s % 5, maxLevel = 10,
                 baseHP = 200, baseHPRecover = 20, baseMP = 150, baseMPRecover = 30, baseMPRegen = 2,
                 baseLevelupCard = 10, baseLevelupGold = 100, projectilePrefab = projectile
             };
@@ -46,7 +46,7 @@ public static partial class Scenes
                 summoner.minion[m] = new Minion
                 {
                     name = MinionName(m), minionPrefab = minions[m], duration = 0.5f * (m + 1),
-                    baseManaCost = 10 + 20 * m, baseHP = 50 + 100 * m, baseAttack = 5 + 10 * m, baseLifeTime = 20,
+                    baseManaCost = 10 + 20 * m, baseHP = 50 + 100 * m, HPIncreaseRate = 15, baseAttack = 5 + 10 * m, baseLifeTime = 20,
                     currentAttackSpeed = 1, currentSpeed = 3.5f, baseUnlockCost = 2, baseUnlockSoul = 10
                 };
             }
@@ -67,10 +67,13 @@ public static partial class Scenes
 
         var enhancements = Add<EquippedEnhancementHolder>("EquippedEnhancementHolder");
         enhancements.enhancements = new Enhancement[5];
-        for (int i = 0; i < 5; i++) enhancements.enhancements[i] = new Enhancement { enchancementName = "Enhancement " + i };
-        enhancements.allSummonerEquippedEnhancements = new SummonerEquippedEnhancement[0];
+        for (int i = 0; i < 5; i++) enhancements.enhancements[i] = new Enhancement { enchancementName = "Enhancement " + i, basePiecesToLevel = 5, baseGoldToLevel = 200 };
+        enhancements.allSummonerEquippedEnhancements = new SummonerEquippedEnhancement[26];
+        for (int i = 0; i < 26; i++) enhancements.allSummonerEquippedEnhancements[i] = new SummonerEquippedEnhancement { equippedEnhancement = new Enhancement[2] };
 
         Add<PlayStamina>("PlayStamina");
+        HomeQuests(Add<DailyQuestManager>("DailyQuestManager"));
+        Add<AudioManager>("AudioManager");
         Add<SceneCoreInitializer>("SceneCoreInitializer");
     }
 
@@ -107,8 +110,7 @@ public static partial class Scenes
         var skill = go.AddComponent<SkillNEW>();
         skill.skillName = name;
         skill.skillType = type;
-        skill.level = 1;
-        skill.unlocked = true;
+        skill.upgradeCost = 100;
         return skill;
     }
 

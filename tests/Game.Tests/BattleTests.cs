@@ -10,13 +10,14 @@ public class BattleTests : GameTest
 {
     static readonly Vector3 land = new Vector3(0f, 0f, 2f);
 
-    /// <summary>The first scene with the classic managers, and the player's daily quests (as the home's quest manager keeps them).</summary>
+    /// <summary>The first scene with the classic managers, each skill a level above the save's (so all can be cast), and the player's daily quests (as the home's quest manager keeps them).</summary>
     static void Classic()
     {
         Scenes.RegisterAll();
         Scenes.FirstScene();
         Scenes.ClassicManagers();
         EngineLoop.RunFrames(2);
+        foreach (SkillNEW skill in AllSummonerSkillHolder.instance.GetComponentsInChildren<SkillNEW>(true)) skill.ForceLevelUp(1);
         Random.InitState(6);
         for (int i = 0; i < 7; i++) SaveDataManager.singleton.saveData.activeQuestSaveDatas.Add(new ActiveQuestSaveData("q" + i, 0, false));
     }
@@ -467,7 +468,7 @@ public class BattleTests : GameTest
         var home2 = Home2TutorialManager.singleton;
         Assert.Equal("Tutorial 17", Say());
         home2.BtnViewSummoner(1);
-        Assert.Equal("Summoner 1", Get<Text>(home2, "summonerName").text);
+        Assert.Equal("Taoist", Get<Text>(home2, "summonerName").text);
         home2.BtnSelectSummoner();
         Assert.Equal("Tutorial 18", Say());
         home2.BtnEnableGoldRewardIndicator();

@@ -129,7 +129,7 @@ public class HomeTests : GameTest
     [Fact]
     public void B5_SummonerUpgradeSpendsGoldAndCards()
     {
-        // A loaded level-1 summoner needs 20 cards and 250 gold (ApplyNewSummonerData adds one step for level 1).
+        // A loaded level-1 summoner needs 20 cards and 200 gold (ApplyNewSummonerData adds one step for level 1).
         OpenHome(s => { s.totalGold = 300; s.summonerData[0].totalCard = 22; });
         Menu.OpenSummonerList();
         Menu.OpenSummonerDetail(0);
@@ -137,8 +137,8 @@ public class HomeTests : GameTest
         Menu.UpgradeSummoner();
         Assert.Equal(2, Save.summonerData[0].currentLevel);
         Assert.Equal(2, Save.summonerData[0].totalCard);
-        Assert.Equal(50, Save.totalGold);
-        Assert.Equal("50", Get<Text>(HomeDisplayUI.Singleton, "goldText").text);
+        Assert.Equal(100, Save.totalGold);
+        Assert.Equal("100", Get<Text>(HomeDisplayUI.Singleton, "goldText").text);
     }
 
     [Fact]
@@ -150,9 +150,9 @@ public class HomeTests : GameTest
         button.ViewMinionDetail();
         SummonerUIManager.singleton.BtnUnlockMinion();
         Assert.Equal(2, Save.summonerData[0].minionData[0].level);
-        Assert.Equal(1, Save.summonerData[0].minionData[0].totalPieces);
+        Assert.Equal(4, Save.summonerData[0].minionData[0].totalPieces);
         Assert.Equal(5, Save.totalSoul);
-        Assert.Equal(115f, Summoner0.minion[0].GetTotalHP());
+        Assert.Equal(65f, Summoner0.minion[0].GetTotalHP());
         Assert.Equal(1, Save.activeQuestSaveDatas[5].currentCount);
     }
 

@@ -6,7 +6,7 @@ using Xunit;
 public class StartTests : GameTest
 {
     [Fact]
-    public void PreloaderLoadsHomeAfterItsDelaysAndManagersSurvive()
+    public void PreloaderLoadsHomeAfterItsDelaysManagersSurviveAndHomeStartsAStage()
     {
         Scenes.RegisterAll();
         Scenes.FirstScene();
@@ -17,6 +17,13 @@ public class StartTests : GameTest
         Assert.NotNull(Object.FindObjectOfType<SceneLoader>());
         Assert.NotNull(Object.FindObjectOfType<SelectedStage>());
         Assert.Null(Object.FindObjectOfType<Preloader>());
+        MenuUiManager.singleton.OpenWorld();
+        MenuUiManager.singleton.SelectWorld(0);
+        MenuUiManager.singleton.OpenMatchPanel(GameObject.Find("U_Lv1").GetComponent<StageDetails>());
+        MenuUiManager.singleton.StartMatch();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "U_Lv1", 2f));
+        EngineLoop.RunFor(3f);
+        Assert.True(GameStarter.singleton.gameIsReady);
         Assert.Empty(EngineLoop.errors);
     }
 }
