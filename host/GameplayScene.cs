@@ -18,8 +18,9 @@ public static partial class Scenes
     public static void GameplayN()
     {
         BattlePrefabs();
-        var roots = new List<GameObject>();
-        GameObject scene = Root("gameplayN", roots);
+        // The scene wakes as a whole once it is built, as a loaded scene does.
+        GameObject scene = new GameObject("gameplayN");
+        scene.SetActive(false);
         var camera = Part<Camera>(scene, "Main Camera", null);
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0, 30, 0);
@@ -95,7 +96,7 @@ public static partial class Scenes
             t.transform.Find("CastSkillBanner").gameObject.SetActive(false);
             Serialized(t, "{\"quickSpawnWindow\":0.5,\"quickSpawnRadius\":2.0}");
         });
-        foreach (GameObject root in roots) root.SetActive(true);
+        scene.SetActive(true);
     }
 
     /// <summary>The tutorial's step panels; each battle scene holds one, off unless the scene is a tutorial's.</summary>
@@ -264,7 +265,7 @@ public static partial class Scenes
     }
 
     /// <summary>An inactive prefab object under the kept holder: its copies wake only when they are spawned.</summary>
-    static GameObject Prefab(string _name)
+    static GameObject BattlePrefab(string _name)
     {
         var go = new GameObject(_name);
         go.SetActive(false);
@@ -274,13 +275,13 @@ public static partial class Scenes
 
     static T Prefab<T>(string _name, Action<T> _setup) where T : Component
     {
-        return Part<T>(Prefab(_name), null, _setup);
+        return Part<T>(BattlePrefab(_name), null, _setup);
     }
 
     /// <summary>A stage prefab with one ground collider, named for what a tap on it means.</summary>
     static GameObject Ground(string _name, string _colliderName, Vector3 _position, float _radius)
     {
-        GameObject ground = Prefab(_name);
+        GameObject ground = BattlePrefab(_name);
         var collider = new GameObject(_colliderName).AddComponent<SphereCollider>();
         collider.radius = _radius;
         collider.transform.SetParent(ground.transform);
@@ -310,26 +311,9 @@ public static partial class Scenes
     /// <summary>A summoner's or boss's model: its animator and the skinned mesh the battle tints.</summary>
     static GameObject Model(string _name)
     {
-        GameObject model = Prefab(_name);
+        GameObject model = BattlePrefab(_name);
         model.AddComponent<Animator>();
         new GameObject("Mesh").AddComponent<SkinnedMeshRenderer>().transform.SetParent(model.transform);
         return model;
-    }
-
-    static GameObject[] Children(GameObject _parent, string _name, int _count)
-    {
-        var children = new GameObject[_count];
-        for (int i = 0; i < _count; i++)
-        {
-            children[i] = new GameObject(_name + i);
-            children[i].transform.SetParent(_parent.transform);
-            children[i].SetActive(false);
-        }
-        return children;
-    }
-
-    static T[] Children<T>(GameObject _parent, string _name, int _count) where T : Component
-    {
-        return Array.ConvertAll(Children(_parent, _name, _count), c => { c.SetActive(true); return c.AddComponent<T>(); });
     }
 }

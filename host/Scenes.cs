@@ -9,6 +9,13 @@ public static partial class Scenes
     public static void RegisterAll()
     {
         SceneManager.RegisterSetup("Home", Home);
+        foreach (string stage in StageScenes) SceneManager.RegisterSetup(stage, StageBattle);
+        SceneManager.RegisterSetup("Win", StageWin);
+        SceneManager.RegisterSetup("Tutorial_Home", TutorialHome);
+        SceneManager.RegisterSetup("Tutorial_Battle", TutorialBattle);
+        SceneManager.RegisterSetup("Tutorial_Win", TutorialWin);
+        SceneManager.RegisterSetup("Tutorial_Home2", TutorialHome2);
+        SceneManager.RegisterSetup("throneRoomN", ThroneRoom);
         SceneManager.RegisterSetup("gameplayN", GameplayN);
         SceneManager.RegisterSetup("winN", WinN);
         SceneManager.RegisterSetup("loseN", LoseN);
@@ -20,9 +27,10 @@ public static partial class Scenes
         // SaveFileManager and DatabaseConnectionManager sit on the objects of the managers that keep them across loads.
         Add<SaveFileManager>("SaveDataManager").gameObject.AddComponent<SaveDataManager>();
         Add<ServerTimeGetter>("ServerTimeGetter");
-        Add<SaveDataManagerN>("SaveDataManagerN").saveData = new SaveDataN();
+        Add<SaveDataManagerN>("SaveDataManagerN").saveData = NewSaveDataN();
         Add<TSGameServiceManager>("TSGameServiceManager");
         Add<DatabaseConnectionManager>("SQLManagerN").gameObject.AddComponent<SQLManagerN>();
+        NManagers();
         GameObject googleMusts = Add<GoogleMusts>("GoogleMusts").gameObject;
         googleMusts.AddComponent<GoogleMustsDebugging>();
         googleMusts.AddComponent<GoogleMustsFirebaseLogin>();

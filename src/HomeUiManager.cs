@@ -29,13 +29,7 @@ public class HomeUiManager : MonoBehaviour
     public GameObject newsDescriptionPanel;
     public GameObject arenaDescriptionPanel;
 
-    [Header("Quest")]
-    [SerializeField] private Image questPointBar;
-    [SerializeField] private Text questPointText;
-    [SerializeField] private int questPointMax = 100;
-
     [Header("Stamina")]
-    public StaminaN arenaStamina;
     [SerializeField] private GameObject outOfStaminaPanel;
     [SerializeField] private Text outOfStaminaText;
 
@@ -45,6 +39,17 @@ public class HomeUiManager : MonoBehaviour
     public Text rankLevel;
     public Text summonerName;
 
+    [Header("Stage")]
+    [SerializeField] private LoadScene loadScene;
+
+    /// <summary>
+    /// Read from the database each time, as the server's stamina replaces the database's entries.
+    /// </summary>
+    public StaminaN arenaStamina
+    {
+        get { return StaminaDatabase.instance.GetStamina("ARENA_STAMINA"); }
+    }
+
     private void Awake()
     {
         instance = this;
@@ -52,9 +57,7 @@ public class HomeUiManager : MonoBehaviour
 
     private void Start()
     {
-        arenaStamina = StaminaDatabase.instance.GetStamina("ARENA_STAMINA");
         UpdateCurrencyTexts();
-        SetupQuestPointAccumulated();
     }
 
     private void UpdateCurrencyTexts()
@@ -146,45 +149,75 @@ public class HomeUiManager : MonoBehaviour
         GetChest(christmasLootListId, 1);
     }
 
-    /// <summary>
-    /// Marks the stage at _index as the next one in the world of the last battle.
-    /// </summary>
-    public void SaveNextStageAfterWon(int _index)
-    {
-        SaveDataN _saveData = SaveDataManagerN.instance.saveData;
-        switch (_saveData.battleWorldChosen)
-        {
-            case 0: _saveData.underworldStageIsNext[_index] = true; break;
-            case 1: _saveData.hellfireStageIsNext[_index] = true; break;
-            case 2: _saveData.earthStageIsNext[_index] = true; break;
-            case 3: _saveData.freezeStageIsNext[_index] = true; break;
-            case 4: _saveData.celestialStageIsNext[_index] = true; break;
-        }
-    }
-
-    /// <summary>
-    /// Unlocks the world after the one of the last battle; the last world unlocks nothing.
-    /// </summary>
-    public void WorldCompleted()
-    {
-        SaveDataN _saveData = SaveDataManagerN.instance.saveData;
-        if (_saveData.battleWorldChosen + 1 < _saveData.worldUnlocked.Length)
-        {
-            _saveData.worldUnlocked[_saveData.battleWorldChosen + 1] = true;
-        }
-    }
-
-    public void SetupQuestPointAccumulated()
-    {
-        int _points = SaveDataManagerN.instance.saveData.pointsAccumulated;
-        questPointBar.fillAmount = (float)_points / questPointMax;
-        questPointText.text = _points + "/" + questPointMax;
-    }
-
     public void ShowOutOfStaminaPanel(string _staminaId)
     {
         outOfStaminaPanel.SetActive(true);
         StaminaN _stamina = StaminaDatabase.instance.GetStamina(_staminaId);
         outOfStaminaText.text = _stamina.GetCurrentStamina() + "/" + _stamina.maxStamina;
+    }
+
+    public void SelectWorld(int _world)
+    {
+        SaveDataManagerN.instance.saveData.battleWorldChosen = _world;
+    }
+
+    public void SelectSummoner(string _summonerId)
+    {
+        SaveDataManagerN.instance.saveData.summonerChosen = _summonerId;
+    }
+
+    /// <summary>
+    /// An empty id leaves the support slot empty.
+    /// </summary>
+    public void SelectSupport1(string _summonerId)
+    {
+        SaveDataManagerN.instance.saveData.support1Chosen = _summonerId;
+    }
+
+    public void SelectSupport2(string _summonerId)
+    {
+        SaveDataManagerN.instance.saveData.support2Chosen = _summonerId;
+    }
+
+    public void SelectArenaSummoner(string _summonerId)
+    {
+        SaveDataManagerN.instance.saveData.arenaSummonerChosen = _summonerId;
+    }
+
+    /// <summary>
+    /// Every opening resets the difficulty to easy.
+    /// </summary>
+    public void OpenMatchPanel(StageDetails _detail)
+    {
+        Statics.selectedStageDetail = _detail;
+        Statics.chosenStageDifficulty = Difficulty.easy;
+    }
+
+    public void ChangeDifficulty(int _difficulty)
+    {
+        Statics.chosenStageDifficulty = (Difficulty)_difficulty;
+    }
+
+    /// <summary>
+    /// A match costs 3, 5 or 7 world stamina by difficulty, as a retry does; it hands gameplayN the stage's
+    /// loot list of that difficulty.
+    /// </summary>
+    public void StartMatch()
+    {
+        StaminaN _stamina = StaminaDatabase.instance.GetStamina("WORLD_STAMINA");
+        int _cost = 3 + 2 * (int)Statics.chosenStageDifficulty;
+        if (_stamina.GetCurrentStamina() < _cost)
+        {
+            ShowOutOfStaminaPanel("WORLD_STAMINA");
+            return;
+        }
+        _stamina.UseStamina(_cost);
+        SQLManagerN.instance.UpdateStaminaCorou();
+
+        StageDetails _detail = Statics.selectedStageDetail;
+        string[] _lootListIds = { _detail.easyLootListId, _detail.normalLootListId, _detail.hardLootListId };
+        LootListDatabaseN.instance.SetCurrentStageLootList(LootListDatabaseN.instance.GetLootList(_lootListIds[(int)Statics.chosenStageDifficulty]));
+        loadScene.SetSceneToLoadName("gameplayN");
+        loadScene.StartLoadSceneSequence();
     }
 }

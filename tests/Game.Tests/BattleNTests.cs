@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using WelviLio.Game.AssetLoader;
 using Xunit;
 
 public class BattleNTests : GameTest
@@ -31,39 +30,36 @@ public class BattleNTests : GameTest
         throw new ArgumentException(_field);
     }
 
+    static HomeUiManager Home => HomeUiManager.instance;
+
     /// <summary>
-    /// The first scene with the N managers and catalogues, the stage the N home hands on (world, stage, difficulty,
-    /// loot list), then gameplayN until its battle has woken.
+    /// The first scene, then the N home: summoner_1 with summoner_2 in support, world 0, its first stage (or the
+    /// stage index given) at the difficulty given, started from the match panel; then gameplayN until its battle woke.
     /// </summary>
     void Battle(Action<SaveDataN> _save = null, Difficulty _difficulty = Difficulty.easy, int _stage = 0)
     {
         server = GameServer.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
         Scenes.RegisterAll();
-        Scenes.BattlePrefabs();
         Scenes.FirstScene();
         UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<Preloader>().gameObject);
         // The battle's saves to the game server are left out: they are the server client's jobs.
         SQLManagerN.instance.offlineMode = true;
-        KeptNManagers();
-        bool ready = false;
-        Add<SceneCoreInitializer>().invokeOnComplete.AddListener(() => ready = true);
         var wait = System.Diagnostics.Stopwatch.StartNew();
-        while ((!ready || !ServerTimeGetter.singleton.serverTimeReceived) && wait.ElapsedMilliseconds < 5000) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
+        while (!ServerTimeGetter.singleton.serverTimeReceived && wait.ElapsedMilliseconds < 5000) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
+        SceneManager.LoadScene("throneRoomN");
+        EngineLoop.RunUntil(() => BossDatabase.instance.Initialized && SummonerDatabaseN.instance.Initialized, 5f);
 
-        Save.summonerChosen = "summoner_1";
-        Save.support1Chosen = "summoner_2";
-        Save.support2Chosen = "";
-        Save.battleWorldChosen = 0;
         Save.diamond = 10;
         _save?.Invoke(Save);
-        var stage = Add<UnityEngine.UI.Button>("Stage1").gameObject.AddComponent<StageDetails>();
+        Home.SelectWorld(0);
+        Home.SelectSummoner("summoner_1");
+        Home.SelectSupport1("summoner_2");
+        StageDetails stage = UnityEngine.Object.FindObjectOfType<StageDetails>();
         stage.indexInWorld = _stage;
-        stage.easyLootListId = "UW_STAGE1_EASY";
-        Statics.selectedStageDetail = stage;
-        Statics.chosenStageDifficulty = _difficulty;
-        LootListDatabaseN.instance.SetCurrentStageLootList(LootListDatabaseN.instance.GetLootList("UW_STAGE1_EASY"));
-        SceneManager.LoadScene("gameplayN");
+        Home.OpenMatchPanel(stage);
+        Home.ChangeDifficulty((int)_difficulty);
+        Home.StartMatch();
         EngineLoop.RunUntil(() => Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null, 5f);
     }
 
@@ -112,28 +108,6 @@ public class BattleNTests : GameTest
         Summoner.Damaged(10000);
         EngineLoop.RunUntil(() => Lose != null, 2f);
         EngineLoop.RunFrames(1);
-    }
-
-    /// <summary>The N managers the first scene keeps (until the first scene holds them).</summary>
-    static void KeptNManagers()
-    {
-        Add<AssetLoader>();
-        Add<StaminaDatabase>().staminas = new[] { new StaminaN { id = "WORLD_STAMINA", maxStamina = 30, recoverInterval = 300 } };
-        Add<ArenaDatabase>();
-        Add<RollLootsManager>();
-        Add<TraitDatabase>().traits = new[] { new MinionTraitN { id = "trait_1" } };
-        var skills = new SkillN[8];
-        SkillTypeN[] types = { SkillTypeN.projectile, SkillTypeN.passive, SkillTypeN.aoe, SkillTypeN.passive };
-        for (int i = 0; i < skills.Length; i++)
-            skills[i] = new SkillN { id = "skill_" + (i + 1), level = 1, type = types[i % 4], cooldown = 5, manaCost = 20, projectileCount = 2, projectileCountIncreaseLevel = 9, projectileDamage = 100,
-                aoeImpactCount = 1, aoeImpactCountIncreaseLevel = 9, aoeImpactDamage = 80, aoeDuration = 1, spawnMinionId = "minion_1", prefab = Resources.Load<GameObject>("Prefabs/Skill/" + types[i % 4]) };
-        Add<SkillDatabase>().skills = skills;
-        Add<MinionDatabaseN>();
-        Add<SummonerDatabaseN>();
-        var loot = Add<LootListDatabaseN>();
-        loot.world1SummonerLootIds = new[] { "summoner_1", "summoner_2" };
-        loot.world1MinionLootIds = new[] { "minion_1", "minion_2", "minion_3" };
-        Add<BossDatabase>();
     }
 
     [Fact]
@@ -204,7 +178,8 @@ public class BattleNTests : GameTest
     [Fact]
     public void EachSkillKindCastsForManaAndStrikes()
     {
-        Battle(_s => SummonerDatabaseN.instance.GetSummonerWithId("summoner_1").level = 5);
+        // Level 5 unlocks the second active skill.
+        Battle(_s => { for (int i = 0; i < 4; i++) SummonerDatabaseN.instance.GetSummonerWithId("summoner_1").LevelUp(); });
         Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count > 0, 15f));
         MinionBehaviourN enemy = Touch.enemies[0].GetComponent<MinionBehaviourN>();
         float enemyHealth = Get<float>(enemy, "currentHealth"), mana = Summoner.GetCurrentMana();
@@ -230,6 +205,7 @@ public class BattleNTests : GameTest
         buff.buffAllyLifetimeMult = 0.5f;
         spawn.type = SkillTypeN.spawn;
         spawn.prefab = Resources.Load<GameObject>("Prefabs/Skill/spawn");
+        spawn.spawnMinionId = "minion_1";
         spawn.spawnMinionHealth = 300;
         spawn.spawnMinionLifeTime = 20;
         SceneManager.LoadScene("gameplayN");
@@ -304,7 +280,7 @@ public class BattleNTests : GameTest
     [Fact]
     public void SubBossesShootMinionsInRangeAndShieldTheBossUntilTheyFall()
     {
-        Battle(_s => SummonerDatabaseN.instance.GetSummonerWithId("summoner_1").level = 5, Difficulty.easy, 1);
+        Battle(null, Difficulty.easy, 1);
         EngineLoop.RunFor(3.2f);
         EnemySubBossBehaviour[] towers = UnityEngine.Object.FindObjectsOfType<EnemySubBossBehaviour>();
         Assert.Equal(2, towers.Length);
@@ -394,13 +370,14 @@ public class BattleNTests : GameTest
         Assert.Equal("x " + 2 * gold, Get<UnityEngine.UI.Text>(Win, "goldLootValue").text);
         Assert.False(Get<UnityEngine.UI.Button>(Win, "doubleRewardBtn").gameObject.activeSelf);
 
+        // The match cost 3 stamina; so does the retry on easy.
         Win.RetryLevel();
-        Assert.Equal(27, WorldStamina.GetCurrentStamina());
+        Assert.Equal(24, WorldStamina.GetCurrentStamina());
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "gameplayN", 1f));
 
         EngineLoop.RunUntil(() => Boss != null, 5f);
         WinBattle();
-        WorldStamina.UseStamina(25);
+        WorldStamina.UseStamina(22);
         Win.RetryLevel();
         Assert.True(Get<GameObject>(Win, "outOfStaminaPanel").activeSelf);
         Assert.Equal(2, WorldStamina.GetCurrentStamina());
@@ -418,11 +395,11 @@ public class BattleNTests : GameTest
         LoseBattle();
         Assert.Equal("Come back when you are stronger.", Get<UnityEngine.UI.Text>(Lose, "bossSpeechText").text);
         Lose.retryBtn();
-        Assert.Equal(25, WorldStamina.GetCurrentStamina());
+        Assert.Equal(20, WorldStamina.GetCurrentStamina());
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "gameplayN", 1f));
 
         LoseBattle();
-        WorldStamina.UseStamina(22);
+        WorldStamina.UseStamina(17);
         Lose.retryBtn();
         Assert.True(Get<GameObject>(Lose, "outOfStaminaPanel").activeSelf);
         Assert.Equal(3, WorldStamina.GetCurrentStamina());
@@ -471,11 +448,7 @@ public class BattleNTests : GameTest
         Assert.Equal(30, Get<float>(Boss, "projectileDamage"));
         LoseBattle();
         Lose.retryBtn();
-        Assert.Equal(23, WorldStamina.GetCurrentStamina());
-
-        Statics.chosenStageDifficulty = Difficulty.easy;
-        EngineLoop.RunUntil(() => Boss != null, 5f);
-        Assert.Equal(5000, Get<float>(Boss, "health"));
+        Assert.Equal(30 - 7 - 7, WorldStamina.GetCurrentStamina());
         Assert.Empty(EngineLoop.errors);
     }
 
