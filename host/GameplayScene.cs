@@ -40,8 +40,12 @@ public static partial class Scenes
         Part<StageManager>(scene, "StageManager", s =>
         {
             for (int w = 1; w <= 5; w++) Set(s, "World" + w + "StageId", new[] { 0, 1 });
-            Set(s, "stageParent", new GameObject("Stage").transform);
-            Set(s, "spawnCircleParent", new GameObject("SpawnCircle").transform);
+            foreach (string parent in new[] { "stageParent", "spawnCircleParent" })
+            {
+                var go = new GameObject(parent);
+                go.transform.SetParent(scene.transform);
+                Set(s, parent, go.transform);
+            }
         });
 
         Tutorial(battle);
@@ -76,7 +80,7 @@ public static partial class Scenes
         Part<ReturnSoulPool>(battle, "ReturnSoulPool", p => { Set(p, "returnSoulPrefab", battlePrefabs.transform.Find("ReturnSoul").gameObject); Serialized(p, "{\"poolAmount\":3}"); });
         Part<TouchHandlerN>(battle, "TouchHandler", t =>
         {
-            Lists(t, "projectileShootPoint", 10, "projectileShootNeededCharges", 5, "minionManaCost", 3, "skillButtons", 2, "skillIcons", 2,
+            Lists(t, "projectileShootPoint", 10, "skillButtons", 2, "skillIcons", 2,
                 "skillCooldownFilings", 2, "skillManacosts", 2, "supportButtons", 2, "supportIcons", 2, "supportCooldowns", 2, "skillSound", 0);
             t.projectileShootNeededCharges = new[] { 5, 5, 5, 5, 5 };
             t.enemies = new List<Transform>();
