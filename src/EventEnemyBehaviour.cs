@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// Boss controller for the timed event mode: spawns pooled minions on per-type timers, shoots
 /// single and burst projectiles, blasts minions inside its trigger, and awards stars on defeat.
 /// </summary>
-public class EventEnemyBehaviour : MonoBehaviour
+public class EventEnemyBehaviour : MonoBehaviour, IBattleObject
 {
     private enum BossState
     {

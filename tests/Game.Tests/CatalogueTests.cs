@@ -23,6 +23,7 @@ public class CatalogueTests : GameTest
         };
         Add<MinionDatabaseN>();
         Add<SummonerDatabaseN>();
+        Add<BossDatabase>();
         var loot = Add<LootListDatabaseN>();
         loot.world1SummonerLootIds = new[] { "summoner_1" };
         loot.world1MinionLootIds = new[] { "minion_1", "minion_2" };
@@ -49,6 +50,8 @@ public class CatalogueTests : GameTest
         Assert.Same(minionPrefab, minion.prefab);
         Assert.All(MinionDatabaseN.instance.minions, m => Assert.NotNull(m.portrait));
         Assert.Equal(9, minion.upgradeCardCost.Length);
+
+        Assert.Equal("HF_boss", BossDatabase.instance.world2[0].bossName);
 
         LootListN lootList = LootListDatabaseN.instance.GetLootList("UW_STAGE1_HARD");
         Assert.Equal(new[] { "minion_1", "minion_2" }, lootList.minionLootIds);
