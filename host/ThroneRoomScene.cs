@@ -70,7 +70,8 @@ public static partial class Scenes
 
     public static void ThroneRoom()
     {
-        Add<SceneCoreInitializer>("SceneCoreInitializer");
+        // The N home's set-up ends once Google/Firebase start-up is done.
+        Add<SceneCoreInitializer>("SceneCoreInitializer").gameObject.AddComponent<WaitGoogleMusts>();
         GameObject canvas = new GameObject("Canvas");
         var home = Add<HomeUiManager>("HomeUiManager");
         Set(home, "loadScene", Add<LoadScene>("LoadScene"));
