@@ -32,7 +32,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             errors.Clear();
             SceneManager.Reset();
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = Time.levelLoadTime = 0;
+            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.frameCount = 0;
             Time.timeScale = 1;
             Application.quitRequested = false;

@@ -22,9 +22,7 @@ namespace UnityEngine
         {
             get { return !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public Scene scene { get { return new Scene(keptAcrossLoads ? "DontDestroyOnLoad" : sceneName); } }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         public GameObject(string name, params Type[] components) : this(name, true)
         {
@@ -95,13 +93,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var found = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents<T>());
-            return found.ToArray();
-        }
 
         public void SetActive(bool value)
         {
@@ -111,8 +102,6 @@ namespace UnityEngine
             if (before != activeInHierarchy) EngineLoop.ActivationChanged(this, !before);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;
@@ -120,11 +109,6 @@ namespace UnityEngine
                 received |= EngineLoop.CallMessage(c, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in GetComponentsInChildren<Component>(false)) EngineLoop.CallMessage(c, methodName, value);
         }
 
         public static GameObject Find(string name)
@@ -146,5 +130,5 @@ namespace UnityEngine
         }
     }
 
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { RequireReceiver }
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 
-        internal class InvokeEntry { public string method; public float due; public float repeat; }
+        internal class InvokeEntry { public string method; public float due; }
 
         internal override void ResetForClone(GameObject go)
         {
@@ -55,17 +55,9 @@ namespace UnityEngine
         }
         public void StopAllCoroutines() { foreach (var co in coroutines.ToList()) co.Stop(); }
 
-        public void Invoke(string methodName, float time) { invokes.Add(new InvokeEntry { method = methodName, due = Time.time + time, repeat = -1 }); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            invokes.Add(new InvokeEntry { method = methodName, due = Time.time + time, repeat = repeatRate });
-        }
+        public void Invoke(string methodName, float time) { invokes.Add(new InvokeEntry { method = methodName, due = Time.time + time }); }
         public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
-        public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
 
         /// <summary>Runs the due Invokes; called by the frame loop.</summary>
         internal void RunInvokes()
@@ -73,7 +65,7 @@ namespace UnityEngine
             foreach (var entry in invokes.ToList())
             {
                 if (destroyed || entry.due > Time.time || !invokes.Contains(entry)) continue;
-                if (entry.repeat > 0) entry.due += entry.repeat; else invokes.Remove(entry);
+                invokes.Remove(entry);
                 EngineLoop.Guard(() => EngineLoop.FindMethod(GetType(), entry.method).Invoke(this, null), this);
             }
         }

@@ -14,9 +14,7 @@ namespace UnityEngine
         internal bool destroyed;
 
         public string name { get; set; }
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return instanceId; }
         public override string ToString() { return (name ?? "") + " (" + GetType().Name + ")"; }
         public override int GetHashCode() { return instanceId; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
@@ -45,7 +43,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             return (T)Clone(original, parent, worldPositionStays, null, null);
@@ -54,15 +51,7 @@ namespace UnityEngine
         {
             return (T)Clone(original, null, true, position, rotation);
         }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, true, position, rotation);
-        }
         public static Object Instantiate(Object original) { return Clone(original, null, true, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, null, true, position, rotation);
-        }
 
         static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
         {
@@ -184,7 +173,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -198,7 +186,4 @@ namespace UnityEngine
             return found.ToArray();
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52 }
 }

@@ -6,14 +6,11 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         readonly string sceneName;
         public Scene(string name) { sceneName = name; }
         public string name { get { return sceneName; } }
-        public bool IsValid() { return sceneName != null; }
     }
 
     public static class SceneManager
@@ -24,15 +21,12 @@ namespace UnityEngine.SceneManagement
         internal static string activeSceneName = "";
         internal static bool inSetup;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
         /// <summary>Registers what a scene holds: the setup creates its root objects (stand-in only).</summary>
         public static void RegisterSetup(string sceneName, Action setup) { setups[sceneName] = setup; }
 
         public static Scene GetActiveScene() { return new Scene(activeSceneName); }
 
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
             var op = new AsyncOperation();
             op.progress = 0.9f;
@@ -82,7 +76,6 @@ namespace UnityEngine.SceneManagement
             foreach (var go in EngineLoop.gameObjects.ToList())
                 if (!go.destroyed && go.transform.parent == null && !go.keptAcrossLoads) EngineLoop.DestroyNow(go);
             activeSceneName = sceneName;
-            Time.levelLoadTime = Time.time;
             Debug.Log("Loaded scene " + sceneName);
             if (setups.TryGetValue(sceneName, out Action setup))
             {
@@ -91,7 +84,6 @@ namespace UnityEngine.SceneManagement
                 finally { inSetup = false; }
             }
             else Debug.LogWarning("Scene '" + sceneName + "' has no setup here; it stays empty.");
-            sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }
     }
 }

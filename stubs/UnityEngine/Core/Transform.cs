@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();
@@ -17,7 +15,6 @@ namespace UnityEngine
         public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
         public Transform root { get { return parentValue == null ? this : parentValue.root; } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         public Vector3 position
@@ -49,8 +46,6 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Mul(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p) { return Div(Inverse(rotation) * (p - position), lossyScale); }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Inverse(rotation) * d; }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -96,13 +91,6 @@ namespace UnityEngine
             }
             return current;
         }
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentValue) if (t == other) return true;
-            return false;
-        }
-        public void DetachChildren() { foreach (var c in new List<Transform>(children)) c.SetParent(null); }
-        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentValue == null) return;
@@ -110,24 +98,7 @@ namespace UnityEngine
             parentValue.children.Insert(Mathf.Clamp(index, 0, parentValue.children.Count), this);
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
-        }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -140,16 +111,10 @@ namespace UnityEngine
             Vector3 dir = worldPosition - position;
             if (dir.x != 0 || dir.y != 0 || dir.z != 0) rotation = Quaternion.LookRotation(dir);
         }
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
     }
 
     public sealed class RectTransform : Transform
     {
         public Vector2 anchoredPosition { get; set; }
-        public Vector2 sizeDelta { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
-        public Vector2 pivot { get; set; }
-        public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Color32: an RGBA colour of bytes, convertible to and from Color.
-using System;
+// Stand-in for UnityEngine.Color32: an RGBA colour of bytes.
 
 namespace UnityEngine
 {
@@ -11,12 +10,6 @@ namespace UnityEngine
         public byte a;
 
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-
-        private static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 
         public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
     }

@@ -22,7 +22,7 @@ namespace UnityEngine
             triggers = new HashSet<string>(triggers);
         }
 
-        // Time never advances on its own: normalizedTime stays where Play put it (0 by default) until a test calls SetStateTime.
+        // Time never advances on its own: normalizedTime stays where Play put it (0 by default).
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             this.stateName = stateName;
@@ -40,9 +40,5 @@ namespace UnityEngine
         public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-
-        // Test helpers (not in Unity): whether SetTrigger was called with the name, and moving the current state's time.
-        public bool IsTriggerSet(string name) { return triggers.Contains(name); }
-        public void SetStateTime(float normalizedTime) { stateTime = normalizedTime; }
     }
 }

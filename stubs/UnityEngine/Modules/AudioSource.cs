@@ -5,12 +5,10 @@ namespace UnityEngine
     {
         public bool mute { get; set; }
         public bool isPlaying { get; private set; }
-        // The last clip given to PlayOneShot (not in Unity; for tests).
-        public AudioClip lastOneShot { get; private set; }
 
         public void Play() { isPlaying = true; }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }

@@ -20,10 +20,5 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
 
         public void SetTextureOffset(string propertyName, Vector2 offset) { textureOffsets[propertyName] = offset; }
-        public Vector2 GetTextureOffset(string propertyName)
-        {
-            Vector2 offset;
-            return textureOffsets.TryGetValue(propertyName, out offset) ? offset : Vector2.zero;
-        }
     }
 }

@@ -1,12 +1,10 @@
-// Stand-in for UnityEngine.Renderer: keeps its materials and enabled flag; nothing is drawn.
+// Stand-in for UnityEngine.Renderer: keeps its materials; nothing is drawn.
 namespace UnityEngine
 {
     public class Renderer : Component
     {
         Material shared;
         Material instance;
-
-        public bool enabled { get; set; } = true;
 
         // An instantiated copy shares the original's material until it asks for its own.
         internal override void ResetForClone(GameObject go)

@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public override bool keepWaiting { get { return !done; } }
 
-        public bool isDone { get { return done; } }
-
         // Null while running and on success.
         public string error { get { return done ? errorText : null; } }
 
