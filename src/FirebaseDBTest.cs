@@ -363,40 +363,31 @@ public class FirebaseDBTest : MonoBehaviour
 }
 
 /// <summary>
-/// One news entry as news-getNews sends it: its fields by name.
+/// One news entry as news-getNews sends it; the harness reads nothing from it.
 /// </summary>
 public class NewsData
 {
-  public Dictionary<object, object> fields;
-
   public NewsData(Dictionary<object, object> _fields)
   {
-    fields = _fields;
   }
 }
 
 /// <summary>
-/// One season's arena news as arena-getPlayerArenaNews sends it in "seasonArr".
+/// One season's arena news as arena-getPlayerArenaNews sends it in "seasonArr"; the harness reads nothing from it.
 /// </summary>
 public class ArenaNewsData
 {
-  public Dictionary<object, object> fields;
-
   public ArenaNewsData(Dictionary<object, object> _fields)
   {
-    fields = _fields;
   }
 }
 
 /// <summary>
-/// A player's daily_reward list as the database stores it.
+/// A player's daily_reward list as the database stores it; the harness reads nothing from it.
 /// </summary>
 public class DailyRewardData
 {
-  public List<object> rewards;
-
   public DailyRewardData(List<object> _rewards)
   {
-    rewards = _rewards;
   }
 }

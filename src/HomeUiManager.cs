@@ -174,16 +174,6 @@ public class HomeUiManager : MonoBehaviour
         SaveDataManagerN.instance.saveData.support1Chosen = _summonerId;
     }
 
-    public void SelectSupport2(string _summonerId)
-    {
-        SaveDataManagerN.instance.saveData.support2Chosen = _summonerId;
-    }
-
-    public void SelectArenaSummoner(string _summonerId)
-    {
-        SaveDataManagerN.instance.saveData.arenaSummonerChosen = _summonerId;
-    }
-
     /// <summary>
     /// Every opening resets the difficulty to easy.
     /// </summary>

@@ -25,10 +25,7 @@ public class LoadScene : MonoBehaviour
 
     private IEnumerator IEnLoadScene()
     {
-        if (loadingScreen != null)
-        {
-            loadingScreen.SetActive(true);
-        }
+        loadingScreen.SetActive(true);
         yield return SceneManager.LoadSceneAsync(sceneToLoadName);
     }
 }

@@ -315,8 +315,8 @@ public class MenuUiManager : MonoBehaviour
 	private void StatusCheckAfterFinishBattle()
 	{
 		UnlockNewStageAfterWon();
-		// Completing earth stage index 7 triggers the ending dialogue. The flag in memory and in
-		// the save make sure it plays once.
+		// Completing earth stage index 7 triggers the ending dialogue. The flag in the save makes
+		// sure it plays once.
 		if (saveDataManager.saveData.firstTimeCompleteAll == true && saveDataManager.saveData.earthStageCompleted[7] == true)
 		{
 			StartCoroutine(DialogueManager.instance.StartDialogueWithDelay("Ending", 1));

@@ -22,11 +22,6 @@ public class ReportBugManager : MonoBehaviour {
     [SerializeField]
     private GameObject failedPanel;
 
-    private void Awake()
-    {
-        instance = this;
-    }
-
     // Use this for initialization
     void Start () {
 		

@@ -564,10 +564,10 @@ public class PreSpawnMinion
 	public GameObject prefab;
 }
 
-[System.Serializable]
 /// <summary>
 /// The two enhancement slots of one summoner; -1 is an empty slot.
 /// </summary>
+[System.Serializable]
 public class EnhancementEquippedData
 {
 	public int slot1EnhancementId;

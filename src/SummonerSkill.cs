@@ -10,7 +10,7 @@ public class SummonerSkill
 {
     public enum SkillType { Attack, Damage, Buff, Recover, Passive }
     public enum TargetType { Minion, enemy, Boss, Projectile, projectileStatic, Aoe, wall }
-    public enum AttackType { all, single }
+    public enum AttackType { all }
 
     public SkillType skillType;
     public TargetType targetType;

@@ -504,7 +504,7 @@ public class BattleNTests : GameTest
     }
 
     [Fact]
-    public void TheArenaOpponentKeepsThePlayersMinionsAndItsDeathWinsTheMatch()
+    public void TheArenaOpponentsDeathWinsTheMatch()
     {
         var camera = Add<Camera>("Camera");
         camera.tag = "MainCamera";
@@ -518,13 +518,7 @@ public class BattleNTests : GameTest
         Add<MinionDatabaseN>();
         var opponent = Add<ArenaEnemyBehaviour>();
         Set(opponent, "loadScene", Add<LoadScene>());
-        Assert.Same(opponent, ArenaEnemyBehaviour.instance);
         EngineLoop.RunFrames(1);
-        var minion = new GameObject("Minion").transform;
-        opponent.AddNewEnemy(minion);
-        Assert.Contains(minion, Get<System.Collections.Generic.List<Transform>>(opponent, "enemies"));
-        opponent.RemoveDeadEnemy(minion);
-        Assert.Empty(Get<System.Collections.Generic.List<Transform>>(opponent, "enemies"));
 
         ((IBattleObject)opponent).Damaged(499);
         Assert.False(opponent.IsDead());

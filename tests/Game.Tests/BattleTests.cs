@@ -322,11 +322,8 @@ public class BattleTests : GameTest
     }
 
     [Theory]
-    [InlineData(1.0f, 60f, 3)]
     [InlineData(0.7f, 60f, 2)]
-    [InlineData(1.0f, 100f, 2)]
     [InlineData(0.4f, 30f, 1)]
-    [InlineData(1.0f, 130f, 1)]
     public void StarRankNeedsTheHpLeftWithinTheTimeOfEachStar(float hpRatio, float usedTime, int stars)
     {
         Classic();

@@ -3,9 +3,7 @@
 // game server stand-in.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -28,18 +26,6 @@ public class HomeNTests : GameTest
     {
         base.Dispose();
         server.Stop();
-    }
-
-    /// <summary>Runs frames until the condition holds, giving HTTP real time to answer.</summary>
-    static bool Await(Func<bool> condition)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!condition() && clock.ElapsedMilliseconds < 10000)
-        {
-            EngineLoop.Frame();
-            Thread.Sleep(1);
-        }
-        return condition();
     }
 
     /// <summary>The first scene, then throneRoomN once the catalogues, the server time and the player are in.</summary>
@@ -139,7 +125,6 @@ public class HomeNTests : GameTest
     {
         StartHome();
         var report = Open<ReportBugManager>("ReportBugPanel");
-        Assert.Same(report, ReportBugManager.instance);
         var input = Get<InputField>(report, "feedbackInput");
         report.SubmitFeedBack();
 

@@ -55,23 +55,17 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void HomeOpensWithTheCurrenciesAndTheChosenThroneRoom()
+    public void B1_HomeOpensWithTheCurrenciesAndTheThroneRoomChoiceIsKept()
     {
-        OpenHome(s => { s.totalGold = 1200; s.totalDiamond = 7; });
+        OpenHome(s => { s.throneUnlocked[1] = true; s.totalGold = 1200; s.totalDiamond = 7; });
         Assert.Empty(EngineLoop.errors);
         Assert.Equal("1200", Get<Text>(HomeDisplayUI.Singleton, "goldText").text);
         Assert.Equal("7", Get<Text>(HomeDisplayUI.Singleton, "diamondText").text);
-        Assert.True(Get<GameObject[]>(Menu, "throneRooms")[0].activeSelf);
-    }
-
-    [Fact]
-    public void B1_ThroneRoomChoiceIsKept()
-    {
-        OpenHome(s => s.throneUnlocked[1] = true);
+        GameObject[] rooms = Get<GameObject[]>(Menu, "throneRooms");
+        Assert.True(rooms[0].activeSelf);
         Menu.OpenThroneRoomSelectionPanel();
         Menu.SelectThroneRoom(1);
         Assert.Equal(1, Save.throneChosen);
-        GameObject[] rooms = Get<GameObject[]>(Menu, "throneRooms");
         Assert.True(rooms[1].activeSelf);
         Assert.False(rooms[0].activeSelf);
         Assert.Equal(MenuState.home, BackButtonManager.instance.GetMenuState());

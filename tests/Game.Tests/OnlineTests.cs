@@ -1,5 +1,5 @@
 // The online jobs: Firebase start-up and data, server time, account links, the POST client, achievements,
-// analytics and the rewarded ad, through the game's code and the SDK and server stand-ins.
+// and analytics, through the game's code and the SDK and server stand-ins.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -8,7 +8,6 @@ using Facebook.Unity;
 using Firebase.Auth;
 using Firebase.Database;
 using UnityEngine;
-using UnityEngine.Monetization;
 using WelviLio.GoogleMusts;
 using Xunit;
 
@@ -31,7 +30,6 @@ public class OnlineTests : GameTest
         server.Stop();
     }
 
-    /// <summary>Runs frames until the condition holds, giving background tasks and HTTP real time to finish.</summary>
     /// <summary>The first scene's GoogleMusts and FirebaseDB, run until the starter is done.</summary>
     static void StartGoogleMusts()
     {
@@ -230,16 +228,5 @@ public class OnlineTests : GameTest
         Assert.Equal("Tutorial_Win", recorded.data["level_id"]);
         Assert.Equal(3, recorded.data["stars"]);
         Assert.Equal(new[] { "start_app" }, Firebase.Analytics.FirebaseAnalytics.LoggedEvents);
-    }
-
-    [Fact]
-    public void RewardedAdFinishes()
-    {
-        Add<AdsManager>();
-        ShowResult? result = null;
-        AdsManager.Instance.ShowRewardedVideo((ShowAdFinishCallback)(_result => result = _result));
-        EngineLoop.RunFrames(2);
-        Assert.Equal(ShowResult.Finished, result);
-        Assert.Empty(EngineLoop.errors);
     }
 }

@@ -21,8 +21,7 @@ namespace WelviLio.GoogleMusts
 
     public enum SupportedPlatform
     {
-        Android,
-        IOS
+        Android
     }
 
     public delegate void FirebaseResponseCallback(FirebaseResponse response);
