@@ -2,8 +2,6 @@
 // and analytics, through the game's code and the SDK and server stand-ins.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Threading;
 using Facebook.Unity;
 using Firebase.Auth;
 using Firebase.Database;

@@ -21,7 +21,6 @@ namespace WelviLio.GoogleMusts
 
     public enum SupportedPlatform
     {
-        Android
     }
 
     public delegate void FirebaseResponseCallback(FirebaseResponse response);
