@@ -74,9 +74,8 @@ public class FacebookManager : MonoBehaviour
     public void FacebookLogin()
     {
         var perms = new List<string>() { "public_profile", "email", "user_friends" };
-        // Set before the call, so a callback that answers at once is not overwritten.
-        connected = -1;
         FB.LogInWithReadPermissions(perms, AuthCallback);
+        connected = -1;
     }
 
     public void FacebookLogout()

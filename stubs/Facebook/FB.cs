@@ -60,7 +60,7 @@ namespace Facebook.Unity
                 AccessToken.CurrentAccessToken = new AccessToken(testUserId, testAccessToken);
                 result = TokenResult();
             }
-            if (callback != null) callback(result);
+            if (callback != null) FacebookCallbacks.Later(() => callback(result));
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)

@@ -1,9 +1,11 @@
-// Jobs A2 and A9: scene loading through SceneLoader and LoadLevel; prefabs through AssetLoader.
+// Jobs A2 and A9: scene loading through SceneLoader, LoadLevel and LoadScene; prefabs through AssetLoader.
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using WelviLio.Game.AssetLoader;
+using WelviLio.Util;
 using Xunit;
 
 public class LoadingTests : GameTest
@@ -37,6 +39,24 @@ public class LoadingTests : GameTest
     }
 
     [Fact]
+    public void LoadSceneShowsItsLoadingScreenAndLoadsTheNamedScene()
+    {
+        SceneManager.RegisterSetup("Home", () => new GameObject("Marker"));
+        var load = Add<LoadScene>();
+        var screen = new GameObject("Loading");
+        screen.SetActive(false);
+        Set(load, "loadingScreen", screen);
+
+        load.SetSceneToLoadName("Home");
+        load.StartLoadSceneSequence();
+
+        Assert.True(screen.activeSelf);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Home", 2f));
+        Assert.NotNull(GameObject.Find("Marker"));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
     public void AssetLoaderHandsTheRegisteredPrefabAndNullForAMissingOne()
     {
         var prefab = new GameObject("uw_boss");
@@ -53,5 +73,22 @@ public class LoadingTests : GameTest
         Assert.Null(missing.loadedAsset);
         Assert.NotNull(sprite.loadedAsset);
         Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void PromiseAllCallsBackOnceTheSlowestRoutineHasEnded()
+    {
+        var runner = Add<LoadTestScene>();
+        int ended = 0;
+        bool allDone = false;
+        IEnumerator Wait(float seconds) { yield return new WaitForSeconds(seconds); ended++; }
+
+        PromiseAll.Start(runner, new List<IEnumerator> { Wait(0.5f), Wait(2f), Wait(1f) }, () => allDone = ended == 3);
+
+        EngineLoop.RunFor(1.5f);
+        Assert.Equal(2, ended);
+        Assert.False(allDone);
+        EngineLoop.RunFor(0.7f);
+        Assert.True(allDone);
     }
 }
