@@ -15,11 +15,15 @@ public static partial class Scenes
 
     static GameObject battlePrefabs;
 
-    public static void GameplayN()
+    /// <summary>
+    /// A stage battle, or with _arena the arena fight "arenaN": its own scenery, and the opponent
+    /// ArenaDatabase holds in the boss's place, with no stage, boss or sub-bosses to set up.
+    /// </summary>
+    public static void GameplayN(bool _arena = false)
     {
         BattlePrefabs();
         // The scene wakes as a whole once it is built, as a loaded scene does.
-        GameObject scene = new GameObject("gameplayN");
+        GameObject scene = new GameObject(_arena ? "arenaN" : "gameplayN");
         scene.SetActive(false);
         var camera = Part<Camera>(scene, "Main Camera", null);
         camera.tag = "MainCamera";
@@ -29,7 +33,8 @@ public static partial class Scenes
         Part<GameplaySceneConstants>(scene, "Constants", c => { c.sufficientColor1 = Color.white; c.insufficientColor1 = Color.red; });
         Part<DamageTextPoolN>(scene, "DamageTextPool", p => Set(p, "damageTextPrefab", battlePrefabs.transform.Find("DamageText").gameObject));
         Part<DialogueManager>(scene, "Dialogue", d => { Set(d, "dialogues", new Dialogue[0]); Hide(d, "dialoguePanel"); });
-        Part<DialogueController>(scene, "DialogueController", null);
+        // The boss dialogue is the stage's.
+        if (!_arena) Part<DialogueController>(scene, "DialogueController", null);
         Part<WinCutscene>(scene, "WinCutscene", w => { w.gameObject.AddComponent<Animator>(); Hide(w, "btnSkip"); });
 
         GameObject battle = new GameObject("Battle");
@@ -37,7 +42,10 @@ public static partial class Scenes
         battle.transform.SetParent(scene.transform);
         var init = Part<SceneCoreInitializer>(scene, "SceneCoreInitializer", null);
         init.invokeOnComplete.AddListener(() => battle.SetActive(true));
-        Part<StageManager>(scene, "StageManager", s =>
+        if (_arena)
+            foreach (string ground in new[] { "environment/world_0/world_0_env_0", "spawncircle/sc_world_0" })
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("gameplay/prefabs/" + ground), scene.transform, false).SetActive(true);
+        else Part<StageManager>(scene, "StageManager", s =>
         {
             for (int w = 1; w <= 5; w++) Set(s, "World" + w + "StageId", new[] { 0, 1 });
             foreach (string parent in new[] { "stageParent", "spawnCircleParent" })
@@ -58,24 +66,29 @@ public static partial class Scenes
             s.loadScene = Loader(s.gameObject, "loseN");
             s.loseGO.SetActive(false);
         });
-        var bossModel = new GameObject("BossModel");
-        bossModel.transform.SetParent(scene.transform);
-        EnemyBossBehaviour boss = Boss(battle, bossModel.transform);
-        var subBosses = new EnemySubBossBehaviour[2];
-        var subBossParents = new GameObject[2];
-        for (int i = 0; i < 2; i++)
+        if (_arena)
+            ArenaEnemy(battle);
+        else
         {
-            subBossParents[i] = new GameObject("SubBossParent" + i);
-            subBossParents[i].SetActive(false);
-            subBossParents[i].transform.SetParent(battle.transform);
-            subBosses[i] = SubBoss(subBossParents[i], i);
+            var bossModel = new GameObject("BossModel");
+            bossModel.transform.SetParent(scene.transform);
+            EnemyBossBehaviour boss = Boss(battle, bossModel.transform);
+            var subBosses = new EnemySubBossBehaviour[2];
+            var subBossParents = new GameObject[2];
+            for (int i = 0; i < 2; i++)
+            {
+                subBossParents[i] = new GameObject("SubBossParent" + i);
+                subBossParents[i].SetActive(false);
+                subBossParents[i].transform.SetParent(battle.transform);
+                subBosses[i] = SubBoss(subBossParents[i], i);
+            }
+            Part<BossManager>(scene, "BossManager", b =>
+            {
+                Set(b, "enemyBoss", boss);
+                Set(b, "enemySubBoss", subBosses);
+                b.subBossParentGO = subBossParents;
+            });
         }
-        Part<BossManager>(scene, "BossManager", b =>
-        {
-            Set(b, "enemyBoss", boss);
-            Set(b, "enemySubBoss", subBosses);
-            b.subBossParentGO = subBossParents;
-        });
         var support = Support(battle, summoner);
         Part<ReturnSoulPool>(battle, "ReturnSoulPool", p => { Set(p, "returnSoulPrefab", battlePrefabs.transform.Find("ReturnSoul").gameObject); Serialized(p, "{\"poolAmount\":3}"); });
         Part<TouchHandlerN>(battle, "TouchHandler", t =>
@@ -101,6 +114,19 @@ public static partial class Scenes
             Serialized(t, "{\"quickSpawnWindow\":0.5,\"quickSpawnRadius\":2.0}");
         });
         scene.SetActive(true);
+    }
+
+    /// <summary>The arena opponent in the boss's place; its win goes back to the throne room.</summary>
+    static void ArenaEnemy(GameObject _battle)
+    {
+        Part<ArenaEnemyBehaviour>(_battle, "Boss", a =>
+        {
+            a.tag = "Boss";
+            a.gameObject.AddComponent<SphereCollider>();
+            a.transform.position = new Vector3(0, 0, 18);
+            Set(a, "loadScene", Loader(a.gameObject, "throneRoomN"));
+            Hide(a, "winGO");
+        });
     }
 
     /// <summary>The tutorial's step panels; each battle scene holds one, off unless the scene is a tutorial's.</summary>

@@ -16,7 +16,8 @@ public static partial class Scenes
         SceneManager.RegisterSetup("Tutorial_Win", TutorialWin);
         SceneManager.RegisterSetup("Tutorial_Home2", TutorialHome2);
         SceneManager.RegisterSetup("throneRoomN", ThroneRoom);
-        SceneManager.RegisterSetup("gameplayN", GameplayN);
+        SceneManager.RegisterSetup("gameplayN", () => GameplayN());
+        SceneManager.RegisterSetup("arenaN", () => GameplayN(true));
         SceneManager.RegisterSetup("winN", WinN);
         SceneManager.RegisterSetup("loseN", LoseN);
     }

@@ -243,9 +243,10 @@ public class HomeNTests : GameTest
         Assert.Equal(3, ArenaDatabase.instance.enemyRank);
         Assert.True(Await(() => SceneManager.GetActiveScene().name == "arenaN" && Stored("stamina") != null));
 
-        // The arena fight ends in a win: back home, the rank counts up to the rival's.
-        ArenaDatabase.instance.arenaState = ArenaDatabase.ArenaState.Win;
-        SceneManager.LoadScene("throneRoomN");
+        // The opponent falls in the arena fight: back home, the rank counts up to the rival's.
+        Assert.True(Await(() => TouchHandlerN.instance != null && TouchHandlerN.instance.enemyArenaBoss != null));
+        ((IBattleObject)ArenaEnemyBehaviour.instance).Damaged(arena.enemySummoner[0].GetCurrentHealth());
+        Assert.Equal(ArenaDatabase.ArenaState.Win, ArenaDatabase.instance.arenaState);
         Assert.True(Await(() => SceneManager.GetActiveScene().name == "throneRoomN"));
         arena = Open<ArenaManager>("ArenaPanel");
         Assert.Equal("(+7)", Get<Text>(arena, "rankUpText").text);
