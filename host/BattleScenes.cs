@@ -27,8 +27,8 @@ public static partial class Scenes
         var summoners = Add<SummonerManager>("SummonerManager");
         Transform prefabs = Container("Prefabs", summoners.transform);
         var projectile = Prefab<PlayerProjectileBehaviour>("HeroProjectile", prefabs);
-        Wire(projectile, "speed", 20f);
-        Wire(projectile, "hitEffectPrefabs", Prefab<SelfDisabler>("HeroProjectileHit", prefabs));
+        Set(projectile, "speed", 20f);
+        Set(projectile, "hitEffectPrefabs", Prefab<SelfDisabler>("HeroProjectileHit", prefabs));
         var minions = new MinionBehaviour[3];
         for (int m = 0; m < 3; m++) minions[m] = MinionPrefab(MinionName(m), true, m, prefabs);
 
@@ -61,9 +61,9 @@ public static partial class Scenes
             Transform h = holders[s].transform;
             SkillNEW first = s == 1 ? DirectSkill(h) : ProjectileSkill(h);
             SkillNEW second = s == 1 ? SpawnMinionSkill(h, minions[0]) : BuffSkill(h, s == 0 ? BuffTarget.Summoner : BuffTarget.Boss, s == 2);
-            Wire(holders[s], "summonerSkills", new[] { first, second, PassiveSkill(h), PassiveSkill(h) });
+            Set(holders[s], "summonerSkills", new[] { first, second, PassiveSkill(h), PassiveSkill(h) });
         }
-        Wire(skills, "allSummonerSkillHolders", holders);
+        Set(skills, "allSummonerSkillHolders", holders);
 
         var enhancements = Add<EquippedEnhancementHolder>("EquippedEnhancementHolder");
         enhancements.enhancements = new Enhancement[5];
@@ -87,16 +87,16 @@ public static partial class Scenes
         minion.gameObject.AddComponent<SphereCollider>();
         minion.gameObject.AddComponent<AudioSource>();
         minion.isFriendly = friendly;
-        Wire(minion, "minionType", type);
+        Set(minion, "minionType", type);
         if (!friendly)
         {
-            Wire(minion, "e_maxHP", 40);
-            Wire(minion, "e_damage", 5);
-            Wire(minion, "e_totalLifeTime", 30f);
-            Wire(minion, "e_attackSpeed", 1f);
-            Wire(minion, "e_movementSpeed", 3f);
-            Wire(minion, "touchEndurance", 2);
-            Wire(minion, "manaDrop", 10);
+            Set(minion, "e_maxHP", 40);
+            Set(minion, "e_damage", 5);
+            Set(minion, "e_totalLifeTime", 30f);
+            Set(minion, "e_attackSpeed", 1f);
+            Set(minion, "e_movementSpeed", 3f);
+            Set(minion, "touchEndurance", 2);
+            Set(minion, "manaDrop", 10);
         }
         return minion;
     }
@@ -130,7 +130,7 @@ public static partial class Scenes
         projectile.damage = 50;
         projectile.isMoving = true;
         projectile.travelSpeed = 15;
-        Wire(projectile, "startPos", new Vector3(0f, 1f, -7f));
+        Set(projectile, "startPos", new Vector3(0f, 1f, -7f));
         projectile.projectileParticles = projectile.allDespawnParticles = new ParticleSystem[0];
         projectile.hitBossDespawnParticles = projectile.hitMinionDespawnParticles = new ParticleSystem[0];
         return Wake(skill);
@@ -196,8 +196,8 @@ public static partial class Scenes
         Add<GameStarter>("GameStarter");
         Add<EndGameDetails>("EndGameDetails");
         var pools = Inactive<ProjectilePoolManager>("ProjectilePoolManager");
-        Wire(pools, "dontDestroyOnLoad", true);
-        Wire(pools, "poolList", new List<ProjectilePool>());
+        Set(pools, "dontDestroyOnLoad", true);
+        Set(pools, "poolList", new List<ProjectilePool>());
         pools.gameObject.SetActive(true);
         AddCamera();
 
@@ -241,7 +241,7 @@ public static partial class Scenes
         stat.manaStarPrefab = Prefab<ManaStarBehaviour>("ManaStar", prefabs);
         player.SetActive(true);
 
-        Wire(Add<TouchInputManager>("TouchInputManager"), "landMask", (LayerMask)(1 << LandLayer));
+        Set(Add<TouchInputManager>("TouchInputManager"), "landMask", (LayerMask)(1 << LandLayer));
         var spawner = Spawner(tutorial, prefabs);
         if (!tutorial) Add<SkillCasterNEW>("SkillCaster");
 
@@ -249,10 +249,10 @@ public static partial class Scenes
         if (tutorial)
         {
             boss = Boss("Boss", true, new Vector3(0f, 0f, 14f), null, null, prefabs);
-            Wire(boss, "useSkill1MinChance", 0f);
-            Wire(boss, "useSkill1MaxChance", 0f);
-            Wire(boss, "useSkill2MinChance", 0f);
-            Wire(boss, "useSkill2MaxChance", 0f);
+            Set(boss, "useSkill1MinChance", 0f);
+            Set(boss, "useSkill1MaxChance", 0f);
+            Set(boss, "useSkill2MinChance", 0f);
+            Set(boss, "useSkill2MaxChance", 0f);
             boss.gameObject.SetActive(true);
             spawner.mainBoss = boss;
         }
@@ -264,7 +264,7 @@ public static partial class Scenes
             bosses.hardLeftBoss = Boss("HardLeftBoss", false, new Vector3(-5f, 0f, 11f), null, null, prefabs);
             bosses.hardRightBoss = Boss("HardRightBoss", false, new Vector3(5f, 0f, 11f), null, null, prefabs);
             bosses.hardBoss = Boss("HardBoss", true, new Vector3(0f, 0f, 14f), bosses.hardLeftBoss, bosses.hardRightBoss, prefabs);
-            Wire(bosses, "minionSpawner", spawner);
+            Set(bosses, "minionSpawner", spawner);
             bosses.gameObject.SetActive(true);
             boss = spawner.mainBoss;
             new GameObject("BossSkillManager", typeof(AudioSource)).AddComponent<BossSkillManager>();
@@ -276,16 +276,16 @@ public static partial class Scenes
         if (tutorial)
         {
             var guide = Add<BattleTutorialManager>("BattleTutorialManager");
-            Wire(guide, "boss", boss);
-            Wire(guide, "skill1Button", skill1);
-            HideFields(guide, "spawnIndicator", "attackIndicator", "spawnText", "holdText", "manaHpIndicator", "timeIndicator",
+            Set(guide, "boss", boss);
+            Set(guide, "skill1Button", skill1);
+            Hide(guide, "spawnIndicator", "attackIndicator", "spawnText", "holdText", "manaHpIndicator", "timeIndicator",
                 "upperBlocker", "lowerBlocker", "blockerClicker", "skill1Indicator", "skill2Indicator", "bossIndicator", "bossKill");
         }
         else
         {
             var skill2 = SkillButtonFor(1, false);
-            Wire(skill1, "anotherButton", skill2);
-            Wire(skill2, "anotherButton", skill1);
+            Set(skill1, "anotherButton", skill2);
+            Set(skill2, "anotherButton", skill1);
             skill2.gameObject.SetActive(true);
         }
         skill1.gameObject.SetActive(true);
@@ -312,8 +312,8 @@ public static partial class Scenes
     static void TextSpawner()
     {
         var texts = Add<UIElementSpawner>("UIElementSpawner");
-        Wire(texts, "referenceResolution", new Vector2(720, 1280));
-        Wire(texts, "txtPoolName", "DamageText");
+        Set(texts, "referenceResolution", new Vector2(720, 1280));
+        Set(texts, "txtPoolName", "DamageText");
     }
 
     /// <summary>The pools for damage texts, mana objects, minion death effects and minion infos.</summary>
@@ -321,11 +321,11 @@ public static partial class Scenes
     {
         var mana = Prefab<UIPoolObject>("ManaObject", prefabs);
         mana.gameObject.AddComponent<RectTransform>();
-        Wire(Add<UIPoolManager>("UIPoolManager"), "poolList", new List<UIPool> { TextPool(prefabs), new UIPool { name = "ManaObject", prefab = mana } });
+        Set(Add<UIPoolManager>("UIPoolManager"), "poolList", new List<UIPool> { TextPool(prefabs), new UIPool { name = "ManaObject", prefab = mana } });
         TextSpawner();
 
-        Wire(Add<PoolManager>("PoolManager"), "poolList", new List<Pool> { new Pool { name = "MinionDie", prefab = Prefab<PoolObject>("MinionDie", prefabs) } });
-        Wire(Add<MinionDieParticleSpawner>("MinionDieParticleSpawner"), "poolName", "MinionDie");
+        Set(Add<PoolManager>("PoolManager"), "poolList", new List<Pool> { new Pool { name = "MinionDie", prefab = Prefab<PoolObject>("MinionDie", prefabs) } });
+        Set(Add<MinionDieParticleSpawner>("MinionDieParticleSpawner"), "poolName", "MinionDie");
 
         var infos = Add<MinionPoolManager>("MinionPoolManager");
         infos.minioninfo = Prefab<RectTransform>("MinionInfo", prefabs).gameObject.AddComponent<MinionInfoIndicator>();
@@ -355,21 +355,21 @@ public static partial class Scenes
             fullFx[i] = Child<Animator>("FullChargeFx", holders[i]);
             names[i] = Child<Text>("MinionName", Child<RectTransform>("NamePanel " + i, spawner.transform));
             previews[i] = Child<PreSpawnMinionBehaviour>("PreSpawnMinion " + i, spawner.transform);
-            Wire(previews[i], "prefabsList", models.ToArray());
+            Set(previews[i], "prefabsList", models.ToArray());
             points[i] = Child<Transform>("ProjectilePoint " + i, spawner.transform);
             points[i].position = new Vector3(i * 2f - 1f, 1f, -8f);
         }
-        Wire(spawner, "circleHolder", holders);
-        Wire(spawner, "circle", circles);
-        Wire(spawner, "fxTrans", fx);
-        Wire(spawner, "fullChargeFx", fullFx);
-        Wire(spawner, "minionNameText", names);
-        Wire(spawner, "preSpawnMinion", previews);
-        Wire(spawner, "projectilePoint", points);
-        Wire(spawner, "circleMaxchargeScale", 1.5f);
-        Wire(spawner, "minionIndicator1", Rects("Indicator 0-", 3, spawner.transform));
-        Wire(spawner, "minionIndicator2", Rects("Indicator 1-", 3, spawner.transform));
-        Wire(spawner, "summonCircle", Rects("SummonCircle ", 5, spawner.transform));
+        Set(spawner, "circleHolder", holders);
+        Set(spawner, "circle", circles);
+        Set(spawner, "fxTrans", fx);
+        Set(spawner, "fullChargeFx", fullFx);
+        Set(spawner, "minionNameText", names);
+        Set(spawner, "preSpawnMinion", previews);
+        Set(spawner, "projectilePoint", points);
+        Set(spawner, "circleMaxchargeScale", 1.5f);
+        Set(spawner, "minionIndicator1", Rects("Indicator 0-", 3, spawner.transform));
+        Set(spawner, "minionIndicator2", Rects("Indicator 1-", 3, spawner.transform));
+        Set(spawner, "summonCircle", Rects("SummonCircle ", 5, spawner.transform));
         return spawner;
     }
 
@@ -393,37 +393,37 @@ public static partial class Scenes
         go.transform.position = position;
         go.AddComponent<SphereCollider>().radius = 1.5f;
         var boss = go.AddComponent<BossBehaviour>();
-        Wire(boss, "isMainBoss", main);
-        Wire(boss, "bossMaxHP", main ? 1000 : 300);
-        Wire(boss, "attackCd", 2f);
-        Wire(boss, "damage", 10);
-        Wire(boss, "spawnCooldown", 4f);
-        Wire(boss, "subBoss", new[] { left, right });
-        Wire(boss, "dieParticleEffectPrefab", Prefab<SelfDisabler>(name + "Die", prefabs));
-        Wire(boss, "spawnLocation", new[] { Child<Transform>("SpawnPoint", go.transform) });
-        Wire(boss, "destination", new Transform[0]);
+        Set(boss, "isMainBoss", main);
+        Set(boss, "bossMaxHP", main ? 1000 : 300);
+        Set(boss, "attackCd", 2f);
+        Set(boss, "damage", 10);
+        Set(boss, "spawnCooldown", 4f);
+        Set(boss, "subBoss", new[] { left, right });
+        Set(boss, "dieParticleEffectPrefab", Prefab<SelfDisabler>(name + "Die", prefabs));
+        Set(boss, "spawnLocation", new[] { Child<Transform>("SpawnPoint", go.transform) });
+        Set(boss, "destination", new Transform[0]);
         var minions = new List<MinionBehaviour>();
         var special = new List<MinionBehaviour>();
         if (main)
         {
             minions.Add(MinionPrefab(name + " Imp", false, 0, prefabs));
             special.Add(MinionPrefab(name + " Brute", false, 1, prefabs));
-            Wire(boss, "multipleMinionMaxSpawnChance", 0.1f);
-            Wire(boss, "specialMinionMaxSpawnChance", 0.1f);
-            Wire(boss, "useSkill1MinChance", 0.05f);
-            Wire(boss, "useSkill1MaxChance", 0.1f);
-            Wire(boss, "useSkill2MinChance", 0.05f);
-            Wire(boss, "useSkill2MaxChance", 0.1f);
+            Set(boss, "multipleMinionMaxSpawnChance", 0.1f);
+            Set(boss, "specialMinionMaxSpawnChance", 0.1f);
+            Set(boss, "useSkill1MinChance", 0.05f);
+            Set(boss, "useSkill1MaxChance", 0.1f);
+            Set(boss, "useSkill2MinChance", 0.05f);
+            Set(boss, "useSkill2MaxChance", 0.1f);
         }
-        Wire(boss, "minionPrefab", minions);
-        Wire(boss, "specialMinionPrefab", special);
-        Wire(boss, "minionSpawnWeight", new List<int> { 1 });
-        Wire(boss, "specialMinionSpawnWeight", new List<int> { 1 });
-        Wire(boss, "minionMultipleCount", new List<int> { 3 });
+        Set(boss, "minionPrefab", minions);
+        Set(boss, "specialMinionPrefab", special);
+        Set(boss, "minionSpawnWeight", new List<int> { 1 });
+        Set(boss, "specialMinionSpawnWeight", new List<int> { 1 });
+        Set(boss, "minionMultipleCount", new List<int> { 3 });
         var alert = Child<BossHelper>("Alert", go.transform);
         alert.gameObject.tag = "BossAlert";
         alert.gameObject.AddComponent<SphereCollider>().radius = 4f;
-        Wire(alert, "boss", boss);
+        Set(alert, "boss", boss);
         return boss;
     }
 
@@ -438,11 +438,11 @@ public static partial class Scenes
             models[i] = Child<Animator>("Model " + i, go.transform);
             models[i].gameObject.SetActive(false);
         }
-        Wire(sub, "summonerModels", models);
-        Wire(sub, "spawnPos", Child<Transform>("SpawnPos", go.transform));
-        Wire(sub, "attackRate", 1.5f);
-        Wire(sub, "summonRate", 6f);
-        Wire(sub, "minionSpawnWeight", new List<int> { 5, 3, 2 });
+        Set(sub, "summonerModels", models);
+        Set(sub, "spawnPos", Child<Transform>("SpawnPos", go.transform));
+        Set(sub, "attackRate", 1.5f);
+        Set(sub, "summonRate", 6f);
+        Set(sub, "minionSpawnWeight", new List<int> { 5, 3, 2 });
     }
 
     static SkillButton SkillButtonFor(int index, bool tutorial)
@@ -451,10 +451,10 @@ public static partial class Scenes
         go.SetActive(false);
         var button = go.AddComponent<SkillButton>();
         button.buttonIndex = index;
-        Wire(button, "istutorial", tutorial);
-        Wire(button, "landMask", (LayerMask)(1 << LandLayer));
-        Wire(button, "bossMask", (LayerMask)(1 << BossLayer));
-        Wire(button, "pointTargetIndicator", new GameObject("PointTarget", typeof(MeshRenderer)));
+        Set(button, "istutorial", tutorial);
+        Set(button, "landMask", (LayerMask)(1 << LandLayer));
+        Set(button, "bossMask", (LayerMask)(1 << BossLayer));
+        Set(button, "pointTargetIndicator", new GameObject("PointTarget", typeof(MeshRenderer)));
         return button;
     }
     #endregion
@@ -500,9 +500,9 @@ public static partial class Scenes
             menu.oldLoot[i] = Hidden<Animator>("OldLoot", win.transform);
             menu.newCardIndicator[i] = Hidden<RectTransform>("NewCard", slot).gameObject;
         }
-        Wire(menu, "eventDisableGO", new GameObject[0]);
+        Set(menu, "eventDisableGO", new GameObject[0]);
         Hide(menu.Transition, menu.outOfStaminaPanel);
-        HideFields(menu, "recoverStaminaPanel");
+        Hide(menu, "recoverStaminaPanel");
         win.SetActive(true);
     }
 
@@ -537,7 +537,7 @@ public static partial class Scenes
     {
         Dialogues();
         var guide = Inactive<HomeTutorialManager>("HomeTutorialManager");
-        HideFields(guide, "battleIndicator", "worldIndicator", "stageIndicator", "startIndicator");
+        Hide(guide, "battleIndicator", "worldIndicator", "stageIndicator", "startIndicator");
         guide.gameObject.SetActive(true);
     }
 
@@ -556,21 +556,21 @@ public static partial class Scenes
         foreach (string reward in new[] { "Gold", "Soul", "Diamond" })
         {
             var coin = Prefab<RectTransform>(reward, prefabs).gameObject.AddComponent<RewardObject>();
-            Wire(coin, "type", System.Enum.Parse(typeof(RewardObject).GetNestedType("RewardType", BindingFlags.NonPublic), reward));
+            Set(coin, "type", System.Enum.Parse(typeof(RewardObject).GetNestedType("RewardType", BindingFlags.NonPublic), reward));
             pools.Add(new UIPool { name = reward, prefab = coin });
         }
-        Wire(Add<UIPoolManager>("UIPoolManager"), "poolList", pools);
+        Set(Add<UIPoolManager>("UIPoolManager"), "poolList", pools);
         TextSpawner();
         var summonerUi = Inactive<SummonerUIManager>("SummonerUIManager");
         summonerUi.isTutorial = true;
         summonerUi.gameObject.SetActive(true);
 
         var rewardManager = new GameObject("RewardManager", typeof(AudioSource)).AddComponent<RewardManager>();
-        Wire(rewardManager, "rayCastMask", (LayerMask)~0);
-        Wire(rewardManager, "resourceAddedSound", new AudioClip[2]);
-        Wire(rewardManager, "lootAmountText", new[] { Child<Text>("LootAmount 0", rewardManager.transform), Child<Text>("LootAmount 1", rewardManager.transform) });
-        Wire(rewardManager, "lootPic", new[] { Child<Image>("LootPic 0", rewardManager.transform), Child<Image>("LootPic 1", rewardManager.transform) });
-        Wire(rewardManager, "showLootGO", Rects("ShowLoot ", 2, rewardManager.transform));
+        Set(rewardManager, "rayCastMask", (LayerMask)~0);
+        Set(rewardManager, "resourceAddedSound", new AudioClip[2]);
+        Set(rewardManager, "lootAmountText", new[] { Child<Text>("LootAmount 0", rewardManager.transform), Child<Text>("LootAmount 1", rewardManager.transform) });
+        Set(rewardManager, "lootPic", new[] { Child<Image>("LootPic 0", rewardManager.transform), Child<Image>("LootPic 1", rewardManager.transform) });
+        Set(rewardManager, "showLootGO", Rects("ShowLoot ", 2, rewardManager.transform));
 
         var go = new GameObject("Home2TutorialManager");
         go.SetActive(false);
@@ -591,19 +591,19 @@ public static partial class Scenes
             thumbnails[i] = Child<Image>("Thumbnail " + i, go.transform);
             arrows[i] = Hidden<RectTransform>("Arrow " + i, go.transform).gameObject;
             rewards[i] = RewardObject("SummonerReward " + i, new Vector3(4f * i - 4f, 0f, 0f), false);
-            Wire(rewards[i], "summonerId", i);
-            Wire(rewards[i], "baseGoldAmount", 10);
+            Set(rewards[i], "summonerId", i);
+            Set(rewards[i], "baseGoldAmount", 10);
             rewards[i].gameObject.SetActive(false);
         }
         var chest = RewardObject("Chest", new Vector3(0f, 0f, 6f), true);
-        Wire(rewardManager, "chests", new[] { chest });
-        Wire(guide, "summonerPotrait", portraits);
-        Wire(guide, "summonerButton", buttons);
-        Wire(guide, "summonerThumnbail", thumbnails);
-        Wire(guide, "summoner", rewards);
-        Wire(guide, "summonerArrow", arrows);
-        Wire(guide, "chest", chest.GetComponent<Collider>());
-        HideFields(guide, "summonerSelectionPanel", "cardIndicator", "minionIndicator", "upgradeIndicator", "chestIndicator",
+        Set(rewardManager, "chests", new[] { chest });
+        Set(guide, "summonerPotrait", portraits);
+        Set(guide, "summonerButton", buttons);
+        Set(guide, "summonerThumnbail", thumbnails);
+        Set(guide, "summoner", rewards);
+        Set(guide, "summonerArrow", arrows);
+        Set(guide, "chest", chest.GetComponent<Collider>());
+        Hide(guide, "summonerSelectionPanel", "cardIndicator", "minionIndicator", "upgradeIndicator", "chestIndicator",
             "shopIndicator", "buyIndicator", "transition");
 
         go.SetActive(true);
@@ -617,7 +617,7 @@ public static partial class Scenes
         go.transform.position = position;
         go.SetActive(false);
         var reward = go.AddComponent<RewardObjectBehaviour>();
-        Wire(reward, "isChest", chest);
+        Set(reward, "isChest", chest);
         go.SetActive(true);
         return reward;
     }
@@ -628,21 +628,14 @@ public static partial class Scenes
     public static DialogueManager Dialogues()
     {
         var dialogue = Add<DialogueManager>("DialogueManager");
-        Wire(dialogue, "dialogues", new Dialogue[0]);
-        Wire(dialogue, "dialoguePanel", Hidden<RectTransform>("DialoguePanel", dialogue.transform).gameObject);
+        Set(dialogue, "dialogues", new Dialogue[0]);
+        Set(dialogue, "dialoguePanel", Hidden<RectTransform>("DialoguePanel", dialogue.transform).gameObject);
         return dialogue;
     }
 
     static void Hide(params GameObject[] objects)
     {
         foreach (GameObject go in objects) go.SetActive(false);
-    }
-
-    /// <summary>Hides the panels and indicators a scene starts without (GameObject fields).</summary>
-    static void HideFields(Component owner, params string[] fields)
-    {
-        foreach (string field in fields)
-            ((GameObject)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner)).SetActive(false);
     }
 
     /// <summary>A component on an active child object.</summary>
@@ -683,19 +676,5 @@ public static partial class Scenes
         return go.AddComponent<T>();
     }
 
-    /// <summary>Sets a serialized field, as the scene file would; the blank placeholder it held goes.</summary>
-    static void Wire(object target, string field, object value)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f == null) continue;
-            GameObject blank = f.GetValue(target) as GameObject ?? (f.GetValue(target) as Component)?.gameObject;
-            f.SetValue(target, value);
-            if (blank != null && blank.name == field && target is Component owner && blank.transform.parent == owner.transform) Object.DestroyImmediate(blank);
-            return;
-        }
-        throw new System.ArgumentException(field);
-    }
     #endregion
 }
