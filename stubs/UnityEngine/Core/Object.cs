@@ -67,7 +67,7 @@ namespace UnityEngine
             GameObject clone = CopyHierarchy(srcGo, map);
             clone.name = srcGo.name + "(Clone)";
             foreach (var pair in map.ToList())
-                if (pair.Key is Component c) RemapFields((Component)pair.Value, c.GetType(), map);
+                if (pair.Key is Component c) RemapFields((Component)pair.Value, c, map);
             if (parent != null) clone.transform.SetParent(parent, worldStays);
             if (pos.HasValue) clone.transform.position = pos.Value;
             if (rot.HasValue) clone.transform.rotation = rot.Value;
@@ -124,11 +124,11 @@ namespace UnityEngine
             return go;
         }
 
-        static void RemapFields(Component target, Type type, Dictionary<object, object> map)
+        static void RemapFields(Component target, Component original, Dictionary<object, object> map)
         {
             if (target is Transform) return;
+            Type type = original.GetType();
             bool engine = type.Assembly == typeof(Object).Assembly;
-            Component original = (Component)map.First(p => ReferenceEquals(p.Value, target)).Key;
             for (Type t = type; t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
