@@ -18,12 +18,14 @@ public static partial class Scenes
 
     #region Persistent classic data
     /// <summary>
-    /// The classic managers kept across scenes that the home and the battles read: the summoners with their
+    /// The classic managers kept across scenes that the home and the battles read, made by the first classic scene
+    /// of a start (Tutorial_Home or Home), once the splash has had the server time: the summoners with their
     /// minion and projectile prefabs, four skills for each of the first three (two to cast, two passives; the
     /// save gives their levels), the enhancements, the stamina, the daily quests and the audio mixers.
     /// </summary>
     public static void ClassicManagers()
     {
+        if (SummonerManager.singleton != null) return;
         var summoners = Add<SummonerManager>("SummonerManager");
         Transform prefabs = Container("Prefabs", summoners.transform);
         var projectile = Prefab<PlayerProjectileBehaviour>("HeroProjectile", prefabs);
@@ -535,6 +537,7 @@ public static partial class Scenes
     /// <summary>The first home tutorial: its guide points the way to the first battle.</summary>
     public static void TutorialHome()
     {
+        ClassicManagers();
         Dialogues();
         var guide = Inactive<HomeTutorialManager>("HomeTutorialManager");
         Hide(guide, "battleIndicator", "worldIndicator", "stageIndicator", "startIndicator");

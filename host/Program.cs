@@ -13,7 +13,7 @@ public static class Program
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         var server = StartServer();
         Scenes.RegisterAll();
-        Scenes.FirstScene();
+        Scenes.FirstScene(args.Length > 1 ? args[1] : "Home");
         // Frames run at game speed, so that the server's answers arrive as they would in play.
         while (Time.unscaledTime < seconds && !Application.isQuitting)
         {

@@ -22,8 +22,15 @@ public static partial class Scenes
         SceneManager.RegisterSetup("loseN", LoseN);
     }
 
-    /// <summary>The first scene: the splash Preloader and the managers that later scenes expect alive.</summary>
-    public static void FirstScene()
+    /// <summary>Each start's scene after the splash, and where its new player goes first instead: its tutorial.</summary>
+    public static readonly System.Collections.Generic.Dictionary<string, string> TutorialOf = new System.Collections.Generic.Dictionary<string, string>
+    {
+        { "Home", "Tutorial_Home" },
+        { "throneRoomN", "tutorialN" },
+    };
+
+    /// <summary>The first scene: the splash Preloader leading to _sceneName (or its tutorial on a first run) and the managers that later scenes expect alive.</summary>
+    public static void FirstScene(string _sceneName = "Home")
     {
         // SaveFileManager and DatabaseConnectionManager sit on the objects of the managers that keep them across loads.
         Add<SaveFileManager>("SaveDataManager").gameObject.AddComponent<SaveDataManager>();
@@ -42,7 +49,9 @@ public static partial class Scenes
         Add<SQLManager>("SQLManager");
         Add<SelectedStage>("SelectedStage");
         Add<SceneLoader>("SceneLoader");
-        Add<Preloader>("Preloader").SceneName = "Home";
+        var preloader = Add<Preloader>("Preloader");
+        preloader.SceneName = _sceneName;
+        preloader.TutorialSceneName = TutorialOf[_sceneName];
     }
 
     public static T Add<T>(string name) where T : Component

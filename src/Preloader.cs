@@ -4,6 +4,8 @@ public class Preloader : MonoBehaviour
 {
     public GameObject Transition;
     public string SceneName;
+    /// <summary>Where a new player's first start goes instead of SceneName, until the tutorial ends.</summary>
+    public string TutorialSceneName;
 
     void Start()
     {
@@ -26,7 +28,7 @@ public class Preloader : MonoBehaviour
     public void LoadScene()
     {
         // Loads by name, so SceneName must match a scene in the build settings.
-        Application.LoadLevel(SceneName);    
+        Application.LoadLevel(SaveDataManager.singleton.saveData.firstTime ? TutorialSceneName : SceneName);    
     }
 
 }

@@ -5,14 +5,31 @@ using Xunit;
 
 public class StartTests : GameTest
 {
-    [Fact]
-    public void PreloaderLoadsHomeAfterItsDelaysManagersSurviveAndHomeStartsAStage()
+    static void Start(string _sceneName = "Home")
     {
         Scenes.RegisterAll();
-        Scenes.FirstScene();
+        Scenes.FirstScene(_sceneName);
+    }
+
+    [Fact]
+    public void AFirstStartGoesToTheTutorialAndAStartAfterItsEndGoesHomeWhereAStageStarts()
+    {
+        var server = GameServer.Start();
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        Start();
         EngineLoop.RunFor(4.3f);
-        Assert.NotEqual("Home", SceneManager.GetActiveScene().name);
+        Assert.Equal("", SceneManager.GetActiveScene().name);
         EngineLoop.RunFor(0.5f);
+        Assert.Equal("Tutorial_Home", SceneManager.GetActiveScene().name);
+        Assert.NotNull(Object.FindObjectOfType<SummonerManager>());
+        SceneManager.LoadScene("Tutorial_Home2");
+        EngineLoop.RunFrames(2);
+        Home2TutorialManager.singleton.EndTutorial();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Home", 4f));
+
+        EngineLoop.Reset();
+        Start();
+        EngineLoop.RunFor(4.8f);
         Assert.Equal("Home", SceneManager.GetActiveScene().name);
         Assert.NotNull(Object.FindObjectOfType<SceneLoader>());
         Assert.NotNull(Object.FindObjectOfType<SelectedStage>());
@@ -24,6 +41,7 @@ public class StartTests : GameTest
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "U_Lv1", 2f));
         EngineLoop.RunFor(3f);
         Assert.True(GameStarter.singleton.gameIsReady);
+        server.Stop();
         Assert.Empty(EngineLoop.errors);
     }
 }
