@@ -1,7 +1,9 @@
 using UnityEngine;
+using WelviLio.GoogleMusts;
 
 /// <summary>
-/// The game's link to the platform's game services; achievements are unlocked through Social.
+/// The game's link to the platform's game services: signs in to Play Games when it starts, and
+/// unlocks achievements through Social for the signed-in player.
 /// </summary>
 public class TSGameServiceManager : MonoBehaviour
 {
@@ -17,6 +19,22 @@ public class TSGameServiceManager : MonoBehaviour
         else
         {
             Destroy(gameObject);
+        }
+    }
+
+    /// <summary>
+    /// SignInGPGS also signs in to Firebase, so it waits for the Google/Firebase start-up. A failed
+    /// sign-in is only logged, and achievements are then not unlocked.
+    /// </summary>
+    private void Start()
+    {
+        if (GoogleMusts.Starter.Initialized)
+        {
+            GoogleMusts.Login.SignInGPGS();
+        }
+        else
+        {
+            GoogleMusts.Starter.InitializationDone += GoogleMusts.Login.SignInGPGS;
         }
     }
 

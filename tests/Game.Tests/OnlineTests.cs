@@ -203,15 +203,20 @@ public class OnlineTests : GameTest
         Assert.Empty(EngineLoop.errors);
     }
 
-    [Fact]
-    public void AchievementsUnlockOnlyForASignedInPlayer()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TheStartSignsInToPlayGamesAndATenthSummonerUnlocksItsAchievementOnlyWithAnAccount(bool _account)
     {
+        if (_account) Social.SetTestUser("Player One");
         StartGoogleMusts();
-        TSGameServiceManager.singleton.UnlockAchievement("first_win");
-        Social.SetTestUser("Player One");
-        GoogleMusts.Login.SignInGPGS();
-        TSGameServiceManager.singleton.UnlockAchievement("first_summoner");
-        Assert.Equal(new[] { "first_summoner" }, Social.UnlockedAchievements);
+        Assert.Equal(_account, Social.localUser.authenticated);
+        Assert.Contains(_account ? "Social Login Success." : "Social Login Error", GoogleMusts.Instance.transform.Find("txtLog").GetComponent<UnityEngine.UI.Text>().text);
+
+        SaveDataManager.singleton.saveData.summonerUnlocked = 9;
+        SaveDataManager.singleton.saveData.CheckSummonerUnlockedAchievement();
+        Assert.Equal(_account ? new[] { "Influencer" } : new string[0], Social.UnlockedAchievements);
+        Assert.Empty(EngineLoop.errors);
     }
 
     [Fact]
