@@ -225,11 +225,12 @@ public class OnlineTests : GameTest
         UnityEngine.Analytics.Analytics.RecordedEvents.Clear();
         Firebase.Analytics.FirebaseAnalytics.LoggedEvents.Clear();
         TSAnalytic.ReportLevelComplete("Tutorial_Win", 3);
-        FirebaseAnalytix.TixOnStart();
+        StartGoogleMusts();
         var recorded = Assert.Single(UnityEngine.Analytics.Analytics.RecordedEvents);
         Assert.Equal("LevelCompleted", recorded.name);
         Assert.Equal("Tutorial_Win", recorded.data["level_id"]);
         Assert.Equal(3, recorded.data["stars"]);
-        Assert.Equal(new[] { "start_app" }, Firebase.Analytics.FirebaseAnalytics.LoggedEvents);
+        // The anonymous sign-in logs the login event, the end of the start-up the start event.
+        Assert.Equal(new[] { "start_game", "start_app" }, Firebase.Analytics.FirebaseAnalytics.LoggedEvents);
     }
 }

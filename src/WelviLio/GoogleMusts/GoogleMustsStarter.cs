@@ -40,6 +40,10 @@ namespace WelviLio.GoogleMusts
                     {
                         Debug.LogError("Firebase anonymous sign-in failed: " + res.error);
                     }
+                    else
+                    {
+                        FirebaseAnalytix.TixOnLogin();
+                    }
                     signInEnded = true;
                 });
                 while (!signInEnded)
@@ -48,6 +52,7 @@ namespace WelviLio.GoogleMusts
                 }
             }
 
+            FirebaseAnalytix.TixOnStart();
             if (InitializationDone != null)
             {
                 InitializationDone();
