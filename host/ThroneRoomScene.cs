@@ -136,6 +136,12 @@ public static partial class Scenes
         Set(report, "feedback", "");
         Hide(report, "submitSuccessPanel", "failedPanel");
         Panel<LinkDevicesButton>(canvas, "LinkDevicesButton").disconnectedColor = new[] { Color.grey };
+        FirebaseLinkUI firebaseLink = Panel<FirebaseLinkUI>(canvas, "FirebaseLinkPanel");
+        Set(firebaseLink, "connectedTxtLabel", "Connected");
+        Set(firebaseLink, "disconnectedTxtLabel", "Disconnected");
+        FirebaseLinkItem[] linkItems = Children<FirebaseLinkItem>(firebaseLink.gameObject, "LinkItem", 2);
+        linkItems[0].providerId = WelviLio.GoogleMusts.GoogleMustsAuthProvider.ProviderId.PlayGames;
+        linkItems[1].providerId = WelviLio.GoogleMusts.GoogleMustsAuthProvider.ProviderId.Facebook;
     }
 
     static DailyLoginRewardItem Reward(DailyLoginRewardItem.DailyLoginRewardType type, string id, int amount)

@@ -78,39 +78,41 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
-    public void LinkButtonsLinkAndUnlinkPlayGamesAndFacebook()
+    public void LinkPanelOfTheNHomeLinksAndUnlinksPlayGamesAndFacebookOnlyWithAnAccount()
     {
+        Scenes.RegisterAll();
         StartGoogleMusts();
-        var ui = Add<FirebaseLinkUI>();
-        Set(ui, "connectedTxtLabel", "Connected");
-        Set(ui, "disconnectedTxtLabel", "Link");
-        var items = new Dictionary<GoogleMustsAuthProvider.ProviderId, FirebaseLinkItem>();
-        foreach (var id in new[] { GoogleMustsAuthProvider.ProviderId.PlayGames, GoogleMustsAuthProvider.ProviderId.Facebook })
-        {
-            items[id] = new GameObject(id.ToString()).AddComponent<FirebaseLinkItem>();
-            items[id].providerId = id;
-            items[id].transform.SetParent(ui.transform);
-        }
+        Assert.True(Await(() => ServerTimeGetter.singleton.serverTimeReceived && SQLManagerN.instance.myPlayerID != 0));
+        UnityEngine.SceneManagement.SceneManager.LoadScene("throneRoomN");
+        Assert.True(Await(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "throneRoomN"));
+        GameObject panel = GameObject.Find("Canvas").transform.Find("FirebaseLinkPanel").gameObject;
+        panel.SetActive(true);
+        var ui = panel.GetComponent<FirebaseLinkUI>();
+        var items = new Dictionary<GoogleMustsAuthProvider.ProviderId, UnityEngine.UI.Text>();
+        foreach (var item in panel.GetComponentsInChildren<FirebaseLinkItem>()) items[item.providerId] = item.txtButtonLabel;
         EngineLoop.Frame();
-        Assert.Equal("Link", items[GoogleMustsAuthProvider.ProviderId.PlayGames].txtButtonLabel.text);
+        Assert.Equal("Disconnected", items[GoogleMustsAuthProvider.ProviderId.PlayGames].text);
 
-        // Not signed in to Play Games: the link fails and the button stays as it was.
+        // No Play Games or Facebook account: both links are refused and the buttons stay as they were.
         ui.ClickGPGS();
+        ui.ClickFacebook();
         EngineLoop.RunFrames(5);
-        Assert.Equal("Link", items[GoogleMustsAuthProvider.ProviderId.PlayGames].txtButtonLabel.text);
+        Assert.Equal("Disconnected", items[GoogleMustsAuthProvider.ProviderId.PlayGames].text);
+        Assert.Equal("Disconnected", items[GoogleMustsAuthProvider.ProviderId.Facebook].text);
+        Assert.Empty(GoogleMusts.FirebaseLogin.GetProviders());
 
         Social.SetTestUser("Player One");
         FB.SetTestUser("fb-1", "fb-token");
         ui.ClickGPGS();
-        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.PlayGames].txtButtonLabel.text == "Connected"));
+        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.PlayGames].text == "Connected"));
         ui.ClickFacebook();
-        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.Facebook].txtButtonLabel.text == "Connected"));
+        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.Facebook].text == "Connected"));
         Assert.Equal(new[] { "playgames.google.com", "facebook.com" }, GoogleMusts.FirebaseLogin.GetProviders());
 
         ui.ClickGPGS();
-        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.PlayGames].txtButtonLabel.text == "Link"));
+        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.PlayGames].text == "Disconnected"));
         ui.ClickFacebook();
-        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.Facebook].txtButtonLabel.text == "Link"));
+        Assert.True(Await(() => items[GoogleMustsAuthProvider.ProviderId.Facebook].text == "Disconnected"));
         Assert.Empty(GoogleMusts.FirebaseLogin.GetProviders());
         Assert.False(Social.localUser.authenticated || FB.IsLoggedIn);
         Assert.Empty(EngineLoop.errors);
