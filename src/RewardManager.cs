@@ -1591,7 +1591,7 @@ public class RewardManager : MonoBehaviour
     /// <summary>
     /// Called when the player taps the shown reward. currentReward is raised first, so
     /// currentReward - 1 is the step being closed. For normal rewards, steps 0 to 2 send the
-    /// currency icon flying and steps 3 and 4 hide the card. The card index is therefore
+    /// currency icon flying and each step from 3 on hides a card. The card index is therefore
     /// currentReward - 4. Example: closing step 3 gives currentReward 4 and lootList[0].
     /// </summary>
     public void BtnGetReward()
@@ -1619,10 +1619,8 @@ public class RewardManager : MonoBehaviour
                     RewardObject l3 = (RewardObject)diamondPool.SpawnUIObjectAndReturn(resourceButton.GetComponent<RectTransform>().anchoredPosition);
                     l3.Activate(rewardDiamond, false);
                     break;
-                case 3:
-                case 4:
-                    // Only the first two cards of a normal reward can be closed here. Normal
-                    // reveals end after five steps.
+                default:
+                    // One step for each card in lootList; normal reveals end after the last.
                     if (lootList[currentReward - 4].isNew)
                     {
                         newCardEffect.SetActive(false);
@@ -1651,9 +1649,9 @@ public class RewardManager : MonoBehaviour
 
         if (!isPremium)
         {
-            // Normal rewards end after five steps, three currencies and two cards. Only then is
-            // showingReward cleared and the timed chest allowed again.
-            if (currentReward < 5)
+            // Normal rewards end after three currencies and one step for each card in lootList.
+            // Only then is showingReward cleared and the timed chest allowed again.
+            if (currentReward < 3 + lootList.Length)
             {
                 StartCoroutine(IEnShowNextReward());
             }
@@ -1876,11 +1874,7 @@ public class RewardManager : MonoBehaviour
                     resourceButton.gameObject.SetActive(true);
                     resourceHolder.gameObject.SetActive(true);
                     break;
-                case 3:
-                case 4:
-                case 5:
-                case 6:
-                case 7:
+                default:
                     int j = currentReward - 3;
                     if (lootList[j].isNew)
                     {
