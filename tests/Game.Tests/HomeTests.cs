@@ -54,6 +54,22 @@ public class HomeTests : GameTest
         EngineLoop.Frame();
     }
 
+    /// <summary>A finger put down on what the main camera shows at _target's place.</summary>
+    static void Tap(Component _target)
+    {
+        Vector3 v = Camera.main.WorldToViewportPoint(_target.transform.position);
+        Input.SetTouches(new Touch { position = new Vector2(v.x * Screen.width, v.y * Screen.height), phase = TouchPhase.Began });
+        EngineLoop.Frame();
+    }
+
+    /// <summary>Taps through a reveal as it shows (three currencies, then the cards); the number of card steps.</summary>
+    static int TapThroughReward()
+    {
+        int steps = 0;
+        for (; Get<bool>(RewardManager.singleton, "showingReward") && steps < 10; steps++) { EngineLoop.RunFor(0.5f); RewardManager.singleton.BtnGetReward(); }
+        return steps - 3;
+    }
+
     [Fact]
     public void B1_HomeOpensWithTheCurrenciesAndTheThroneRoomChoiceIsKept()
     {
@@ -77,7 +93,10 @@ public class HomeTests : GameTest
         OpenHome();
         Menu.OpenWorld();
         Menu.OpenWorldPath();
-        Menu.OpenMatchPanel(Get<StageDetails[]>(Menu, "underworldStages")[0]);
+        StageDetails[] stages = Get<StageDetails[]>(Menu, "underworldStages");
+        Assert.True(stages[0].GetComponent<Button>().interactable);
+        Assert.False(stages[1].GetComponent<Button>().interactable);
+        Menu.OpenMatchPanel(stages[0]);
         Menu.ChangeDifficulty(0);
         int stamina = PlayStamina.singleton.GetWorldCurrentStamina(0);
         Menu.StartMatch();
@@ -140,8 +159,7 @@ public class HomeTests : GameTest
     {
         OpenHome(s => { s.totalSoul = 15; s.summonerData[0].minionData[0].totalPieces = 6; });
         Menu.OpenSummonerDetail(0);
-        var button = Add<ViewMinionDetailButton>();
-        button.ViewMinionDetail();
+        Get<Button[]>(Menu, "minionButton")[0].GetComponent<ViewMinionDetailButton>().ViewMinionDetail();
         SummonerUIManager.singleton.BtnUnlockMinion();
         Assert.Equal(2, Save.summonerData[0].minionData[0].level);
         Assert.Equal(4, Save.summonerData[0].minionData[0].totalPieces);
@@ -155,10 +173,7 @@ public class HomeTests : GameTest
     {
         OpenHome(s => { s.totalGold = 1000; s.summonerData[0].currentLevel = 2; });
         Menu.OpenSummonerDetail(0);
-        var button = Add<ViewSkillDetailButton>();
-        button.skillIndex = 1;
-        EngineLoop.Frame();
-        button.ViewSkillDetail();
+        Get<Button[]>(SkillUiManager.instance, "skillButtons")[1].GetComponent<ViewSkillDetailButton>().ViewSkillDetail();
         SkillUiManager.instance.LevelUpSkill();
         SkillUiManager.instance.LevelUpSkill();
         Assert.Equal(2, Save.summonerData[0].skillData[1].level);
@@ -210,7 +225,7 @@ public class HomeTests : GameTest
         OpenHome();
         RewardObjectBehaviour chest = Get<RewardObjectBehaviour[]>(RewardManager.singleton, "chests")[0];
         Assert.Equal("OPEN", chest.timerText.text);
-        chest.OnTab();
+        Tap(chest);
         Assert.InRange(Save.totalGold, 100, 199);
         Assert.InRange(Save.totalSoul, 5, 9);
         Assert.InRange(Save.totalDiamond, 1, 2);
@@ -218,7 +233,7 @@ public class HomeTests : GameTest
         for (int i = 0; i < 5; i++) { EngineLoop.RunFor(3f); RewardManager.singleton.BtnGetReward(); }
         EngineLoop.RunFor(1f);
         int gold = Save.totalGold;
-        chest.OnTab();
+        Tap(chest);
         Assert.Equal(gold, Save.totalGold);
         Assert.Empty(EngineLoop.errors);
     }
@@ -240,21 +255,25 @@ public class HomeTests : GameTest
         var idle = Get<GameObject[]>(Menu, "throneRooms")[0].GetComponentsInChildren<RewardObjectBehaviour>()[1];
         EngineLoop.Frame();
         Assert.True(idle.rewardReady);
-        idle.OnTab();
+        Tap(idle);
         Assert.Equal(100, Save.totalGold);
         Assert.Equal(1, Save.activeQuestSaveDatas[4].currentCount);
-        idle.OnTab();
+        Tap(idle);
         Assert.Equal(100, Save.totalGold);
     }
 
     [Fact]
     public void B12_ShopSellsChestsGoldAndSoul()
     {
-        OpenHome(s => { s.totalDiamond = 20; s.totalGold = 1000; });
+        OpenHome(s => { s.totalDiamond = 50; s.totalGold = 1000; });
         ShopManager.singleton.BtnBuyChest1();
         ShopManager.singleton.BtnConfirmTransaction();
-        Assert.Equal(12, Save.totalDiamond);
+        Assert.Equal(42, Save.totalDiamond);
         Assert.Equal(5, Get<System.Collections.Generic.List<int>>(RewardManager.singleton, "lootAmount").Sum());
+        ShopManager.singleton.BtnBuyWorldChest1();
+        ShopManager.singleton.BtnConfirmTransaction();
+        Assert.Equal(12, Save.totalDiamond);
+        Assert.Equal(15, Get<System.Collections.Generic.List<int>>(RewardManager.singleton, "lootAmount").Sum());
         ShopManager.singleton.BtnBuyGold1();
         ShopManager.singleton.BtnConfirmTransaction();
         Assert.Equal(6, Save.totalDiamond);
@@ -284,10 +303,13 @@ public class HomeTests : GameTest
         OpenHome();
         Assert.Equal(7, Save.activeQuestSaveDatas.Count);
         Menu.OpenDailyQuestPanel();
-        foreach (var quest in Save.activeQuestSaveDatas) quest.currentCount = 9;
         var rows = Get<System.Collections.Generic.List<DailyQuestButton>>(Menu, "questButtons");
         Assert.Equal(7, rows.Count);
-        foreach (var row in rows) row.ClaimPoints();
+        Assert.DoesNotContain(rows, row => Get<GameObject>(row, "claimPointsButton").activeSelf);
+        Assert.False(Get<Button>(Menu, "halfRateChestButton").interactable);
+        foreach (var quest in Save.activeQuestSaveDatas) quest.currentCount = 9;
+        Menu.OpenDailyQuestPanel();
+        foreach (var row in rows.Where(row => Get<GameObject>(row, "claimPointsButton").activeSelf)) row.ClaimPoints();
         Assert.Equal(140, Save.pointsAccumulated);
         Assert.True(Get<Button>(Menu, "fullRateChestButton").interactable);
         Menu.ClaimDailyQuestChest1();
@@ -330,6 +352,15 @@ public class HomeTests : GameTest
     public void B17_B18_BackKeyClosesPanelsThenAsksToQuit()
     {
         OpenHome();
+        Menu.OpenSummonerDetail(0);
+        EnhancementUiManager.instance.OpenEnhancementInventoryPanel(0);
+        Back();
+        Assert.False(Get<GameObject>(EnhancementUiManager.instance, "enhancementInventoryPanel").activeSelf);
+        Menu.OpenWorld();
+        Menu.OpenWorldPath();
+        Back();
+        Assert.False(Get<GameObject[]>(Menu, "worldPaths")[0].activeSelf);
+        Back();
         Menu.OpenSettingsPanel();
         Back();
         Assert.False(Get<GameObject>(Menu, "settingsUiParent").activeSelf);
@@ -340,6 +371,27 @@ public class HomeTests : GameTest
         Menu.OpenQuitPanel();
         SummonerUIManager.singleton.BtnQuitGame();
         Assert.True(Application.isQuitting);
+    }
+
+    [Fact]
+    public void AQuestChestRevealsEachOfItsCardsThenTheTimedChestOpens()
+    {
+        OpenHome();
+        UnityEngine.Random.InitState(1);
+        var counts = new System.Collections.Generic.HashSet<int>();
+        for (int i = 0; i < 40 && counts.Count < 3; i++)
+        {
+            Save.chest1Claimed = Save.chest2Claimed = false;
+            if (i % 2 == 0) Menu.ClaimDailyQuestChest1(); else Menu.ClaimDailyQuestChest2();
+            int cards = Get<System.Collections.Generic.List<int>>(RewardManager.singleton, "lootAmount").Count;
+            Assert.Equal(cards, TapThroughReward());
+            if (cards < 4) counts.Add(cards);
+        }
+        Assert.Equal(new[] { 1, 2, 3 }, counts.OrderBy(c => c));
+        int gold = Save.totalGold;
+        Tap(Get<RewardObjectBehaviour[]>(RewardManager.singleton, "chests")[0]);
+        Assert.True(Save.totalGold > gold && Get<bool>(RewardManager.singleton, "showingReward"));
+        Assert.Empty(EngineLoop.errors);
     }
 
     // ---- rules ----
@@ -353,15 +405,15 @@ public class HomeTests : GameTest
         for (int i = 0; i < draws; i++)
         {
             Loot loot = LootTable.singleton.DropRandomLoot(1);
-            Assert.Equal(0, loot.summonerID);
+            Assert.InRange(loot.summonerID, 0, 2);
             if (loot.type == Loot.LootType.summonerCard) summonerCards++;
             loot.amount = 0;
         }
-        // World 0's weights: summoner card 5, three minion cards 10 each, enhancement 5: 5 of 40.
-        Assert.InRange(summonerCards, draws * 5 / 40 - 60, draws * 5 / 40 + 60);
+        // World 0's weights: three summoner cards 5 each, nine minion cards 10 each, enhancement 5: 15 of 110.
+        Assert.InRange(summonerCards, draws * 15 / 110 - 60, draws * 15 / 110 + 60);
         Assert.Equal(2, LootTable.singleton.worldList[0].summonerCardLoot[0].amount);
-        Assert.Equal(15, LootTable.singleton.GetLootList(3).Count);
-        Assert.Equal(15, LootTable.singleton.GetLootList(9).Count);
+        Assert.Equal(39, LootTable.singleton.GetLootList(3).Count);
+        Assert.Equal(39, LootTable.singleton.GetLootList(9).Count);
         foreach (Loot loot in LootTable.singleton.GetLootList(1)) loot.dropWeight = 0;
         Assert.Null(LootTable.singleton.DropRandomLoot(1));
     }

@@ -19,6 +19,7 @@ public class StartTests : GameTest
         Assert.Null(Object.FindObjectOfType<Preloader>());
         MenuUiManager.singleton.OpenWorld();
         MenuUiManager.singleton.SelectWorld(0);
+        MenuUiManager.singleton.OpenWorldPath();
         MenuUiManager.singleton.OpenMatchPanel(GameObject.Find("U_Lv1").GetComponent<StageDetails>());
         MenuUiManager.singleton.StartMatch();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "U_Lv1", 2f));
