@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Turns the first two fingers on the summon land into summon positions for MinionSpawner: a touch
-/// that begins on the land starts a charge, and lifting it releases the summon there. While
-/// canTouch is off, touches are not read and no pointer counts as touching.
+/// Turns the first two fingers on the summon land into the hero's attack and summon positions for
+/// MinionSpawner: a touch that begins on the land attacks and starts a charge, and lifting it
+/// releases the summon there. While canTouch is off, touches are not read and no pointer counts as
+/// touching.
 /// </summary>
 public class TouchInputManager : MonoBehaviour
 {
@@ -44,6 +45,7 @@ public class TouchInputManager : MonoBehaviour
                 case TouchPhase.Began:
                     if (!onLand) break;
                     touching[id] = true;
+                    MinionSpawner.singleton.SpawnProjectile();
                     MinionSpawner.singleton.EnableChargeCircle(id, UsefulFunction.WorldPosToCanvasPos(summonPos[id], canvasReferenceResolution));
                     break;
 
