@@ -187,12 +187,15 @@ public static partial class Scenes
 
     public static void TutorialBattle() { Battle(true); }
 
+    /// <summary>The CNY event's battle ("CNY01"): a stage battle whose bosses count the damage dealt, paid in event currency, and that ends in a win when time runs out or the hero falls.</summary>
+    public static void CnyBattle() { Battle(false, true); }
+
     /// <summary>
     /// A battle scene: camera over the summon land, the hero, the HUD, the spawner with its charge
     /// circles, the skill buttons, the sub-summoners and the bosses. A stage holds an easy, a medium and
     /// a hard boss set (the hard one with two side bosses); the tutorial holds one boss and its guide.
     /// </summary>
-    static void Battle(bool tutorial)
+    static void Battle(bool tutorial, bool isEvent = false)
     {
         Transform prefabs = Container("Prefabs", null);
         Add<GameStarter>("GameStarter");
@@ -214,6 +217,7 @@ public static partial class Scenes
 
         var hud = Add<InGameTime>("HUDCanvas");
         hud.TimerMin = 3;
+        hud.isEvent = isEvent;
         var ui = Add<UIController>("UICanvas");
         ui.winLoadLevel = "Win";
         ui.loseLoadLevel = "Lose";
@@ -238,6 +242,7 @@ public static partial class Scenes
             stat.CharacterMesh[i].SetActive(false);
         }
         stat.istutorial = tutorial;
+        stat.isEvent = isEvent;
         stat.uiCanvas = ui;
         stat.castSkillButton = new Button[0];
         stat.manaStarPrefab = Prefab<ManaStarBehaviour>("ManaStar", prefabs);
@@ -267,6 +272,12 @@ public static partial class Scenes
             bosses.hardRightBoss = Boss("HardRightBoss", false, new Vector3(5f, 0f, 11f), null, null, prefabs);
             bosses.hardBoss = Boss("HardBoss", true, new Vector3(0f, 0f, 14f), bosses.hardLeftBoss, bosses.hardRightBoss, prefabs);
             Set(bosses, "minionSpawner", spawner);
+            if (isEvent)
+                foreach (BossBehaviour b in new[] { bosses.easyBoss, bosses.mediumBoss, bosses.hardLeftBoss, bosses.hardRightBoss, bosses.hardBoss })
+                {
+                    Set(b, "isEvent", true);
+                    Set(b, "eventDamageThreshold", 100);
+                }
             bosses.gameObject.SetActive(true);
             boss = spawner.mainBoss;
             new GameObject("BossSkillManager", typeof(AudioSource)).AddComponent<BossSkillManager>();
@@ -508,6 +519,17 @@ public static partial class Scenes
         win.SetActive(true);
     }
 
+    /// <summary>The lose screen of a classic battle: the boss's taunt (none held: the lines are not in the code, so it says "YOU LOSE!"), retry and home.</summary>
+    public static void StageLose()
+    {
+        var lose = Inactive<LoseMenuController>("LoseMenu");
+        Set(lose, "loadScene", Add<LoadScene>("LoadScene"));
+        Set(lose, "HomeScene", "Home");
+        Set(lose, "information", new LoseMenuController.LoseSceneInformationHolder[0]);
+        Hide(lose, "Transition", "recoverStaminaPanel", "outOfStaminaPanel");
+        lose.gameObject.SetActive(true);
+    }
+
     /// <summary>Per world (three summoners each): a summoner card, a card of each of their minions and an enhancement card; gold and soul.</summary>
     static void AddLootTable()
     {
@@ -546,7 +568,8 @@ public static partial class Scenes
 
     /// <summary>
     /// The home tutorial after the first battle: its guide over the home pieces it drives (the starter
-    /// summoners' gold rewards, the chest, the currencies), then the way home.
+    /// summoners' gold rewards, the summoner panel with its minion buttons and skills, the chest, the
+    /// currencies), then the way home.
     /// </summary>
     public static void TutorialHome2()
     {
@@ -564,8 +587,23 @@ public static partial class Scenes
         }
         Set(Add<UIPoolManager>("UIPoolManager"), "poolList", pools);
         TextSpawner();
+        Add<BackButtonManager>("BackButtonManager");
+        Part<SkillUiManager>(new GameObject("SkillUiManager"), null, s =>
+        {
+            s.transform.Find("upgradeButton").gameObject.AddComponent<Button>();
+            Lists(s, "skillButtons", 4, "summonerDetailSkillImages", 4, "summonerDetailSkillNames", 4, "summonerDetailSkillLocks", 4, "summonerSkillNameLocalize", 4);
+        });
         var summonerUi = Inactive<SummonerUIManager>("SummonerUIManager");
         summonerUi.isTutorial = true;
+        Lists(summonerUi, "skillIcon", 4, "skillName", 4, "skillLock", 4);
+        var minionDetail = Hidden<RectTransform>("MinionDetailPanel", summonerUi.transform).gameObject;
+        var minionButtons = (List<Button>)Field(summonerUi, "minionButton").GetValue(summonerUi);
+        for (int i = 0; i < minionButtons.Count; i++)
+        {
+            var view = minionButtons[i].gameObject.AddComponent<ViewMinionDetailButton>();
+            view.minionIndex = i;
+            view.minionDetailPanel = minionDetail;
+        }
         summonerUi.gameObject.SetActive(true);
 
         var rewardManager = new GameObject("RewardManager", typeof(AudioSource)).AddComponent<RewardManager>();
@@ -581,7 +619,7 @@ public static partial class Scenes
         guide.loadScene = Add<LoadScene>("LoadScene");
         guide.chestGold = 200;
         guide.chestSoul = 20;
-        guide.chestDiamond = 5;
+        guide.chestDiamond = 8;
         var portraits = new Image[3];
         var buttons = new Button[3];
         var thumbnails = new Image[3];

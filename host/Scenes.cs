@@ -11,6 +11,8 @@ public static partial class Scenes
         SceneManager.RegisterSetup("Home", Home);
         foreach (string stage in StageScenes) SceneManager.RegisterSetup(stage, StageBattle);
         SceneManager.RegisterSetup("Win", StageWin);
+        SceneManager.RegisterSetup("Lose", StageLose);
+        SceneManager.RegisterSetup("CNY01", CnyBattle);
         SceneManager.RegisterSetup("Tutorial_Home", TutorialHome);
         SceneManager.RegisterSetup("Tutorial_Battle", TutorialBattle);
         SceneManager.RegisterSetup("Tutorial_Win", TutorialWin);

@@ -1780,6 +1780,7 @@ public class MenuUiManager : MonoBehaviour
 		selectedStage.stageSceneName = selectedStageDetail.stageSceneName;
 		selectedStage.selectedBossIndex = selectedStageDetail.bossIndexAsSummoner;
 		selectedStage.selectedBossPortrait = selectedStageDetail.stageIcon;
+		Statics.selectedStageDetail = selectedStageDetail;
 		// isBattle makes Start run the post-battle path when the menu loads again.
 		selectedStage.isBattle = true;
 
