@@ -1,5 +1,6 @@
-// The classic battle (F1-F8), its tutorials (E1-E4) and boss dialogues (E6), through the host's scenes:
-// touches go through Input, animation events and triggers are delivered as the engine would.
+// The classic battle (F1-F8) with its lose screen, the CNY event battle (D2), the tutorials from the first start (E1-E4)
+// and boss dialogues (E6), through the host's scenes: touches go through Input, animation events and triggers are
+// delivered as the engine would.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,6 +10,33 @@ using Xunit;
 public class BattleTests : GameTest
 {
     static readonly Vector3 land = new Vector3(0f, 0f, 2f);
+
+    GameServer server;
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        server?.Stop();
+    }
+
+    /// <summary>The start's first scene with the game server to tell the time.</summary>
+    void Start()
+    {
+        server = GameServer.Start();
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        Scenes.RegisterAll();
+        Scenes.FirstScene();
+    }
+
+    /// <summary>The start with its splash left out, then the classic home, as a start after the tutorial reaches it.</summary>
+    void Home()
+    {
+        Start();
+        Object.Destroy(Object.FindObjectOfType<Preloader>().gameObject);
+        Assert.True(Await(() => ServerTimeGetter.singleton.serverTimeReceived));
+        SceneManager.LoadScene("Home");
+        EngineLoop.RunFrames(3);
+    }
 
     /// <summary>The first scene with the classic managers, each skill a level above the save's (so all can be cast), and the player's daily quests (as the home's quest manager keeps them).</summary>
     static void Classic()
@@ -114,7 +142,8 @@ public class BattleTests : GameTest
         var attackState = ScriptableObject.CreateInstance<PlayerAttackAnimationBehaviour>();
         for (int shot = 0; shot < 2; shot++)
         {
-            MinionSpawner.singleton.SpawnProjectile();
+            Touch(land, TouchPhase.Began);
+            Touch(land, TouchPhase.Ended);
             Assert.True(PlayerStat.instance.playerAnimator.GetCurrentAnimatorStateInfo(0).IsName("attack"));
             attackState.OnStateEnter(PlayerStat.instance.playerAnimator, default, 0);
             EngineLoop.RunFor(0.6f);
@@ -374,6 +403,60 @@ public class BattleTests : GameTest
         Assert.Empty(EngineLoop.errors);
     }
 
+    /// <summary>The hero falls; the lose screen follows.</summary>
+    static LoseMenuController Lose()
+    {
+        PlayerStat.instance.ReduceHP(1000);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Lose", 8f));
+        EngineLoop.RunFrames(1);
+        return Object.FindObjectOfType<LoseMenuController>();
+    }
+
+    [Fact]
+    public void F7_TheLoseScreenRetriesForOneStaminaAndGoesHome()
+    {
+        Home();
+        MenuUiManager.singleton.OpenWorld();
+        MenuUiManager.singleton.SelectWorld(0);
+        MenuUiManager.singleton.OpenMatchPanel(GameObject.Find("U_Lv2").GetComponent<StageDetails>());
+        MenuUiManager.singleton.StartMatch();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "U_Lv2" && GameStarter.singleton.gameIsReady, 5f));
+        int stamina = PlayStamina.singleton.GetWorldCurrentStamina(0);
+        var lose = Lose();
+        Assert.Equal("YOU LOSE!", Get<Text>(lose, "bossSpeechText").text);
+        lose.retryLevel();
+        Assert.Equal(stamina - 1, PlayStamina.singleton.GetWorldCurrentStamina(0));
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "U_Lv2", 3f));
+        EngineLoop.RunFor(3f);
+        Lose().returnLevel();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Home", 3f));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void D2_TheCnyBattleWonAddsEventCurrencyAndGoesBackToTheEventRoom()
+    {
+        Home();
+        var menu = MenuUiManager.singleton;
+        menu.OpenEventPanel();
+        menu.OpenCnyEventRoom();
+        menu.OpenCnyMatchPanel();
+        menu.StartCnyBattle();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "CNY01" && GameStarter.singleton.gameIsReady, 5f));
+        EngineLoop.RunFor(2.5f);
+        MinionSpawner.singleton.mainBoss.Kill();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Win", 10f));
+        EngineLoop.RunFrames(1);
+        var save = SaveDataManager.singleton.saveData;
+        Assert.Equal(10, save.eventCurrency[0]);
+        Assert.Equal(10, SaveFileManager.singleton.ReadSaveFile<SaveData>(Application.persistentDataPath + "/tsdata.dat").eventCurrency[0]);
+        Object.FindObjectOfType<WinMenuController>().returnBtn();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Home", 3f));
+        EngineLoop.RunFrames(2);
+        Assert.True(Get<GameObject>(MenuUiManager.singleton, "cnyEventUiParent").activeSelf);
+        Assert.Empty(EngineLoop.errors);
+    }
+
     static T Get<T>(object owner, string field)
     {
         return (T)owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
@@ -397,12 +480,11 @@ public class BattleTests : GameTest
     static string[] Tutorials(params object[] steps) { return steps.Select(s => "Tutorial " + s).ToArray(); }
 
     [Fact]
-    public void E1_E4_TheTutorialsLeadFromTheFirstHomeThroughTheFirstBattleAndWinToHome()
+    public void E1_E4_AFirstStartLeadsThroughTheTutorialHomeFirstBattleAndWinToHome()
     {
-        var server = GameServer.Start();
-        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-        Classic();
-        Load("Tutorial_Home");
+        Start();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Tutorial_Home", 6f));
+        EngineLoop.RunFrames(1);
         Lines(Tutorials(1, 2, 3, 4));
         var home = Object.FindObjectOfType<HomeTutorialManager>();
         Assert.Equal("Tutorial 1", Say());
@@ -430,7 +512,9 @@ public class BattleTests : GameTest
         var attackState = ScriptableObject.CreateInstance<PlayerAttackAnimationBehaviour>();
         while (guide.secondMinion.alive)
         {
-            MinionSpawner.singleton.SpawnProjectile();
+            Touch(land, TouchPhase.Began);
+            Touch(land, TouchPhase.Ended);
+            Assert.True(PlayerStat.instance.playerAnimator.GetCurrentAnimatorStateInfo(0).IsName("attack"));
             attackState.OnStateEnter(PlayerStat.instance.playerAnimator, default, 0);
             EngineLoop.RunFor(0.6f);
             var shot = Object.FindObjectsOfType<PlayerProjectileBehaviour>().Single();
@@ -461,13 +545,25 @@ public class BattleTests : GameTest
         Object.FindObjectOfType<WinMenuController>().returnLevel();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Tutorial_Home2", 3f));
 
-        Lines(Tutorials(17, 18, 24, 27));
+        Lines(Tutorials(17, 18, 20, 21, 22, 24, 25, 26, 27));
         var home2 = Home2TutorialManager.singleton;
+        var summonerUi = SummonerUIManager.singleton;
         Assert.Equal("Tutorial 17", Say());
         home2.BtnViewSummoner(1);
         Assert.Equal("Taoist", Get<Text>(home2, "summonerName").text);
         home2.BtnSelectSummoner();
         Assert.Equal("Tutorial 18", Say());
+        summonerUi.BtnViewSummoner(1);
+        home2.BtnStartDialogue20WithDelay();
+        Assert.Equal("Tutorial 20", Say());
+        Object.FindObjectsOfType<ViewMinionDetailButton>().Single(b => b.minionIndex == 0).ViewMinionDetail();
+        Assert.Equal("Tutorial 21", Say());
+        summonerUi.BtnUnlockMinion();
+        var minion = SummonerManager.singleton.summonerList[1].minion[0];
+        Assert.Equal(2, minion.level);
+        Assert.Equal(40, save.totalSoul);
+        home2.BtnStartDialogue22WithDelay();
+        Assert.Equal("Tutorial 22", Say());
         home2.BtnEnableGoldRewardIndicator();
         EngineLoop.RunFor(1f);
         Assert.True(RewardManager.singleton.canGetServerTime);
@@ -477,10 +573,23 @@ public class BattleTests : GameTest
         EngineLoop.RunFor(1f);
         Touch(GameObject.Find("Chest").transform.position, TouchPhase.Began);
         Assert.Equal(100 + 10 + 200, save.totalGold);
-        Assert.Equal(5, save.totalDiamond);
+        Assert.Equal(8, save.totalDiamond);
         Assert.True(save.summonerData[1].minionData[1].unlocked);
-        Assert.Equal(2, save.summonerData[1].minionData[1].totalPieces);
-        home2.EndTutorial();
+        for (int step = 0; step < 5; step++)
+        {
+            EngineLoop.RunFor(1f);
+            RewardManager.singleton.BtnGetReward();
+        }
+        Assert.Equal("Tutorial 25", Say());
+        home2.BtnEnableBuyIndicator();
+        Assert.Equal("Tutorial 26", Say());
+        RewardManager.singleton.GetPremiumTutorialReward();
+        Assert.Equal(0, save.totalDiamond);
+        for (int step = 0; step < 5; step++)
+        {
+            EngineLoop.RunFor(1f);
+            RewardManager.singleton.BtnGetReward();
+        }
         Assert.Equal("Tutorial 27", Say());
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Home", 4f));
         var saved = SaveFileManager.singleton.ReadSaveFile<SaveData>(Application.persistentDataPath + "/tsdata.dat");
@@ -488,7 +597,7 @@ public class BattleTests : GameTest
         Assert.True(saved.summonerData[1].unlocked);
         Assert.Equal(1, saved.selectedSummonerIndex);
         Assert.Equal(310, saved.totalGold);
-        server.Stop();
+        Assert.Equal(0, saved.totalDiamond);
         Assert.Empty(EngineLoop.errors);
     }
 
