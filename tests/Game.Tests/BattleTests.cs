@@ -418,6 +418,7 @@ public class BattleTests : GameTest
         Home();
         MenuUiManager.singleton.OpenWorld();
         MenuUiManager.singleton.SelectWorld(0);
+        MenuUiManager.singleton.OpenWorldPath();
         MenuUiManager.singleton.OpenMatchPanel(GameObject.Find("U_Lv2").GetComponent<StageDetails>());
         MenuUiManager.singleton.StartMatch();
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "U_Lv2" && GameStarter.singleton.gameIsReady, 5f));
@@ -440,8 +441,13 @@ public class BattleTests : GameTest
         var menu = MenuUiManager.singleton;
         menu.OpenEventPanel();
         menu.OpenCnyEventRoom();
+        Assert.Equal("5/5", Get<Text>(menu, "cnyEnergyText").text);
         menu.OpenCnyMatchPanel();
+        menu.ChangeCnyMatchDifficulty(1);
         menu.StartCnyBattle();
+        Assert.True(SelectedStage.instance.isEvent);
+        Assert.Equal(1, SelectedStage.instance.selectedDifficulty);
+        Assert.Equal(4, PlayStamina.singleton.GetEventCurrentStamina(0));
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "CNY01" && GameStarter.singleton.gameIsReady, 5f));
         EngineLoop.RunFor(2.5f);
         MinionSpawner.singleton.mainBoss.Kill();

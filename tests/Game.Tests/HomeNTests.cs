@@ -300,34 +300,6 @@ public class HomeNTests : GameTest
         Assert.Empty(EngineLoop.errors);
     }
 
-    [Fact]
-    public void CnyEventRoomOfTheClassicHomeStartsTheBattleOnEventStamina()
-    {
-        Scenes.RegisterAll();
-        Scenes.FirstScene();
-        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<Preloader>().gameObject);
-        Assert.True(Await(() => ServerTimeGetter.singleton.serverTimeReceived));
-        SceneManager.LoadScene("Home");
-        SceneManager.RegisterSetup("CNY01", () => new GameObject("Battle"));
-        Assert.True(Await(() => MenuUiManager.singleton != null));
-        EngineLoop.RunFrames(3);
-        MenuUiManager menu = MenuUiManager.singleton;
-
-        menu.OpenEventPanel();
-        menu.OpenCnyEventRoom();
-        Assert.Equal("5/5", Get<Text>(menu, "cnyEnergyText").text);
-        menu.OpenCnyMatchPanel();
-        Assert.True(Get<GameObject>(menu, "cnyMatchPanel").activeSelf);
-        menu.ChangeCnyMatchDifficulty(2);
-        menu.StartCnyBattle();
-
-        Assert.True(SelectedStage.instance.isEvent);
-        Assert.Equal(new object[] { "CNY01", 2 }, new object[] { SelectedStage.instance.stageSceneName, SelectedStage.instance.selectedDifficulty });
-        Assert.Equal(4, PlayStamina.singleton.GetEventCurrentStamina(0));
-        Assert.True(Await(() => SceneManager.GetActiveScene().name == "CNY01"));
-        Assert.Empty(EngineLoop.errors);
-    }
-
     // The rules the jobs rest on.
 
     [Fact]
