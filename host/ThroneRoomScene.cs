@@ -53,7 +53,7 @@ public static partial class Scenes
         var skills = new SkillN[8];
         SkillTypeN[] types = { SkillTypeN.projectile, SkillTypeN.passive, SkillTypeN.aoe, SkillTypeN.passive };
         for (int i = 0; i < skills.Length; i++)
-            skills[i] = new SkillN { id = "skill_" + (i + 1), level = i % 4 == 0 ? 1 : 0, type = types[i % 4], cooldown = 5, manaCost = 20, manaIncreaseMult = 1.1f,
+            skills[i] = new SkillN { id = "skill_" + (i + 1), level = i % 4 == 0 ? 1 : 0, type = types[i % 4], cooldown = 5, projectileSpeed = 30, manaCost = 20, manaIncreaseMult = 1.1f,
                 projectileCount = 2, projectileCountIncreaseLevel = 3, projectileDamage = 100, projectileDamageIncreaseMult = 1.1f, aoeImpactCount = 1,
                 aoeImpactCountIncreaseLevel = 5, aoeImpactDamage = 80, aoeDamageIncreaseMult = 1.1f, aoeDuration = 1, prefab = Resources.Load<GameObject>("Prefabs/Skill/" + types[i % 4]) };
         Add<SkillDatabase>("SkillDatabase").skills = skills;

@@ -188,6 +188,8 @@ public class BattleNTests : GameTest
         Assert.Equal(mana - 20, Summoner.GetCurrentMana(), 3);
         SkillProjectileBehaviour[] projectiles = null;
         Assert.True(EngineLoop.RunUntil(() => (projectiles = UnityEngine.Object.FindObjectsOfType<SkillProjectileBehaviour>()).Length == 2, 3f));
+        // They fly to the boss, where the engine reports the contact.
+        Assert.True(EngineLoop.RunUntil(() => projectiles.All(p => Vector3.Distance(p.transform.position, Boss.transform.position) < 1.5f), 3f));
         foreach (var projectile in projectiles) projectile.SendMessage("OnTriggerEnter", Boss.GetComponent<Collider>());
         Assert.Equal(5000 - 2 * 100, Get<float>(Boss, "currentHealth"), 3);
 
