@@ -1,16 +1,22 @@
 // The N generation's scenes: the managers and catalogues the first scene keeps alive for it, and the N home
-// "throneRoomN" with HomeUiManager, its panels and the panels of the account, event, arena and news jobs.
-// Panels start hidden, as a button opens them; each value set here is one the scene would hold.
+// "throneRoomN" with HomeUiManager, each world's stage buttons, the team panel and the panels of the account, event,
+// arena and news jobs. Panels start hidden, as a button opens them; each value set here is one the scene would hold.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    /// <summary>A new save as the first scene holds it: the starting summoner chosen, no supports.</summary>
+    /// <summary>
+    /// A new save as the first scene holds it: the starting summoner chosen, no supports, each world (all open) at its
+    /// first stage.
+    /// </summary>
     public static SaveDataN NewSaveDataN()
     {
-        return new SaveDataN { summonerChosen = "summoner_1", arenaSummonerChosen = "summoner_1", support1Chosen = "", support2Chosen = "" };
+        var save = new SaveDataN { summonerChosen = "summoner_1", arenaSummonerChosen = "summoner_1", support1Chosen = "", support2Chosen = "" };
+        foreach (bool[] next in new[] { save.underworldStageIsNext, save.hellfireStageIsNext, save.earthStageIsNext, save.freezeStageIsNext, save.celestialStageIsNext })
+            next[0] = true;
+        return save;
     }
 
     /// <summary>
@@ -85,12 +91,44 @@ public static partial class Scenes
         arenaDescription.rankReward = Children(arenaDescription.gameObject, "RankReward", 5);
         home.arenaDescriptionPanel = arenaDescription.gameObject;
 
-        var stage = Add<Button>("Stage1").gameObject.AddComponent<StageDetails>();
-        stage.stageName = "Stage 1";
-        stage.isNext = true;
-        stage.easyLootListId = "UW_STAGE1_EASY";
-        stage.normalLootListId = "UW_STAGE1_NORMAL";
-        stage.hardLootListId = "UW_STAGE1_HARD";
+        // Each world's button opens its stages: a button a stage of its Stage_* catalogue, each leading to the next.
+        string[] worldNames = { "Underworld", "Hellfire", "Earth", "Freeze", "Heaven" }, prefixes = { "UW", "HF", "ES", "FK", "HV" };
+        string[] stageFields = { "underworldStages", "hellfireStages", "earthStages", "freezeStages", "celestialStages" };
+        int[] stageCounts = { 2, 1, 1, 1, 1 };
+        for (int w = 0; w < 5; w++)
+        {
+            int world = w;
+            GameObject panel = Panel<Image>(canvas, prefixes[w] + "Stages").gameObject;
+            var stages = new StageDetails[stageCounts[w]];
+            for (int i = stages.Length - 1; i >= 0; i--)
+            {
+                Button button = Part<Button>(panel, prefixes[w] + "_Stage" + (i + 1), null);
+                StageDetails stage = stages[i] = button.gameObject.AddComponent<StageDetails>();
+                stage.indexInWorld = i;
+                stage.stageName = worldNames[w] + " " + (i + 1);
+                stage.easyLootListId = prefixes[w] + "_STAGE" + (i + 1) + "_EASY";
+                stage.normalLootListId = prefixes[w] + "_STAGE" + (i + 1) + "_NORMAL";
+                stage.hardLootListId = prefixes[w] + "_STAGE" + (i + 1) + "_HARD";
+                stage.isLastStage = i == stages.Length - 1;
+                stage.linkedStage = new StageDetails[0];
+                stage.nextStage = stage.isLastStage ? new StageDetails[0] : new[] { stages[i + 1] };
+                button.onClick.AddListener(() => home.OpenMatchPanel(stage));
+            }
+            Set(home, stageFields[w], stages);
+            Button worldButton = Part<Button>(canvas, "World" + (w + 1), null);
+            worldButton.onClick.AddListener(() => home.SelectWorld(world));
+            worldButton.onClick.AddListener(() => panel.SetActive(true));
+        }
+        // The team panel: a button a summoner for each place of the team.
+        GameObject team = Panel<Image>(canvas, "TeamPanel").gameObject;
+        string[] places = { "Summoner", "Support1", "Support2", "ArenaSummoner" };
+        Action<string>[] selects = { home.SelectSummoner, home.SelectSupport1, home.SelectSupport2, home.SelectArenaSummoner };
+        for (int p = 0; p < places.Length; p++)
+            foreach (string id in new[] { "summoner_1", "summoner_2" })
+            {
+                Action<string> select = selects[p];
+                Part<Button>(team, places[p] + "_" + id, null).onClick.AddListener(() => select(id));
+            }
 
         Add<Reward_Object_Raycasting>("RewardChest").refreshTime = 8;
         var bomohChest = Add<Reward_Object_Raycasting>("BomohChest");

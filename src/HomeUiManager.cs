@@ -41,6 +41,12 @@ public class HomeUiManager : MonoBehaviour
 
     [Header("Stage")]
     [SerializeField] private LoadScene loadScene;
+    [Tooltip("Each world's stage buttons, in the order of its Stage_* catalogue")]
+    [SerializeField] private StageDetails[] underworldStages;
+    [SerializeField] private StageDetails[] hellfireStages;
+    [SerializeField] private StageDetails[] earthStages;
+    [SerializeField] private StageDetails[] freezeStages;
+    [SerializeField] private StageDetails[] celestialStages;
 
     /// <summary>
     /// Read from the database each time, as the server's stamina replaces the database's entries.
@@ -55,8 +61,18 @@ public class HomeUiManager : MonoBehaviour
         instance = this;
     }
 
+    /// <summary>
+    /// Back from a won gameplayN, the stage is recorded.
+    /// </summary>
     private void Start()
     {
+        ShowStageProgress();
+        if (Statics.wonMatch)
+        {
+            Statics.wonMatch = false;
+            SaveWonStage();
+            ShowStageProgress();
+        }
         UpdateCurrencyTexts();
     }
 
@@ -149,6 +165,112 @@ public class HomeUiManager : MonoBehaviour
         GetChest(christmasLootListId, 1);
     }
 
+    /// <summary>
+    /// A world's stage buttons and its arrays in the save: completed, next, normal unlocked and hard unlocked; the
+    /// stars of easy, normal and hard.
+    /// </summary>
+    private StageDetails[] GetWorldStages(int _world, out bool[][] _flags, out int[][] _stars)
+    {
+        SaveDataN s = SaveDataManagerN.instance.saveData;
+        switch (_world)
+        {
+            case 0:
+                _flags = new[] { s.underworldStageCompleted, s.underworldStageIsNext, s.underworldStageMediumUnlocked, s.underworldStageHardUnlocked };
+                _stars = new[] { s.underworldStageStarEasy, s.underworldStageStarNormal, s.underworldStageStarHard };
+                return underworldStages;
+            case 1:
+                _flags = new[] { s.hellfireStageCompleted, s.hellfireStageIsNext, s.hellfireStageMediumUnlocked, s.hellfireStageHardUnlocked };
+                _stars = new[] { s.hellfireStageStarEasy, s.hellfireStageStarNormal, s.hellfireStageStarHard };
+                return hellfireStages;
+            case 2:
+                _flags = new[] { s.earthStageCompleted, s.earthStageIsNext, s.earthStageMediumUnlocked, s.earthStageHardUnlocked };
+                _stars = new[] { s.earthStageStarEasy, s.earthStageStarNormal, s.earthStageStarHard };
+                return earthStages;
+            case 3:
+                _flags = new[] { s.freezeStageCompleted, s.freezeStageIsNext, s.freezeStageMediumUnlocked, s.freezeStageHardUnlocked };
+                _stars = new[] { s.freezeStageStarEasy, s.freezeStageStarNormal, s.freezeStageStarHard };
+                return freezeStages;
+            default:
+                _flags = new[] { s.celestialStageCompleted, s.celestialStageIsNext, s.celestialStageMediumUnlocked, s.celestialStageHardUnlocked };
+                _stars = new[] { s.celestialStageStarEasy, s.celestialStageStarNormal, s.celestialStageStarHard };
+                return celestialStages;
+        }
+    }
+
+    /// <summary>
+    /// Gives every stage button its progress from the save; a button shows it when its world's panel opens.
+    /// </summary>
+    private void ShowStageProgress()
+    {
+        for (int w = 0; w < 5; w++)
+        {
+            bool[][] _flags;
+            int[][] _stars;
+            StageDetails[] _stages = GetWorldStages(w, out _flags, out _stars);
+            for (int i = 0; i < _stages.Length; i++)
+            {
+                _stages[i].completed = _flags[0][i];
+                _stages[i].isNext = _flags[1][i];
+                _stages[i].mediumUnlocked = _flags[2][i];
+                _stages[i].hardUnlocked = _flags[3][i];
+                _stages[i].highestStarEasy = _stars[0][i];
+                _stages[i].highestStarMedium = _stars[1][i];
+                _stages[i].highestStarHard = _stars[2][i];
+            }
+        }
+    }
+
+    /// <summary>
+    /// Records the won stage as the classic home does: its difficulty keeps the best stars and unlocks the next
+    /// difficulty; a first win completes the stage, and its button unlocks the next stages (SaveNextStageAfterWon).
+    /// </summary>
+    private void SaveWonStage()
+    {
+        bool[][] _flags;
+        int[][] _stars;
+        int _index = Statics.selectedStageDetail.indexInWorld;
+        StageDetails _stage = GetWorldStages(SaveDataManagerN.instance.saveData.battleWorldChosen, out _flags, out _stars)[_index];
+        int _difficulty = (int)Statics.chosenStageDifficulty;
+        if (Statics.starRewardedForMatch > _stars[_difficulty][_index])
+        {
+            _stars[_difficulty][_index] = Statics.starRewardedForMatch;
+        }
+        if (_difficulty < 2)
+        {
+            _flags[2 + _difficulty][_index] = true;
+        }
+        if (!_flags[0][_index])
+        {
+            _flags[0][_index] = true;
+            _flags[1][_index] = false;
+            _stage.Completed();
+            _stage.UnlockNext();
+        }
+    }
+
+    /// <summary>
+    /// Marks the stage at _index as the next one in the world of the last battle.
+    /// </summary>
+    public void SaveNextStageAfterWon(int _index)
+    {
+        bool[][] _flags;
+        int[][] _stars;
+        GetWorldStages(SaveDataManagerN.instance.saveData.battleWorldChosen, out _flags, out _stars);
+        _flags[1][_index] = true;
+    }
+
+    /// <summary>
+    /// Unlocks the world after the one of the last battle; the last world unlocks nothing.
+    /// </summary>
+    public void WorldCompleted()
+    {
+        SaveDataN _saveData = SaveDataManagerN.instance.saveData;
+        if (_saveData.battleWorldChosen + 1 < _saveData.worldUnlocked.Length)
+        {
+            _saveData.worldUnlocked[_saveData.battleWorldChosen + 1] = true;
+        }
+    }
+
     public void ShowOutOfStaminaPanel(string _staminaId)
     {
         outOfStaminaPanel.SetActive(true);
@@ -172,6 +294,16 @@ public class HomeUiManager : MonoBehaviour
     public void SelectSupport1(string _summonerId)
     {
         SaveDataManagerN.instance.saveData.support1Chosen = _summonerId;
+    }
+
+    public void SelectSupport2(string _summonerId)
+    {
+        SaveDataManagerN.instance.saveData.support2Chosen = _summonerId;
+    }
+
+    public void SelectArenaSummoner(string _summonerId)
+    {
+        SaveDataManagerN.instance.saveData.arenaSummonerChosen = _summonerId;
     }
 
     /// <summary>

@@ -59,8 +59,12 @@ public class StageDetails : MonoBehaviour
     {
         // Event stages never report the world as completed, even when they are marked as the last
         // stage.
+        // The home that is open keeps the progress: the N home, or the classic one.
         if (!eventStage) {
-            MenuUiManager.singleton.WorldCompleted ();
+            if (HomeUiManager.instance != null)
+                HomeUiManager.instance.WorldCompleted ();
+            else
+                MenuUiManager.singleton.WorldCompleted ();
         }
     }
 
@@ -111,7 +115,10 @@ public class StageDetails : MonoBehaviour
                     nextStage[i].IsNext();
                     // Saves once for each newly unlocked next stage, so with two next stages two
                     // saves run in array order.
-                    MenuUiManager.singleton.SaveNextStageAfterWon(nextStage[i].indexInWorld);
+                    if (HomeUiManager.instance != null)
+                        HomeUiManager.instance.SaveNextStageAfterWon(nextStage[i].indexInWorld);
+                    else
+                        MenuUiManager.singleton.SaveNextStageAfterWon(nextStage[i].indexInWorld);
                 }
                     
             }

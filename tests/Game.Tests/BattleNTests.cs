@@ -52,12 +52,10 @@ public class BattleNTests : GameTest
 
         Save.diamond = 10;
         _save?.Invoke(Save);
-        Home.SelectWorld(0);
         Home.SelectSummoner("summoner_1");
         Home.SelectSupport1("summoner_2");
-        StageDetails stage = UnityEngine.Object.FindObjectOfType<StageDetails>();
-        stage.indexInWorld = _stage;
-        Home.OpenMatchPanel(stage);
+        GameObject.Find("World1").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        GameObject.Find("UW_Stage" + (_stage + 1)).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Home.ChangeDifficulty((int)_difficulty);
         Home.StartMatch();
         EngineLoop.RunUntil(() => Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null, 5f);

@@ -1,6 +1,6 @@
 // The N home "throneRoomN" (issue 7, home side): account link and transfer, bug report, events, Christmas, daily
-// login, daily chests, arena, news, and the stage start that gameplayN reads; through the host's scenes and the
-// game server stand-in.
+// login, daily chests, arena, news, the team and stage start that gameplayN reads and the stage progress a win
+// records; through the host's scenes and the game server stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -278,25 +278,70 @@ public class HomeNTests : GameTest
         Assert.Empty(EngineLoop.errors);
     }
 
+    /// <summary>A tap on a button on screen.</summary>
+    static void Press(string button)
+    {
+        Find<Button>(button).onClick.Invoke();
+    }
+
+    /// <summary>Waits for gameplayN's battle to wake, with its boss set up from the stage.</summary>
+    static bool AwaitBattle()
+    {
+        return Await(() => SceneManager.GetActiveScene().name == "gameplayN" && EnemyBossBehaviour.instance != null && EnemyBossBehaviour.instance.gameObject.activeInHierarchy
+            && TouchHandlerN.instance != null && TouchHandlerN.instance.allySupportBehaviour.supporterDetail != null);
+    }
+
     [Fact]
-    public void StageStartHandsGameplayNTheTeamTheStageAndTheDifficulty()
+    public void ATeamOfTwoSupportsPlaysAStageOfAnotherWorldAtTheDifficultyChosen()
     {
         StartHome();
-        SceneManager.RegisterSetup("gameplayN", () => new GameObject("Battle"));
-        var home = HomeUiManager.instance;
-        var stage = Find<StageDetails>("Stage1");
-        home.SelectWorld(2);
-        home.SelectSupport1("summoner_2");
-        home.OpenMatchPanel(stage);
-        home.ChangeDifficulty(1);
-        home.StartMatch();
+        Open<Image>("TeamPanel");
+        foreach (string button in new[] { "Summoner_summoner_1", "Support1_summoner_2", "Support2_summoner_1", "ArenaSummoner_summoner_2" }) Press(button);
+        Press("World3");
+        var stage = Find<StageDetails>("ES_Stage1");
+        Assert.True(stage.GetComponent<Button>().interactable);
+        Press("ES_Stage1");
+        HomeUiManager.instance.ChangeDifficulty(1);
+        HomeUiManager.instance.StartMatch();
 
         Assert.Same(stage, Statics.selectedStageDetail);
-        Assert.Equal(Difficulty.normal, Statics.chosenStageDifficulty);
-        Assert.Equal("UW_STAGE1_NORMAL", LootListDatabaseN.instance.GetCurrentStageLootList().id);
+        Assert.Equal("ES_STAGE1_NORMAL", LootListDatabaseN.instance.GetCurrentStageLootList().id);
         Assert.Equal(25, StaminaDatabase.instance.GetStamina("WORLD_STAMINA").GetCurrentStamina());
-        Assert.True(Await(() => SceneManager.GetActiveScene().name == "gameplayN" && Stored("stamina") != null));
-        Assert.Equal(new object[] { 2, "summoner_1", "summoner_2", "" }, new object[] { save.battleWorldChosen, save.summonerChosen, save.support1Chosen, save.support2Chosen });
+        Assert.Equal(new object[] { 2, "summoner_1", "summoner_2", "summoner_1", "summoner_2" },
+            new object[] { save.battleWorldChosen, save.summonerChosen, save.support1Chosen, save.support2Chosen, save.arenaSummonerChosen });
+        // Earth's boss at normal (15000 x 1.5), no sub-bosses on its stage, and both supports in.
+        Assert.True(AwaitBattle() && Await(() => Stored("stamina") != null));
+        Assert.Equal(22500, Get<float>(EnemyBossBehaviour.instance, "health"));
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<EnemySubBossBehaviour>());
+        Assert.Equal(new[] { "summoner_2", "summoner_1" }, TouchHandlerN.instance.allySupportBehaviour.supporterDetail.Select(d => d.supportSummoner.id));
+        Assert.Empty(EngineLoop.errors);
+    }
+
+    [Fact]
+    public void AWinMarksTheStageAndUnlocksTheNext()
+    {
+        StartHome();
+        Press("World1");
+        Assert.False(Find<Button>("UW_Stage2").interactable);
+        Press("UW_Stage1");
+        HomeUiManager.instance.StartMatch();
+        Assert.True(AwaitBattle());
+        EngineLoop.RunFor(3.2f);
+        EnemyBossBehaviour.instance.Damaged(10000);
+        int stars = Statics.starRewardedForMatch;
+        Button continueButton = null;
+        Assert.True(Await(() => (continueButton = GameObject.Find("continueBtn")?.GetComponent<Button>()) != null && continueButton.interactable));
+        continueButton.onClick.Invoke();
+        Assert.True(Await(() => SceneManager.GetActiveScene().name == "throneRoomN"));
+        EngineLoop.RunFrames(1);
+        // Back home: the stage is completed with its easy stars, normal is open and the next stage is next.
+        Assert.Equal(new[] { true, false }, save.underworldStageCompleted.Take(2));
+        Assert.Equal(new[] { false, true }, save.underworldStageIsNext.Take(2));
+        Assert.Equal(stars, save.underworldStageStarEasy[0]);
+        Assert.True(save.underworldStageMediumUnlocked[0] && !save.underworldStageHardUnlocked[0]);
+        Press("World1");
+        Assert.True(Find<StageDetails>("UW_Stage1").completedGreenImage.activeSelf);
+        Assert.True(Find<Button>("UW_Stage2").interactable);
         Assert.Empty(EngineLoop.errors);
     }
 
@@ -381,7 +426,8 @@ public class HomeNTests : GameTest
         StaminaN world = StaminaDatabase.instance.GetStamina("WORLD_STAMINA");
         world.UseStamina(26);
         var home = HomeUiManager.instance;
-        home.OpenMatchPanel(Find<StageDetails>("Stage1"));
+        Press("World1");
+        Press("UW_Stage1");
         home.ChangeDifficulty(1);
         home.StartMatch();
         Assert.True(Get<GameObject>(home, "outOfStaminaPanel").activeSelf);

@@ -18,6 +18,8 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         EngineLoop.Reset();
         Resources.ClearRegistered();
+        // As in a new process, no match has been won yet (the N home records a won match when it opens).
+        Statics.wonMatch = false;
     }
 
     public virtual void Dispose()
