@@ -62,7 +62,8 @@ public class HomeUiManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Back from a won gameplayN, the stage is recorded.
+    /// Back from a won gameplayN, the stage is recorded and sent, and so is the currency the win screen added to the
+    /// save.
     /// </summary>
     private void Start()
     {
@@ -72,6 +73,8 @@ public class HomeUiManager : MonoBehaviour
             Statics.wonMatch = false;
             SaveWonStage();
             ShowStageProgress();
+            SQLManagerN.instance.UpdateStageCorou();
+            SQLManagerN.instance.UpdatePlayerCurrencyCorou();
         }
         UpdateCurrencyTexts();
     }

@@ -41,7 +41,8 @@ public class SQLManagerN : MonoBehaviour
     }
 
     /// <summary>
-    /// Creates the player on the first start, then reads back what the server keeps for it.
+    /// Creates the player on the first start, then reads back what the server keeps for it: currency, stage progress,
+    /// arena rank, skill levels, daily rewards, stamina and Christmas.
     /// </summary>
     private IEnumerator IEnLogin()
     {
@@ -73,6 +74,22 @@ public class SQLManagerN : MonoBehaviour
         if (!string.IsNullOrEmpty(_player.currency))
         {
             JsonUtility.FromJsonOverwrite(_player.currency, SaveDataManagerN.instance.saveData);
+        }
+        if (!string.IsNullOrEmpty(_player.stage))
+        {
+            JsonUtility.FromJsonOverwrite(_player.stage, SaveDataManagerN.instance.saveData);
+        }
+        if (!string.IsNullOrEmpty(_player.arena))
+        {
+            SaveDataManagerN.instance.saveData.arenaRank = JsonUtility.FromJson<ArenaServerData>(_player.arena).rank;
+        }
+        foreach (string _skills in _player.skills)
+        {
+            SkillServerData _levels = JsonUtility.FromJson<SkillServerData>(_skills);
+            for (int i = 0; i < _levels.ids.Count; i++)
+            {
+                SkillDatabase.instance.GetSkill(_levels.ids[i]).level = _levels.levels[i];
+            }
         }
         if (!string.IsNullOrEmpty(_player.dailyReward))
         {
@@ -156,6 +173,14 @@ public class SQLManagerN : MonoBehaviour
         UpdatePlayerData("stamina", JsonUtility.ToJson(StaminaDatabase.instance));
     }
 
+    /// <summary>
+    /// Sends the save's stage progress: the fields of StageServerData, taken from the save by name.
+    /// </summary>
+    public void UpdateStageCorou()
+    {
+        UpdatePlayerData("stage", JsonUtility.ToJson(JsonUtility.FromJson<StageServerData>(JsonUtility.ToJson(SaveDataManagerN.instance.saveData))));
+    }
+
     public void UpdateDailyRewardCorou()
     {
         var _ticks = new List<string>();
@@ -183,6 +208,7 @@ public class SQLManagerN : MonoBehaviour
         var _levels = new SkillServerData();
         foreach (string _skillId in _summoner.skillIds)
         {
+            _levels.ids.Add(_skillId);
             _levels.levels.Add(SkillDatabase.instance.GetSkill(_skillId).level);
         }
         UpdatePlayerData("skill_" + _summonerId, JsonUtility.ToJson(_levels));
@@ -327,7 +353,8 @@ public class ArenaServerDataList
 }
 
 /// <summary>
-/// What the server keeps for a player: its id and name, and each piece of data as the JSON last sent.
+/// What the server keeps for a player: its id and name, and each piece of data as the JSON last sent; skills holds
+/// what each summoner's UpdateSkillCorou sent.
 /// </summary>
 [Serializable]
 public class PlayerServerData
@@ -338,6 +365,9 @@ public class PlayerServerData
     public string stamina;
     public string dailyReward;
     public string christmas;
+    public string stage;
+    public string arena;
+    public List<string> skills = new List<string>();
 }
 
 [Serializable]
@@ -348,8 +378,31 @@ public class CurrencyServerData
     public int diamond;
 }
 
+/// <summary>
+/// A summoner's skills and their levels, in the same order.
+/// </summary>
 [Serializable]
 public class SkillServerData
 {
+    public List<string> ids = new List<string>();
     public List<int> levels = new List<int>();
+}
+
+/// <summary>
+/// The save's stage progress: the worlds unlocked and each world's stage arrays, named as in SaveDataN.
+/// </summary>
+[Serializable]
+public class StageServerData
+{
+    public bool[] worldUnlocked;
+    public bool[] underworldStageCompleted, underworldStageIsNext, underworldStageMediumUnlocked, underworldStageHardUnlocked;
+    public int[] underworldStageStarEasy, underworldStageStarNormal, underworldStageStarHard;
+    public bool[] hellfireStageCompleted, hellfireStageIsNext, hellfireStageMediumUnlocked, hellfireStageHardUnlocked;
+    public int[] hellfireStageStarEasy, hellfireStageStarNormal, hellfireStageStarHard;
+    public bool[] earthStageCompleted, earthStageIsNext, earthStageMediumUnlocked, earthStageHardUnlocked;
+    public int[] earthStageStarEasy, earthStageStarNormal, earthStageStarHard;
+    public bool[] freezeStageCompleted, freezeStageIsNext, freezeStageMediumUnlocked, freezeStageHardUnlocked;
+    public int[] freezeStageStarEasy, freezeStageStarNormal, freezeStageStarHard;
+    public bool[] celestialStageCompleted, celestialStageIsNext, celestialStageMediumUnlocked, celestialStageHardUnlocked;
+    public int[] celestialStageStarEasy, celestialStageStarNormal, celestialStageStarHard;
 }

@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 
 public partial class GameServer
 {
-    // SQLManagerN's players by id: "name" and each key it sent (currency, stamina, transferCode, fbId, arena, ...).
+    // SQLManagerN's players by id: "name" and each key it sent (currency, stamina, stage, skill_<summonerId>, transferCode, fbId, arena, ...).
     public readonly Dictionary<int, Dictionary<string, string>> PlayersN = new Dictionary<int, Dictionary<string, string>>();
     public readonly List<string> Feedback = new List<string>();
 
@@ -17,7 +17,7 @@ public partial class GameServer
             switch (r.path)
             {
                 case "/CreatePlayer": return CreatePlayerN(r);
-                case "/GetPlayerData": return Result(PlayerJson(PlayerN(r)));
+                case "/GetPlayerData": return Result(PlayerDataN(PlayerN(r)));
                 case "/UpdatePlayerData": PlayerN(r)[Field(r, "key")] = Field(r, "value"); return Result(null);
                 case "/FindPlayer": return FindPlayerN(r);
                 case "/GetArenaData": return ArenaN(r);
@@ -60,6 +60,14 @@ public partial class GameServer
     {
         var json = new JObject();
         foreach (var pair in row) json[pair.Key] = pair.Key == "player_id" ? (JToken)int.Parse(pair.Value) : pair.Value;
+        return json;
+    }
+
+    /// <summary>The player's keys, with each summoner's skill levels (its "skill_" keys) also listed under "skills".</summary>
+    static JObject PlayerDataN(Dictionary<string, string> row)
+    {
+        JObject json = PlayerJson(row);
+        json["skills"] = new JArray(row.Where(p => p.Key.StartsWith("skill_")).Select(p => p.Value));
         return json;
     }
 

@@ -1,6 +1,6 @@
 // The N home "throneRoomN" (issue 7, home side): account link and transfer, bug report, events, Christmas, daily
-// login, daily chests, arena, news, the team and stage start that gameplayN reads and the stage progress a win
-// records; through the host's scenes and the game server stand-in.
+// login, daily chests, arena, news, the team and stage start that gameplayN reads, the stage progress a win records,
+// and what comes back after a restart; through the host's scenes and the game server stand-in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -318,7 +318,7 @@ public class HomeNTests : GameTest
     }
 
     [Fact]
-    public void AWinMarksTheStageAndUnlocksTheNext()
+    public void AWinMarksTheStageAndUnlocksTheNextAndARestartBringsBackWhatChanged()
     {
         StartHome();
         Press("World1");
@@ -342,6 +342,27 @@ public class HomeNTests : GameTest
         Press("World1");
         Assert.True(Find<StageDetails>("UW_Stage1").completedGreenImage.activeSelf);
         Assert.True(Find<Button>("UW_Stage2").interactable);
+        Assert.True(Await(() => Stored("stage") != null && Stored("currency") != null && JsonUtility.FromJson<CurrencyServerData>(Stored("currency")).gold == save.gold));
+
+        // Level 3 opens summoner_1's second skill; the arena panel sends the own rank.
+        SummonerN summoner = SummonerDatabaseN.instance.GetSummonerWithId("summoner_1");
+        summoner.LevelUp();
+        summoner.LevelUp();
+        save.arenaRank = 10;
+        Open<ArenaManager>("ArenaPanel");
+        Assert.True(Await(() => Stored("skill_summoner_1") != null && Stored("arena") != null));
+        int gold = save.gold;
+
+        EngineLoop.Reset();
+        StartHome(dataIn: () => SaveDataManagerN.instance.saveData.underworldStageCompleted[0]);
+        Assert.Equal(gold.ToString(), Get<Text>(HomeUiManager.instance, "goldText").text);
+        Assert.Equal(1, SkillDatabase.instance.GetSkill("skill_2").level);
+        Open<ArenaManager>("ArenaPanel");
+        Assert.EndsWith("Rank : </color>10", HomeUiManager.instance.rankLevel.text);
+        Press("World1");
+        Assert.True(Find<StageDetails>("UW_Stage1").completedGreenImage.activeSelf);
+        Assert.True(Find<Button>("UW_Stage2").interactable);
+        Assert.Equal(stars, Find<StageDetails>("UW_Stage1").highestStarEasy);
         Assert.Empty(EngineLoop.errors);
     }
 
