@@ -52,12 +52,10 @@ public class BattleNTests : GameTest
 
         Save.diamond = 10;
         _save?.Invoke(Save);
-        Home.SelectWorld(0);
         Home.SelectSummoner("summoner_1");
         Home.SelectSupport1("summoner_2");
-        StageDetails stage = UnityEngine.Object.FindObjectOfType<StageDetails>();
-        stage.indexInWorld = _stage;
-        Home.OpenMatchPanel(stage);
+        GameObject.Find("World1").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        GameObject.Find("UW_Stage" + (_stage + 1)).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Home.ChangeDifficulty((int)_difficulty);
         Home.StartMatch();
         EngineLoop.RunUntil(() => Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null, 5f);
@@ -188,6 +186,8 @@ public class BattleNTests : GameTest
         Assert.Equal(mana - 20, Summoner.GetCurrentMana(), 3);
         SkillProjectileBehaviour[] projectiles = null;
         Assert.True(EngineLoop.RunUntil(() => (projectiles = UnityEngine.Object.FindObjectsOfType<SkillProjectileBehaviour>()).Length == 2, 3f));
+        // They fly to the boss, where the engine reports the contact.
+        Assert.True(EngineLoop.RunUntil(() => projectiles.All(p => Vector3.Distance(p.transform.position, Boss.transform.position) < 1.5f), 3f));
         foreach (var projectile in projectiles) projectile.SendMessage("OnTriggerEnter", Boss.GetComponent<Collider>());
         Assert.Equal(5000 - 2 * 100, Get<float>(Boss, "currentHealth"), 3);
 
