@@ -17,9 +17,10 @@ public static partial class Scenes
 
     /// <summary>
     /// A stage battle, or with _arena the arena fight "arenaN": its own scenery, and the opponent
-    /// ArenaDatabase holds in the boss's place, with no stage, boss or sub-bosses to set up.
+    /// ArenaDatabase holds in the boss's place, with no stage, boss or sub-bosses to set up; with _event the
+    /// event battle "eventN".
     /// </summary>
-    public static void GameplayN(bool _arena = false)
+    public static void GameplayN(bool _arena = false, bool _event = false)
     {
         BattlePrefabs();
         // The scene wakes as a whole once it is built, as a loaded scene does.
@@ -73,6 +74,7 @@ public static partial class Scenes
             var bossModel = new GameObject("BossModel");
             bossModel.transform.SetParent(scene.transform);
             EnemyBossBehaviour boss = Boss(battle, bossModel.transform);
+            if (_event) EventBattle(scene, battle, boss);
             var subBosses = new EnemySubBossBehaviour[2];
             var subBossParents = new GameObject[2];
             for (int i = 0; i < 2; i++)
@@ -126,6 +128,58 @@ public static partial class Scenes
             a.transform.position = new Vector3(0, 0, 18);
             Set(a, "loadScene", Loader(a.gameObject, "throneRoomN"));
             Hide(a, "winGO");
+        });
+    }
+
+    /// <summary>
+    /// The N tutorial "tutorialN", a new player's first battle: the stage (world 0's first, on easy) and its loot list
+    /// set for the new save's team; its TutorialManager, on, with Tutorial_4_Plugin beside it, kept through the win
+    /// and lose screens (the battle's own gives way to it); and the battle's quit button that a loss locks.
+    /// </summary>
+    public static void TutorialN()
+    {
+        var tutorial = new GameObject("Tutorial");
+        tutorial.SetActive(false);
+        Part<TutorialManager>(tutorial, null, t => { t.tutorial = true; Set(t, "tutorialPanels", Children(tutorial, "TutorialStep", 8)); });
+        Set(tutorial.AddComponent<Tutorial_4_Plugin>(), "quitButtonTag", "QuitButton");
+        var stage = Part<StageDetails>(Children(tutorial, "TutorialStage", 1)[0], null, s => { s.stageName = "Tutorial"; s.easyLootListId = "UW_STAGE1_EASY"; });
+        tutorial.SetActive(true);
+        Statics.selectedStageDetail = stage;
+        Statics.chosenStageDifficulty = Difficulty.easy;
+        LootListDatabaseN.instance.SetCurrentStageLootList(LootListDatabaseN.instance.GetLootList(stage.easyLootListId));
+        Add<Button>("QuitButton").tag = "QuitButton";
+        GameplayN();
+    }
+
+    /// <summary>
+    /// The event battle: the stage's boss fights for the event (enemy kills counted on ChristmasKill, its win to the
+    /// event's win screen), beside the timed event boss that EventDatabase's data sets up.
+    /// </summary>
+    static void EventBattle(GameObject _scene, GameObject _battle, EnemyBossBehaviour _boss)
+    {
+        _boss.isEvent = true;
+        _boss.tempLoadScene.SetSceneToLoadName("winEventN");
+        Part<ChristmasKill>(_scene, "ChristmasKill", k => k.tag = "ChristmasKill");
+        GameObject minion = Resources.Load<GameObject>("Prefabs/EnemyMinion/enemy_minion_6");
+        Part<EventDatabase>(_scene, "EventDatabase", d => d.eventBoss = new[] { new EventBossData
+        {
+            eventName = "Christmas", bossName = "HF_boss", health = 3000, projectileDamage = 10, shootProjectileInterval = 2, shootCountTillBurstChance = 3,
+            burstAoeInterval = 10, burstAoeDamage = 40, burstProjectileChances = new float[] { 1, 1, 0, 0, 0, 0 }, prefabName = new[] { minion.name },
+            spawnMinionProperties = new SpawnMinionProperties { minionIds = new[] { "minion_6" }, minionPrefabs = new[] { minion }, minionPoolAmounts = new[] { 2 },
+                minionLevels = new[] { new SpawnMinionProperties.MinionDifficultyPropertyInt { difficulty = new[] { 1, 2, 3 } } },
+                minionSpawnMinTime = new[] { new SpawnMinionProperties.MinionDifficultyPropertyFloat { difficulty = new float[] { 1, 1, 1 } } },
+                minionSpawnMaxTime = new[] { new SpawnMinionProperties.MinionDifficultyPropertyFloat { difficulty = new float[] { 2, 2, 2 } } } },
+        } });
+        Part<EventEnemyBehaviour>(_battle, "EventBoss", e =>
+        {
+            Lists(e, "shootPoint", 10);
+            GameObject projectile = battlePrefabs.transform.Find("BossProjectile").gameObject;
+            Set(e, "projectilePrefab", projectile);
+            Set(e, "burstProjectilePrefab", projectile);
+            Serialized(e, "{\"matchTotalSeconds\":120.0}");
+            e.tempLoadScene = Loader(e.gameObject, "winEventN");
+            Hide(e, "winGO", "burstAoeGO");
+            e.transform.position = new Vector3(8, 0, 14);
         });
     }
 
@@ -209,12 +263,14 @@ public static partial class Scenes
         });
     }
 
-    public static void WinN()
+    /// <summary>The win screen, or with _event the event battle's "winEventN", which adds the event's points.</summary>
+    public static void WinN(bool _event = false)
     {
-        GameObject scene = new GameObject("winN");
+        GameObject scene = new GameObject(_event ? "winEventN" : "winN");
         Tutorial(scene);
         var win = Part<WinSceneManager>(scene, "WinScene", w =>
         {
+            w.isEvent = _event;
             Set(w, "loadScene", Loader(w.gameObject, "gameplayN"));
             Hide(w, "victoryText", "outOfStaminaPanel");
             foreach (string list in new[] { "stars", "lootIconParents", "lootIsNewEffect", "lootNotNewEffect" })

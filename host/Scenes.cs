@@ -20,7 +20,10 @@ public static partial class Scenes
         SceneManager.RegisterSetup("throneRoomN", ThroneRoom);
         SceneManager.RegisterSetup("gameplayN", () => GameplayN());
         SceneManager.RegisterSetup("arenaN", () => GameplayN(true));
-        SceneManager.RegisterSetup("winN", WinN);
+        SceneManager.RegisterSetup("winN", () => WinN());
+        SceneManager.RegisterSetup("tutorialN", TutorialN);
+        SceneManager.RegisterSetup("eventN", () => GameplayN(false, true));
+        SceneManager.RegisterSetup("winEventN", () => WinN(true));
         SceneManager.RegisterSetup("loseN", LoseN);
     }
 

@@ -152,6 +152,17 @@ public static partial class Scenes
 
         ChristmasEvent christmas = Panel<ChristmasEvent>(canvas, "ChristmasEventPanel");
         Hide(christmas, "redeemButton");
+        // The event battle: its button is the event's stage, whose match loads the scene it names.
+        Button eventBattle = Children<Button>(christmas.gameObject, "EventBattleButton", 1)[0];
+        var eventStage = eventBattle.gameObject.AddComponent<StageDetails>();
+        eventStage.stageName = "Christmas Battle";
+        eventStage.eventStage = eventStage.isNext = true;
+        eventStage.stageSceneName = "eventN";
+        eventStage.easyLootListId = "UW_STAGE1_EASY";
+        eventStage.normalLootListId = "UW_STAGE1_NORMAL";
+        eventStage.hardLootListId = "UW_STAGE1_HARD";
+        eventBattle.onClick.AddListener(() => home.OpenMatchPanel(eventStage));
+        eventBattle.onClick.AddListener(home.StartMatch);
         EventDailyLogin login = Panel<EventDailyLogin>(canvas, "DailyLoginPanel");
         Set(login, "dailyLoginName", "ChristmasLogin");
         Set(login, "dayText", Children<Text>(login.gameObject, "Day", 7));

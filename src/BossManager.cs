@@ -24,6 +24,8 @@ public class BossManager : SceneCoreObject
         // stage must be a valid index into the chosen world's array.
         stage = Statics.selectedStageDetail.indexInWorld;
         bossDatabase = BossDatabase.instance;
+        // A first battle (the tutorial, straight after the splash) loads the catalogues in the same pass.
+        yield return new WaitUntil(() => bossDatabase.Initialized && MinionDatabaseN.instance.Initialized);
         yield return StartCoroutine(Setup());
     }
 

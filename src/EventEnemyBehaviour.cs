@@ -104,6 +104,11 @@ public class EventEnemyBehaviour : MonoBehaviour, IBattleObject
         }
 
         summoner = GameObject.FindGameObjectWithTag("Summoner").GetComponent<SummonerBehaviourN>();
+        // The event's boss comes from EventDatabase, its model by bossName as the stage bosses' are.
+        EventBossData _bossData = EventDatabase.instance.eventBoss[0];
+        GameObject _model = Instantiate(Resources.Load<GameObject>("gameplay/prefabs/boss/" + _bossData.bossName.ToLower()), transform, false);
+        _model.SetActive(true);
+        Setup(_bossData, _model);
         materialInitialColor = myRenderer.material.color;
     }
 

@@ -62,8 +62,8 @@ public class HomeUiManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Back from a won gameplayN, the stage is recorded and sent, and so is the currency the win screen added to the
-    /// save.
+    /// Back from a won gameplayN, the stage is recorded and sent (an event's stage is in no world, as the classic
+    /// home's event battles are not), and so is the currency the win screen added to the save.
     /// </summary>
     private void Start()
     {
@@ -71,9 +71,12 @@ public class HomeUiManager : MonoBehaviour
         if (Statics.wonMatch)
         {
             Statics.wonMatch = false;
-            SaveWonStage();
-            ShowStageProgress();
-            SQLManagerN.instance.UpdateStageCorou();
+            if (!Statics.selectedStageDetail.eventStage)
+            {
+                SaveWonStage();
+                ShowStageProgress();
+                SQLManagerN.instance.UpdateStageCorou();
+            }
             SQLManagerN.instance.UpdatePlayerCurrencyCorou();
         }
         UpdateCurrencyTexts();
@@ -324,8 +327,8 @@ public class HomeUiManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A match costs 3, 5 or 7 world stamina by difficulty, as a retry does; it hands gameplayN the stage's
-    /// loot list of that difficulty.
+    /// A match costs 3, 5 or 7 world stamina by difficulty, as a retry does; it hands gameplayN (an event stage:
+    /// the scene it names) the stage's loot list of that difficulty.
     /// </summary>
     public void StartMatch()
     {
@@ -342,7 +345,7 @@ public class HomeUiManager : MonoBehaviour
         StageDetails _detail = Statics.selectedStageDetail;
         string[] _lootListIds = { _detail.easyLootListId, _detail.normalLootListId, _detail.hardLootListId };
         LootListDatabaseN.instance.SetCurrentStageLootList(LootListDatabaseN.instance.GetLootList(_lootListIds[(int)Statics.chosenStageDifficulty]));
-        loadScene.SetSceneToLoadName("gameplayN");
+        loadScene.SetSceneToLoadName(_detail.eventStage ? _detail.stageSceneName : "gameplayN");
         loadScene.StartLoadSceneSequence();
     }
 }

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The N battle's guided tutorial. Each battle event is a step: it shows that step's panel in tutorialPanels
 /// and raises TutorialIndexChanged. The battle scenes always hold one (callers use instance unchecked); with
-/// tutorial off it shows nothing.
+/// tutorial off it shows nothing. The tutorial battle's own, with tutorial on, is kept with its state through
+/// its win and lose screens and retries until its end.
 /// </summary>
 public class TutorialManager : MonoBehaviour
 {
@@ -25,7 +26,18 @@ public class TutorialManager : MonoBehaviour
 
     private void Awake()
     {
+        // While the tutorial runs, the managers of the scenes it passes through give way to it.
+        if (instance != null && instance.tutorial)
+        {
+            Destroy(gameObject);
+            return;
+        }
+
         instance = this;
+        if (tutorial)
+        {
+            DontDestroyOnLoad(gameObject);
+        }
     }
 
     private void Start()
@@ -50,7 +62,14 @@ public class TutorialManager : MonoBehaviour
 
     public void Retry() { SetTutorialIndex(6); }
 
-    public void BackMenu() { SetTutorialIndex(7); }
+    /// <summary>Step 7 ends the tutorial: the first run is over, so a later start goes to its home.</summary>
+    public void BackMenu()
+    {
+        SetTutorialIndex(7);
+        tutorial = false;
+        SaveDataManager.singleton.saveData.firstTime = false;
+        SaveDataManager.singleton.SaveFile();
+    }
 
     private void SetTutorialIndex(int _index)
     {

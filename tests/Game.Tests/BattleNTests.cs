@@ -32,24 +32,38 @@ public class BattleNTests : GameTest
 
     static HomeUiManager Home => HomeUiManager.instance;
 
-    /// <summary>
-    /// The first scene, then the N home: summoner_1 with summoner_2 in support, world 0, its first stage (or the
-    /// stage index given) at the difficulty given, started from the match panel; then gameplayN until its battle woke.
-    /// </summary>
-    void Battle(Action<SaveDataN> _save = null, Difficulty _difficulty = Difficulty.easy, int _stage = 0)
+    /// <summary>The first scene (of the start given), its splash left out unless _splash; the battle's saves to the game server are left out.</summary>
+    void Start(string _sceneName = "Home", bool _splash = false)
     {
-        server = GameServer.Start();
+        server = server ?? GameServer.Start();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
         Scenes.RegisterAll();
-        Scenes.FirstScene();
-        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<Preloader>().gameObject);
-        // The battle's saves to the game server are left out: they are the server client's jobs.
+        Scenes.FirstScene(_sceneName);
+        if (!_splash) UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<Preloader>().gameObject);
+        // They are the server client's jobs.
         SQLManagerN.instance.offlineMode = true;
+    }
+
+    /// <summary>The first scene, then the N home until its catalogues are in.</summary>
+    void ThroneRoom()
+    {
+        Start();
         var wait = System.Diagnostics.Stopwatch.StartNew();
         while (!ServerTimeGetter.singleton.serverTimeReceived && wait.ElapsedMilliseconds < 5000) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
         SceneManager.LoadScene("throneRoomN");
         EngineLoop.RunUntil(() => BossDatabase.instance.Initialized && SummonerDatabaseN.instance.Initialized, 5f);
+    }
 
+    /// <summary>The battle (or _scene) that woke: its skills are pooled.</summary>
+    static bool BattleWoke(string _scene = "gameplayN") => SceneManager.GetActiveScene().name == _scene && Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null;
+
+    /// <summary>
+    /// The N home, then summoner_1 with summoner_2 in support, world 0, its first stage (or the stage index given) at
+    /// the difficulty given, started from the match panel; then gameplayN until its battle woke.
+    /// </summary>
+    void Battle(Action<SaveDataN> _save = null, Difficulty _difficulty = Difficulty.easy, int _stage = 0)
+    {
+        ThroneRoom();
         Save.diamond = 10;
         _save?.Invoke(Save);
         Home.SelectSummoner("summoner_1");
@@ -58,7 +72,7 @@ public class BattleNTests : GameTest
         GameObject.Find("UW_Stage" + (_stage + 1)).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Home.ChangeDifficulty((int)_difficulty);
         Home.StartMatch();
-        EngineLoop.RunUntil(() => Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null, 5f);
+        EngineLoop.RunUntil(() => BattleWoke(), 5f);
     }
 
     static readonly Vector3 land = Vector3.zero, spawnArea = new Vector3(0, 0, -10);
@@ -302,50 +316,61 @@ public class BattleNTests : GameTest
         Assert.Empty(EngineLoop.errors);
     }
 
-    /// <summary>The event boss as an event stage holds it: its own tuning, minions and projectiles; its win loads the win screen.</summary>
-    static EventEnemyBehaviour EventBoss(float _matchSeconds)
+    static EventEnemyBehaviour EventBoss => UnityEngine.Object.FindObjectOfType<EventEnemyBehaviour>();
+
+    /// <summary>The N home's event panel opened and its battle button pressed, until the event battle woke.</summary>
+    static void EventBattle()
     {
-        var go = new GameObject("EventBoss");
-        go.SetActive(false);
-        var boss = go.AddComponent<EventEnemyBehaviour>();
-        GameObject minion = Resources.Load<GameObject>("Prefabs/EnemyMinion/enemy_minion_4");
-        Set(boss, "spawnMinionProperties", new SpawnMinionProperties { minionIds = new[] { "minion_4" }, minionPrefabs = new[] { minion }, minionPoolAmounts = new[] { 2 },
-            minionLevels = new[] { new SpawnMinionProperties.MinionDifficultyPropertyInt() }, minionSpawnMinTime = new[] { new SpawnMinionProperties.MinionDifficultyPropertyFloat { difficulty = new float[] { 1, 1, 1 } } },
-            minionSpawnMaxTime = new[] { new SpawnMinionProperties.MinionDifficultyPropertyFloat { difficulty = new float[] { 2, 2, 2 } } } });
-        Set(boss, "spawnPoints", new[] { go.transform });
-        Set(boss, "shootPoint", new[] { go.transform, go.transform });
-        Set(boss, "projectilePrefab", Get<GameObject>(Boss, "projectilePrefab"));
-        Set(boss, "burstProjectilePrefab", Get<GameObject>(Boss, "projectilePrefab"));
-        Set(boss, "health", 3000f);
-        Set(boss, "matchTotalSeconds", _matchSeconds);
-        Set(boss, "shootProjectileInterval", 2f);
-        Set(boss, "shootCountTillBurstChance", 3f);
-        Set(boss, "burstProjectileChances", new float[] { 1, 1, 0, 0, 0, 0 });
-        boss.tempLoadScene = new GameObject("EventLoad").AddComponent<LoadScene>();
-        boss.tempLoadScene.SetSceneToLoadName("winN");
-        go.SetActive(true);
-        return boss;
+        GameObject panel = GameObject.Find("Canvas").transform.Find("ChristmasEventPanel").gameObject;
+        panel.SetActive(true);
+        panel.transform.Find("EventBattleButton1").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(EngineLoop.RunUntil(() => BattleWoke("eventN"), 5f));
     }
 
     [Fact]
-    public void TheEventBossSpawnsAndFallsToAWinOrOutlastsTheClockToALoss()
+    public void TheEventBattleFromTheEventPanelCountsKillsBesideTheTimedEventBossAndItsWinsAddChristmasPoints()
     {
-        Battle();
-        EventEnemyBehaviour eventBoss = EventBoss(120);
-        Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count(e => e.name.StartsWith("enemy_minion_4")) > 2, 8f));
+        ThroneRoom();
+        EventBattle();
+        Assert.True(Boss.isEvent);
+        EventEnemyBehaviour eventBoss = EventBoss;
+        Assert.Equal(3000, Get<float>(eventBoss, "health"));
+        Assert.NotNull(Get<Animator>(eventBoss, "myAnimator"));
+        Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count(e => e.name.StartsWith("enemy_minion_6")) > 2, 8f));
         Summon();
         eventBoss.AddNewEnemy(Minions("AllyMinion")[0].transform);
         Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ProjectileN>().Any(p => p.CompareTag("EnemySummonerProjectile") && Get<Transform>(p, "target") != null), 3f));
+        ChristmasKill kills = UnityEngine.Object.FindObjectOfType<ChristmasKill>();
+        int killed = kills.kill;
+        Touch.enemies[0].GetComponent<MinionBehaviourN>().Damaged(10000);
+        Assert.Equal(killed + 1, kills.kill);
+        Assert.Equal(kills.kill, ChristmasEventData.instance.killAmount);
 
-        eventBoss.Damaged(5000);
-        Assert.True(eventBoss.IsDead());
+        // The stage's boss falls: it counts for a hundred kills; each kill is five points.
+        float points = ChristmasEventData.instance.GetAccumulatedPoint() + 5 * (kills.kill + 100);
+        Boss.Damaged(10000);
+        Assert.True(EngineLoop.RunUntil(() => Win != null && Get<UnityEngine.UI.Button>(Win, "continueBtn").interactable, 10f));
+        Assert.Equal("winEventN", SceneManager.GetActiveScene().name);
+        Assert.Equal(points, ChristmasEventData.instance.GetAccumulatedPoint());
+        Assert.Equal(0, ChristmasEventData.instance.killAmount);
+        Win.transform.Find("continueBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "throneRoomN", 2f));
+        EngineLoop.RunFrames(3);
+        Assert.False(SaveDataManagerN.instance.saveData.underworldStageCompleted[0]);
+
+        // The timed event boss falls on its own, or outlasts the clock.
+        EventBattle();
+        EngineLoop.RunFor(3.2f);
+        Summon();
+        EventBoss.Damaged(5000);
+        Assert.True(EventBoss.IsDead());
         Assert.Equal(3, Statics.starRewardedForMatch);
         Assert.Empty(Minions("AllyMinion").Where(m => !m.IsDead()));
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "winN", 1f));
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "winEventN", 1f));
 
-        SceneManager.LoadScene("gameplayN");
-        EngineLoop.RunUntil(() => Touch != null && Summoner != null, 5f);
-        EventBoss(2);
+        SceneManager.LoadScene("eventN");
+        EngineLoop.RunUntil(() => BattleWoke("eventN"), 5f);
+        Set(EventBoss, "matchTotalSeconds", 2f);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "loseN", 8f));
         Assert.Empty(EngineLoop.errors);
     }
@@ -415,27 +440,43 @@ public class BattleNTests : GameTest
     }
 
     [Fact]
-    public void TheTutorialStepsThroughSummoningTheEnemysMinionAndALossThatLocksQuitting()
+    public void TheNStartsFirstRunIsTheTutorialBattleWhoseLossLocksQuittingAndWhoseWinEndsItForTheNextStart()
     {
-        Battle();
+        Start("throneRoomN", true);
+        Assert.True(EngineLoop.RunUntil(() => BattleWoke("tutorialN"), 8f));
         TutorialManager tutorial = TutorialManager.instance;
-        tutorial.tutorial = true;
+        GameObject[] panels = Get<GameObject[]>(tutorial, "tutorialPanels");
+        Func<int[]> shown = () => Enumerable.Range(0, 8).Where(i => panels[i].activeSelf).ToArray();
+        Assert.Equal(new[] { 0 }, shown());
         var steps = new System.Collections.Generic.List<int>();
         tutorial.TutorialIndexChanged += steps.Add;
-        var quit = Add<UnityEngine.UI.Button>("QuitButton");
-        quit.tag = "QuitButton";
-        Set(tutorial.gameObject.AddComponent<Tutorial_4_Plugin>(), "quitButtonTag", "QuitButton");
+        var quit = GameObject.FindGameObjectWithTag("QuitButton").GetComponent<UnityEngine.UI.Button>();
         EngineLoop.RunFor(3.2f);
 
         Summon();
         Assert.Equal(new[] { 1, 2 }, steps);
         Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count > 0, 15f));
-        Summoner.Damaged(10000);
-
+        LoseBattle();
         Assert.Equal(new[] { 1, 2, 3, 5 }, steps);
-        GameObject[] panels = Get<GameObject[]>(tutorial, "tutorialPanels");
-        Assert.Equal(new[] { 5 }, Enumerable.Range(0, 8).Where(i => panels[i].activeSelf));
         Assert.False(quit.interactable);
+        // One manager and its state carry through the lose screen and the retry.
+        Assert.Same(tutorial, TutorialManager.instance);
+        Assert.Equal(new[] { 5 }, shown());
+        Lose.retryBtn();
+        Assert.Equal(new[] { 6 }, shown());
+
+        Assert.True(EngineLoop.RunUntil(() => BattleWoke(), 5f));
+        Assert.Same(tutorial, TutorialManager.instance);
+        WinBattle();
+        Assert.Equal(new[] { 1, 2, 3, 5, 6, 4 }, steps);
+        Win.transform.Find("continueBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.Equal(new[] { 7 }, shown());
+        Assert.False(SaveDataManager.singleton.saveData.firstTime);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "throneRoomN", 2f));
+
+        EngineLoop.Reset();
+        Start("throneRoomN", true);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "throneRoomN", 5f));
         Assert.Empty(EngineLoop.errors);
     }
 
