@@ -73,9 +73,12 @@ public partial class GameServer
     Reply ArenaN(Request r)
     {
         var me = PlayerN(r);
-        me["arena"] = Field(r, "arena");
         var others = PlayersN.Values.Where(p => p != me && p.ContainsKey("arena"))
-            .Select(p => JObject.Parse(p["arena"])).OrderBy(a => (int)a["rank"]);
+            .Select(p => JObject.Parse(p["arena"])).OrderBy(a => (int)a["rank"]).ToList();
+        // A new player comes with rank 0: the ladder places it at the bottom, one below the lowest rank held.
+        var mine = JObject.Parse(Field(r, "arena"));
+        if ((int)mine["rank"] == 0) mine["rank"] = others.Select(a => (int)a["rank"]).DefaultIfEmpty(0).Max() + 1;
+        me["arena"] = mine.ToString(Newtonsoft.Json.Formatting.None);
         return Result(new JObject { ["players"] = new JArray(others) });
     }
 }
