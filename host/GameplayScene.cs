@@ -116,7 +116,7 @@ public static partial class Scenes
         scene.SetActive(true);
     }
 
-    /// <summary>The arena opponent in the boss's place; its win goes back to the throne room.</summary>
+    /// <summary>The arena opponent in the boss's place, summoning and shooting at the stage boss's pace; its win goes back to the throne room.</summary>
     static void ArenaEnemy(GameObject _battle)
     {
         Part<ArenaEnemyBehaviour>(_battle, "Boss", a =>
@@ -126,6 +126,7 @@ public static partial class Scenes
             a.transform.position = new Vector3(0, 0, 18);
             Set(a, "loadScene", Loader(a.gameObject, "throneRoomN"));
             Hide(a, "winGO");
+            Serialized(a, "{\"spawnMinTime\":4.0,\"spawnMaxTime\":6.0,\"shootProjectileInterval\":3.0}");
         });
     }
 
@@ -253,7 +254,8 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// Registers the battle's prefabs once: the ally minions the minion catalogue loads, the boss's minions, the
+    /// Registers the battle's prefabs once: the ally minions the minion catalogue loads, the boss's minions and the
+    /// arena rival's (each ally minion's prefab name with an "E" before it, as ArenaManager loads them), the
     /// summoners' projectiles and models, the bosses' models, the stage scenery with its land and summon circle,
     /// and the skills' objects that the skill catalogue holds (under Prefabs/Skill/).
     /// </summary>
@@ -275,6 +277,7 @@ public static partial class Scenes
         {
             Resources.Register("Prefabs/AllyMinion/minion_" + i, Minion("minion_" + i, "AllyMinion", i % 3 == 0, projectile.gameObject));
             Resources.Register("Prefabs/EnemyMinion/enemy_minion_" + i, Minion("enemy_minion_" + i, "EnemyMinion", i % 3 == 0, projectile.gameObject));
+            Resources.Register("Prefabs/EnemyMinion/Eminion_" + i, Minion("Eminion_" + i, "EnemyMinion", i % 3 == 0, projectile.gameObject));
         }
         foreach (string summonerId in new[] { "summoner_1", "summoner_2" })
             Resources.Register("gameplay/prefabs/summoner/" + summonerId, Model(summonerId));

@@ -2451,7 +2451,7 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
             if(SaveDataManagerN.instance.saveData.activeQuestSaveDatas.Count > 0) SaveDataManagerN.instance.saveData.activeQuestSaveDatas[0].currentCount++;
 
             // killAmount only track when is a event; the addkill is on christmas kill gameobject
-            if(EnemyBossBehaviour.instance.isEvent){
+            if(EnemyBossBehaviour.instance != null && EnemyBossBehaviour.instance.isEvent){
                 ChristmasEventData.instance.killAmount++;
                 GameObject.FindGameObjectWithTag("ChristmasKill").GetComponent<ChristmasKill>().AddKill();
             }

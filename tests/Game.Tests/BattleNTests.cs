@@ -1,4 +1,4 @@
-// The N battle "gameplayN" (jobs G1 to G8, E5) through the host's scenes, then the rules they rest on.
+// The N battle "gameplayN" (jobs G1 to G8, E5) and the arena fight "arenaN" (D6) through the host's scenes, then the rules they rest on.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -504,28 +504,59 @@ public class BattleNTests : GameTest
     }
 
     [Fact]
-    public void TheArenaOpponentsDeathWinsTheMatch()
+    public void TheArenaOpponentSummonsShootsAndCanBeatANewPlayerPlacedAtTheLaddersBottom()
     {
-        var camera = Add<Camera>("Camera");
-        camera.tag = "MainCamera";
-        Add<DamageTextPoolN>().gameObject.SetActive(true);
-        Scenes.BattlePrefabs();
-        Set(DamageTextPoolN.instance, "damageTextPrefab", GameObject.Find("BattlePrefabs").transform.Find("DamageText").gameObject);
-        var enemySummoner = (SummonerN)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(SummonerN));
-        enemySummoner.baseHealth = 500;
-        enemySummoner.healthIncMult = enemySummoner.level = 1;
-        Add<ArenaDatabase>().arenaEnemySummoner = enemySummoner;
-        Add<MinionDatabaseN>();
-        var opponent = Add<ArenaEnemyBehaviour>();
-        Set(opponent, "loadScene", Add<LoadScene>());
-        EngineLoop.RunFrames(1);
+        server = GameServer.Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        server.PlayersN[90] = new System.Collections.Generic.Dictionary<string, string> { ["player_id"] = "90", ["arena"] = JsonUtility.ToJson(new ArenaServerData
+        {
+            playerName = "Rival", player_id = "90", summonerName = "summoner_2", rank = 3, summonerLvl = 2, minion1Lvl = 9, minion2Lvl = 9, minion3Lvl = 9,
+        }) };
+        Scenes.RegisterAll();
+        Scenes.FirstScene();
+        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<Preloader>().gameObject);
+        var wait = System.Diagnostics.Stopwatch.StartNew();
+        while (SQLManagerN.instance.myPlayerID == 0 && wait.ElapsedMilliseconds < 5000) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
+        SceneManager.LoadScene("throneRoomN");
+        EngineLoop.RunUntil(() => SummonerDatabaseN.instance.Initialized && MinionDatabaseN.instance.Initialized, 5f);
 
-        ((IBattleObject)opponent).Damaged(499);
-        Assert.False(opponent.IsDead());
-        ((IBattleObject)opponent).Damaged(1);
-        Assert.True(opponent.IsDead());
-        Assert.Equal(ArenaDatabase.ArenaState.Win, ArenaDatabase.instance.arenaState);
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "throneRoomN", 1f));
+        // A new player sits at rank 0: the ladder places it below the lowest rank, the rival's 3.
+        Assert.Equal(0, Save.arenaRank);
+        var arena = GameObject.Find("Canvas").transform.Find("ArenaPanel").GetComponent<ArenaManager>();
+        arena.gameObject.SetActive(true);
+        wait.Restart();
+        while (arena.enemySummoner.Count == 0 && wait.ElapsedMilliseconds < 5000) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
+        lock (server.PlayersN) Assert.Equal(4, JsonUtility.FromJson<ArenaServerData>(server.PlayersN[SQLManagerN.instance.myPlayerID]["arena"]).rank);
+
+        arena.parent.GetComponentInChildren<ArenaPlayerDetail>().Battle();
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "arenaN" && Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null, 5f));
+        // The rival's three minions, summoned from its "E" prefabs at its levels.
+        Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count == 3, 10f));
+        Assert.Equal(new[] { "Eminion_4", "Eminion_5", "Eminion_6" }, Touch.enemies.Select(e => e.name.Substring(0, 9)).OrderBy(n => n));
+        MinionBehaviourN enemy = Touch.enemies.Single(e => e.name.StartsWith("Eminion_4")).GetComponent<MinionBehaviourN>();
+        Assert.Equal(180 * Mathf.Pow(1.1f, 8), Get<float>(enemy, "maxHealth"), 2);
+
+        MinionBehaviourN minion = Summon();
+        Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ProjectileN>().Any(p => p.CompareTag("EnemySummonerProjectile") && Get<Transform>(p, "target") == minion.transform), 4f));
+        Assert.Equal(ArenaDatabase.instance.arenaEnemySummoner.GetCurrentDamage(), UnityEngine.Object.FindObjectsOfType<ProjectileN>().Where(p => p.CompareTag("EnemySummonerProjectile")).Max(p => Get<float>(p, "damage")));
+
+        // The rival's minions die of age as the player's do.
+        Assert.True(EngineLoop.RunUntil(() => enemy.IsDead(), 21f));
+        // (A Transform is a collection of its children, so xunit would compare the items as empty lists.)
+        Assert.False(Touch.enemies.Contains(enemy.transform));
+
+        // A rival's minion walks up to the worn-down summoner, as its nav mesh agent would, and fells it: the match is lost.
+        enemy = Touch.enemies.First(e => !e.name.StartsWith("Eminion_6")).GetComponent<MinionBehaviourN>();
+        Summoner.Damaged(Get<float>(Summoner, "health") - 5);
+        enemy.transform.position = Summoner.transform.position + new Vector3(0, 0, 0.5f);
+        enemy.transform.LookAt(Summoner.transform);
+        enemy.transform.Find("AttackRange").SendMessage("OnTriggerEnter", Summoner.GetComponent<Collider>());
+        Assert.True(EngineLoop.RunUntil(() => Summoner.IsDead(), 3f));
+        Assert.Equal(ArenaDatabase.ArenaState.Lose, ArenaDatabase.instance.arenaState);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "throneRoomN", 2f));
+        arena = GameObject.Find("Canvas").transform.Find("ArenaPanel").GetComponent<ArenaManager>();
+        arena.gameObject.SetActive(true);
+        Assert.True(Get<GameObject[]>(arena, "winLose")[1].activeSelf);
         Assert.Empty(EngineLoop.errors);
     }
 }
