@@ -515,21 +515,19 @@ public class BattleNTests : GameTest
         Scenes.RegisterAll();
         Scenes.FirstScene();
         UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<Preloader>().gameObject);
-        var wait = System.Diagnostics.Stopwatch.StartNew();
-        while (SQLManagerN.instance.myPlayerID == 0 && wait.ElapsedMilliseconds < 5000) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
+        Assert.True(Await(() => SQLManagerN.instance.myPlayerID != 0));
         SceneManager.LoadScene("throneRoomN");
-        EngineLoop.RunUntil(() => SummonerDatabaseN.instance.Initialized && MinionDatabaseN.instance.Initialized, 5f);
+        Assert.True(Await(() => SummonerDatabaseN.instance.Initialized && MinionDatabaseN.instance.Initialized));
 
         // A new player sits at rank 0: the ladder places it below the lowest rank, the rival's 3.
         Assert.Equal(0, Save.arenaRank);
         var arena = GameObject.Find("Canvas").transform.Find("ArenaPanel").GetComponent<ArenaManager>();
         arena.gameObject.SetActive(true);
-        wait.Restart();
-        while (arena.enemySummoner.Count == 0 && wait.ElapsedMilliseconds < 5000) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); }
+        Assert.True(Await(() => arena.enemySummoner.Count == 1));
         lock (server.PlayersN) Assert.Equal(4, JsonUtility.FromJson<ArenaServerData>(server.PlayersN[SQLManagerN.instance.myPlayerID]["arena"]).rank);
 
         arena.parent.GetComponentInChildren<ArenaPlayerDetail>().Battle();
-        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "arenaN" && Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null, 5f));
+        Assert.True(Await(() => SceneManager.GetActiveScene().name == "arenaN" && Touch != null && Get<Array>(Touch, "activeSkillsPooled").GetValue(1) != null));
         // The rival's three minions, summoned from its "E" prefabs at its levels.
         Assert.True(EngineLoop.RunUntil(() => Touch.enemies.Count == 3, 10f));
         Assert.Equal(new[] { "Eminion_4", "Eminion_5", "Eminion_6" }, Touch.enemies.Select(e => e.name.Substring(0, 9)).OrderBy(n => n));
@@ -545,8 +543,8 @@ public class BattleNTests : GameTest
         // (A Transform is a collection of its children, so xunit would compare the items as empty lists.)
         Assert.False(Touch.enemies.Contains(enemy.transform));
 
-        // A rival's minion walks up to the worn-down summoner, as its nav mesh agent would, and fells it: the match is lost.
-        enemy = Touch.enemies.First(e => !e.name.StartsWith("Eminion_6")).GetComponent<MinionBehaviourN>();
+        // The rival's newest minion walks up to the worn-down summoner, as its nav mesh agent would, and fells it: the match is lost.
+        enemy = Touch.enemies.Last(e => !e.name.StartsWith("Eminion_6")).GetComponent<MinionBehaviourN>();
         Summoner.Damaged(Get<float>(Summoner, "health") - 5);
         enemy.transform.position = Summoner.transform.position + new Vector3(0, 0, 0.5f);
         enemy.transform.LookAt(Summoner.transform);
