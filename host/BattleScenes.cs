@@ -588,22 +588,12 @@ public static partial class Scenes
         Set(Add<UIPoolManager>("UIPoolManager"), "poolList", pools);
         TextSpawner();
         Add<BackButtonManager>("BackButtonManager");
-        Part<SkillUiManager>(new GameObject("SkillUiManager"), null, s =>
-        {
-            s.transform.Find("upgradeButton").gameObject.AddComponent<Button>();
-            Lists(s, "skillButtons", 4, "summonerDetailSkillImages", 4, "summonerDetailSkillNames", 4, "summonerDetailSkillLocks", 4, "summonerSkillNameLocalize", 4);
-        });
+        SkillUi(new GameObject("SkillUiManager"), null);
         var summonerUi = Inactive<SummonerUIManager>("SummonerUIManager");
         summonerUi.isTutorial = true;
         Lists(summonerUi, "skillIcon", 4, "skillName", 4, "skillLock", 4);
         var minionDetail = Hidden<RectTransform>("MinionDetailPanel", summonerUi.transform).gameObject;
-        var minionButtons = (List<Button>)Field(summonerUi, "minionButton").GetValue(summonerUi);
-        for (int i = 0; i < minionButtons.Count; i++)
-        {
-            var view = minionButtons[i].gameObject.AddComponent<ViewMinionDetailButton>();
-            view.minionIndex = i;
-            view.minionDetailPanel = minionDetail;
-        }
+        MinionDetailButtons(Value<List<Button>>(summonerUi, "minionButton"), minionDetail);
         summonerUi.gameObject.SetActive(true);
 
         var rewardManager = new GameObject("RewardManager", typeof(AudioSource)).AddComponent<RewardManager>();
