@@ -91,6 +91,15 @@ public static partial class Scenes
         arenaDescription.rankReward = Children(arenaDescription.gameObject, "RankReward", 5);
         home.arenaDescriptionPanel = arenaDescription.gameObject;
 
+        // A stage button opens the match panel: a button a difficulty, and the one that starts the match.
+        GameObject match = Panel<Image>(canvas, "MatchPanel").gameObject;
+        string[] difficulties = { "Easy", "Normal", "Hard" };
+        for (int d = 0; d < difficulties.Length; d++)
+        {
+            int difficulty = d;
+            Part<Button>(match, difficulties[d], null).onClick.AddListener(() => home.ChangeDifficulty(difficulty));
+        }
+        Part<Button>(match, "StartMatch", null).onClick.AddListener(home.StartMatch);
         // Each world's button opens its stages: a button a stage of its Stage_* catalogue, each leading to the next.
         string[] worldNames = { "Underworld", "Hellfire", "Earth", "Freeze", "Heaven" }, prefixes = { "UW", "HF", "ES", "FK", "HV" };
         string[] stageFields = { "underworldStages", "hellfireStages", "earthStages", "freezeStages", "celestialStages" };
@@ -113,14 +122,16 @@ public static partial class Scenes
                 stage.linkedStage = new StageDetails[0];
                 stage.nextStage = stage.isLastStage ? new StageDetails[0] : new[] { stages[i + 1] };
                 button.onClick.AddListener(() => home.OpenMatchPanel(stage));
+                button.onClick.AddListener(() => match.SetActive(true));
             }
             Set(home, stageFields[w], stages);
             Button worldButton = Part<Button>(canvas, "World" + (w + 1), null);
             worldButton.onClick.AddListener(() => home.SelectWorld(world));
             worldButton.onClick.AddListener(() => panel.SetActive(true));
         }
-        // The team panel: a button a summoner for each place of the team.
+        // The team panel, opened by its button: a button a summoner for each place of the team.
         GameObject team = Panel<Image>(canvas, "TeamPanel").gameObject;
+        Part<Button>(canvas, "TeamButton", null).onClick.AddListener(() => team.SetActive(true));
         string[] places = { "Summoner", "Support1", "Support2", "ArenaSummoner" };
         Action<string>[] selects = { home.SelectSummoner, home.SelectSupport1, home.SelectSupport2, home.SelectArenaSummoner };
         for (int p = 0; p < places.Length; p++)

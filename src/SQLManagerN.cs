@@ -281,7 +281,8 @@ public class SQLManagerN : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends this player's arena team and rank, then reads the other players of the ladder into aServerData.
+    /// Sends this player's arena team and rank, then reads the other players of the ladder into aServerData and the
+    /// rank the ladder gives this player (a new player's first place) into the save.
     /// </summary>
     public void GetArenaDataCorou()
     {
@@ -313,10 +314,13 @@ public class SQLManagerN : MonoBehaviour
         {
             yield break;
         }
-        aServerData = JsonUtility.FromJson<ReturnResult<ArenaServerDataList>>(_result).data.players.ToArray();
+        ArenaServerDataList _ladder = JsonUtility.FromJson<ReturnResult<ArenaServerDataList>>(_result).data;
+        aServerData = _ladder.players.ToArray();
+        _save.arenaRank = _ladder.rank;
         if (ArenaManager.instance != null)
         {
             ArenaManager.instance.SetPVPDetail();
+            ArenaManager.instance.SetRanking();
         }
     }
 }
@@ -350,6 +354,8 @@ public class ArenaServerData
 public class ArenaServerDataList
 {
     public List<ArenaServerData> players = new List<ArenaServerData>();
+    /// <summary>This player's rank on the ladder, as the server placed it.</summary>
+    public int rank;
 }
 
 /// <summary>

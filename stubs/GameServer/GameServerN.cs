@@ -87,6 +87,6 @@ public partial class GameServer
         var mine = JObject.Parse(Field(r, "arena"));
         if ((int)mine["rank"] == 0) mine["rank"] = others.Select(a => (int)a["rank"]).DefaultIfEmpty(0).Max() + 1;
         me["arena"] = mine.ToString(Newtonsoft.Json.Formatting.None);
-        return Result(new JObject { ["players"] = new JArray(others) });
+        return Result(new JObject { ["players"] = new JArray(others), ["rank"] = mine["rank"] });
     }
 }

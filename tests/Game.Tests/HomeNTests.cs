@@ -227,15 +227,15 @@ public class HomeNTests : GameTest
                 playerName = "Rival", player_id = "90", summonerName = "summoner_2", rank = 3, summonerLvl = 2, minion1Lvl = 1, minion2Lvl = 1, minion3Lvl = 1,
             }) };
         }
-        save.arenaRank = 10;
+        // A new player: the ladder places it below the rival.
         var arena = Open<ArenaManager>("ArenaPanel");
         Assert.True(Await(() => arena.enemySummoner.Count == 1));
         var rival = arena.parent.GetComponentInChildren<ArenaPlayerDetail>();
         Assert.Equal(new[] { "Rival", "Rank 3", "Summoner Two" }, new[] { rival.playerName.text, rival.rank.text, rival.summonerName.text });
         Assert.Equal(2, arena.enemySummoner[0].level);
         Assert.Equal("7 Day Left", HomeUiManager.instance.dayLeft.text);
-        Assert.EndsWith("Rank : </color>10", HomeUiManager.instance.rankLevel.text);
-        Assert.Equal(10, JsonUtility.FromJson<ArenaServerData>(Stored("arena")).rank);
+        Assert.EndsWith("Rank : </color>4", HomeUiManager.instance.rankLevel.text);
+        Assert.Equal(4, JsonUtility.FromJson<ArenaServerData>(Stored("arena")).rank);
 
         rival.Battle();
         Assert.Equal(4, HomeUiManager.instance.arenaStamina.GetCurrentStamina());
@@ -249,7 +249,7 @@ public class HomeNTests : GameTest
         Assert.Equal(ArenaDatabase.ArenaState.Win, ArenaDatabase.instance.arenaState);
         Assert.True(Await(() => SceneManager.GetActiveScene().name == "throneRoomN"));
         arena = Open<ArenaManager>("ArenaPanel");
-        Assert.Equal("(+7)", Get<Text>(arena, "rankUpText").text);
+        Assert.Equal("(+1)", Get<Text>(arena, "rankUpText").text);
         EngineLoop.RunFor(1f);
         Assert.Equal(3, save.arenaRank);
         Assert.Equal("3", Get<Text>(arena, "yourRankText").text);
@@ -295,14 +295,14 @@ public class HomeNTests : GameTest
     public void ATeamOfTwoSupportsPlaysAStageOfAnotherWorldAtTheDifficultyChosen()
     {
         StartHome();
-        Open<Image>("TeamPanel");
+        Press("TeamButton");
         foreach (string button in new[] { "Summoner_summoner_1", "Support1_summoner_2", "Support2_summoner_1", "ArenaSummoner_summoner_2" }) Press(button);
         Press("World3");
         var stage = Find<StageDetails>("ES_Stage1");
         Assert.True(stage.GetComponent<Button>().interactable);
         Press("ES_Stage1");
-        HomeUiManager.instance.ChangeDifficulty(1);
-        HomeUiManager.instance.StartMatch();
+        Press("Normal");
+        Press("StartMatch");
 
         Assert.Same(stage, Statics.selectedStageDetail);
         Assert.Equal("ES_STAGE1_NORMAL", LootListDatabaseN.instance.GetCurrentStageLootList().id);

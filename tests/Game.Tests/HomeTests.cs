@@ -208,9 +208,8 @@ public class HomeTests : GameTest
         OpenHome(s => s.itemInventory.Add(new InventoryItem(2, 1)));
         Menu.OpenSummonerDetail(0);
         SummonerUIManager.singleton.BtnViewSummoner(0);
-        SummonerUIManager.singleton.BtnOpenInventory();
-        SummonerUIManager.singleton.BtnSelecEquipSubcard1(new GameObject("Inventory"));
-        SummonerUIManager.singleton.BtnEquipItem(0);
+        GameObject.Find("SubCard1Button").GetComponent<Button>().onClick.Invoke();
+        GameObject.Find("SubCardInventoryPanel").GetComponentInChildren<Button>().onClick.Invoke();
         Assert.Equal(1, Summoner0.equippedSubCardID[0]);
         Assert.True(Save.itemInventory[0].equiped);
         Assert.Equal("Vigor", Get<Text>(SummonerUIManager.singleton, "subCard1Name").text);
@@ -251,10 +250,15 @@ public class HomeTests : GameTest
     [Fact]
     public void B11_ASummonerGivesIdleGoldWhenReady()
     {
-        OpenHome(s => s.summonerData[0].startTime.FromSystemTime(DateTime.UtcNow.AddHours(-9)));
-        var idle = Get<GameObject[]>(Menu, "throneRooms")[0].GetComponentsInChildren<RewardObjectBehaviour>()[1];
+        // The tutorial's summoner is the player's; the next one isn't, though its time has come too.
+        OpenHome(s => { s.summonerData[0].unlocked = true; s.summonerData[0].startTime.FromSystemTime(DateTime.UtcNow.AddHours(-9)); s.summonerData[1].startTime.FromSystemTime(DateTime.UtcNow.AddHours(-9)); });
+        var rewards = Get<GameObject[]>(Menu, "throneRooms")[0].GetComponentsInChildren<RewardObjectBehaviour>(true);
+        RewardObjectBehaviour idle = rewards[1], locked = rewards[2];
         EngineLoop.Frame();
         Assert.True(idle.rewardReady);
+        Assert.False(locked.gameObject.activeInHierarchy);
+        Tap(locked);
+        Assert.Equal(0, Save.totalGold);
         Tap(idle);
         Assert.Equal(100, Save.totalGold);
         Assert.Equal(1, Save.activeQuestSaveDatas[4].currentCount);
