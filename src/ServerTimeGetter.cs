@@ -89,8 +89,8 @@ public class ServerTimeGetter : MonoBehaviour
         else
         {
             // Quotes are stripped because the response is a JSON string; parsing uses the current
-            // culture.
-            appStartTime = Convert.ToDateTime(request.text.Replace("\"", string.Empty));
+            // culture and gives the phone's local time, so it is turned back to UTC.
+            appStartTime = Convert.ToDateTime(request.text.Replace("\"", string.Empty)).ToUniversalTime();
             serverTimeReceived = true;
         }
         timeLapsed = Time.realtimeSinceStartup;

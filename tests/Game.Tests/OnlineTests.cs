@@ -65,10 +65,22 @@ public class OnlineTests : GameTest
     public void ServerTimeComesFromTheServerOrFallsBackToTheDeviceClock()
     {
         server.FixedUtcNow = new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Utc);
+        // A phone set to UTC+8: the game's clock still holds the server's UTC time.
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Kuala_Lumpur");
+        TimeZoneInfo.ClearCachedData();
         var getter = Add<ServerTimeGetter>();
-        Assert.True(Await(() => getter.serverTimeReceived));
-        Assert.InRange((getter.GetCurrentDateTime().ToUniversalTime() - server.FixedUtcNow.Value).TotalSeconds, 0, 60);
-        Assert.Equal(20, getter.GetCurrentDateTimeInUTC8().ToUniversalTime().Hour);
+        try
+        {
+            Assert.True(Await(() => getter.serverTimeReceived));
+            Assert.InRange((getter.GetCurrentDateTime() - server.FixedUtcNow.Value).TotalSeconds, 0, 60);
+            Assert.Equal(20, getter.GetCurrentDateTimeInUTC8().Hour);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
 
         server.Stop();
         getter.StartCoroutine(getter.IEnGetServerTimeFirebaseGetTime());
