@@ -431,11 +431,9 @@ public class AllySupportBehaviour : MonoBehaviour
     IEnumerator activeSkillTime(float _time)
     {
         Time.timeScale = 0;
+        supportSkillActived = true;
         supportCastAnimationGO.SetActive(true);
         yield return new WaitForSecondsRealtime(2.5f);
-
-        // Only from here on does GetSupportSkillActived report true, after the 2.5 s intro.
-        supportSkillActived = true;
 
         StartCoroutine(TimerUICorou());
  
