@@ -54,6 +54,7 @@ public class AllySupportBehaviourN : MonoBehaviour
     public float supporterSoulPoint;
 
     public bool supportSkillActived;
+    bool castInProgress;
     float timerSec;
     float timerMaxSec;
     PassiveSkillMinion[] passiveSkillMinion;
@@ -86,7 +87,7 @@ public class AllySupportBehaviourN : MonoBehaviour
             // Passive minion bonuses start at ally level 3 from skillIds[1]. From level 7,
             // skillIds[3] is added on top, so a level 7 ally's minions carry the sum of both
             // skills.
-            if (supporterDetail[0].supportSummoner.level >= 3)
+            if (supporterDetail[0].supportSummoner.level >= 3 && SkillDatabase.instance.GetSkill(supporterDetail[0].supportSummoner.skillIds[1]) != null)
             {
                 SkillN passiveSkill = SkillDatabase.instance.GetSkill(supporterDetail[0].supportSummoner.skillIds[1]);
                 if (passiveSkill == null)
@@ -97,7 +98,7 @@ public class AllySupportBehaviourN : MonoBehaviour
                 this.passiveSkillMinion[0].passiveManaCostReduction = passiveSkill.GetCurrentPassiveMinionManaCostReduction();
                 this.passiveSkillMinion[0].passiveSpeed = passiveSkill.GetCurrentPassiveMinionSpeed();
 
-                if (supporterDetail[0].supportSummoner.level >= 7)
+                if (supporterDetail[0].supportSummoner.level >= 7 && SkillDatabase.instance.GetSkill(supporterDetail[0].supportSummoner.skillIds[3]) != null)
                 {
                     SkillN passiveSkill2 = SkillDatabase.instance.GetSkill(supporterDetail[0].supportSummoner.skillIds[3]);
                     if (passiveSkill2 == null)
@@ -149,7 +150,7 @@ public class AllySupportBehaviourN : MonoBehaviour
 
             supporterDetail[1] = detail;
 
-            if (supporterDetail[1].supportSummoner.level >= 3)
+            if (supporterDetail[1].supportSummoner.level >= 3 && SkillDatabase.instance.GetSkill(supporterDetail[1].supportSummoner.skillIds[1]) != null)
             {
                 SkillN passiveSkill = SkillDatabase.instance.GetSkill(supporterDetail[1].supportSummoner.skillIds[1]);
                 if (passiveSkill == null)
@@ -160,7 +161,7 @@ public class AllySupportBehaviourN : MonoBehaviour
                 this.passiveSkillMinion[1].passiveManaCostReduction = passiveSkill.GetCurrentPassiveMinionManaCostReduction();
                 this.passiveSkillMinion[1].passiveSpeed = passiveSkill.GetCurrentPassiveMinionSpeed();
 
-                if (supporterDetail[1].supportSummoner.level >= 7)
+                if (supporterDetail[1].supportSummoner.level >= 7 && SkillDatabase.instance.GetSkill(supporterDetail[1].supportSummoner.skillIds[3]) != null)
                 {
                     SkillN passiveSkill2 = SkillDatabase.instance.GetSkill(supporterDetail[1].supportSummoner.skillIds[3]);
                     if (passiveSkill2 == null)
@@ -209,7 +210,7 @@ public class AllySupportBehaviourN : MonoBehaviour
     //Support Active Button
     public void StartSupportActiveTime(int index)
     {
-        if (GetSupportSkillActived())
+        if (GetSupportSkillActived() || castInProgress)
         {
             return;
         }
@@ -223,6 +224,7 @@ public class AllySupportBehaviourN : MonoBehaviour
         }
 
         summoner.UseSupportChargeSoul(30);
+        castInProgress = true;
 
         // Stored so the later summon, sound lookup and model swap all use the same ally after this
         // call returns.
@@ -563,6 +565,7 @@ public class AllySupportBehaviourN : MonoBehaviour
                         GameObject newMinion = Instantiate(this.supporterDetail[supportIndex].minion1Prefab);
                         newMinion.transform.SetParent(transform);
                         followingTroop = newMinion.GetComponent<MinionBehaviourN>();
+                        followingTroop.SetupProperties(this.supporterDetail[supportIndex].summonerMinion1, passiveSkillMinion[supportIndex]);
                         this.supporterDetail[supportIndex].minion1Pooled.Add(followingTroop);
                     }
 
@@ -646,6 +649,7 @@ public class AllySupportBehaviourN : MonoBehaviour
                         GameObject newMinion = Instantiate(this.supporterDetail[supportIndex].minion2Prefab);
                         newMinion.transform.SetParent(transform);
                         followingTroop = newMinion.GetComponent<MinionBehaviourN>();
+                        followingTroop.SetupProperties(this.supporterDetail[supportIndex].summonerMinion2, passiveSkillMinion[supportIndex]);
                         this.supporterDetail[supportIndex].minion2Pooled.Add(followingTroop);
                     }
 
@@ -725,6 +729,7 @@ public class AllySupportBehaviourN : MonoBehaviour
                         GameObject newMinion = Instantiate(this.supporterDetail[supportIndex].minion3Prefab);
                         newMinion.transform.SetParent(transform);
                         followingTroop = newMinion.GetComponent<MinionBehaviourN>();
+                        followingTroop.SetupProperties(this.supporterDetail[supportIndex].summonerMinion3, passiveSkillMinion[supportIndex]);
                         this.supporterDetail[supportIndex].minion3Pooled.Add(followingTroop);
                     }
 
@@ -850,8 +855,8 @@ public class AllySupportBehaviourN : MonoBehaviour
         supportCastAnimationGO.SetActive(true);
         yield return new WaitForSecondsRealtime(1f);
 
-        // Set only after the 1 second opening. From then until the screen closes,
-        // GetSupportSkillActived makes StartSupportActiveTime return early.
+        // Set only after the 1 second opening, so taps count as charge taps from then until the
+        // screen closes; castInProgress already blocks a second cast during the opening.
         supportSkillActived = true;
 
         for (int i = 0; i < summonerSound.Length; i++)
@@ -893,6 +898,7 @@ public class AllySupportBehaviourN : MonoBehaviour
         // wait then begins counting as soon as the scale returns to 1.
         supportCastAnimationGO.SetActive(false);
         supportSkillActived = false;
+        castInProgress = false;
         StartCoroutine(SupportSummon());
         Time.timeScale = 1f;
     }
