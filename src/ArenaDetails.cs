@@ -22,6 +22,7 @@ public class ArenaDetails : MonoBehaviour
     public int rank;   
     public string id;
     public System.DateTime date;
+    private ArenaDetails sourceRow;
 
     public void ShowDetail()
     {
@@ -40,8 +41,13 @@ public class ArenaDetails : MonoBehaviour
         HomeUiManager.instance.arenaDescriptionPanel.GetComponent<ArenaDetails>().dateText.text = dateText.text;
         HomeUiManager.instance.arenaDescriptionPanel.GetComponent<ArenaDetails>().id = id;
         HomeUiManager.instance.arenaDescriptionPanel.GetComponent<ArenaDetails>().date = date;
+        HomeUiManager.instance.arenaDescriptionPanel.GetComponent<ArenaDetails>().sourceRow = this;
 
         // Reward tiers: ranks 1, 2, 3, 4-10 and 11+ use slots 0 to 4; rank 0 or below shows none.
+        foreach (GameObject reward in HomeUiManager.instance.arenaDescriptionPanel.GetComponent<ArenaDetails>().rankReward)
+        {
+            reward.SetActive(false);
+        }
         if(rank == 1)
         {
             HomeUiManager.instance.arenaDescriptionPanel.GetComponent<ArenaDetails>().rankReward[0].SetActive(true);
@@ -100,6 +106,10 @@ public class ArenaDetails : MonoBehaviour
         // Marks the reward claimed and disables the button before saving, so the claim cannot be
         // sent twice.
         claimed = true;
+        if (sourceRow != null)
+        {
+            sourceRow.claimed = true;
+        }
         claimButton.interactable = false;
 
         SQLManagerN.instance.ClaimArenaNewsReward(claimed, id, rank, date);
