@@ -72,7 +72,7 @@ public class CameraRotateTW : MonoBehaviour
         desiredRotation = startingTransform.rotation;
 
         xDeg = desiredRotation.eulerAngles.y;
-        yDeg = desiredRotation.eulerAngles.x;
+        yDeg = Mathf.DeltaAngle(0f, desiredRotation.eulerAngles.x);
 
         //Set the position of the rig and reset the rotation
         position = targetObject.position - ((Quaternion.Euler(yDeg, xDeg, 0) * Vector3.forward * currentDistance + targetOffset));
@@ -219,7 +219,7 @@ public class CameraRotateTW : MonoBehaviour
         desiredRotation = startingTransform.rotation;
 
         xDeg = desiredRotation.eulerAngles.y;
-        yDeg = desiredRotation.eulerAngles.x;
+        yDeg = Mathf.DeltaAngle(0f, desiredRotation.eulerAngles.x);
 
         //Set the position of the rig and reset the rotation
         position = targetObject.position - ((Quaternion.Euler(yDeg, xDeg, 0) * Vector3.forward * currentDistance + targetOffset));
