@@ -18,10 +18,9 @@ public class CameraRotater : MonoBehaviour
         cameraTransform.LookAt(cameraCenter);
         cameraRotateCore.LookAt(cameraCenter);
 
-        // Reference direction for tilt; x is zeroed so angles are measured only in the y-z plane,
-        // the plane that rotation about Vector3.right moves through.
+        // Reference direction for tilt; tilt is measured as the change in elevation from it,
+        // which stays valid whatever the horizontal spin.
         initialVector = cameraCenter.position - cameraRotateCore.position;
-        initialVector.x = 0;
     }
 
     // Update is called once per frame
@@ -65,23 +64,26 @@ public class CameraRotater : MonoBehaviour
         if (Mathf.Abs(_degreeY) > Mathf.Abs(_degreeX))
         {
             Vector3 _currentVector = ((cameraCenter).transform.position - ((cameraRotateCore)).transform.position);
-            _currentVector.x = 0;
-            // Vector3.Angle is unsigned (0 to 180); the sign of the cross product's x gives the
-            // direction.
-            float _angle = Vector3.Angle(initialVector, _currentVector) * (Vector3.Cross(initialVector, _currentVector).x > 0 ? 1 : -1);
+            // Signed tilt: positive when the camera has risen above the reference direction.
+            float _angle = Elevation(initialVector) - Elevation(_currentVector);
 
             // Clamp the total tilt, then turn only the remainder: at 28 degrees with a 5 degree
             // step and max 30, the turn is 2 degrees.
-            float _fixedAngle = Mathf.Clamp(_angle + _degreeY, -maxYRotateAngle, maxYRotateAngle);
+            float _fixedAngle = Mathf.Clamp(_angle + _degreeY, minYRotateAngle, maxYRotateAngle);
 
             _degreeY = _fixedAngle - _angle;
 
-            cameraRotateCore.RotateAround(cameraCenter.position, Vector3.right, _degreeY);
+            cameraRotateCore.RotateAround(cameraCenter.position, cameraRotateCore.right, _degreeY);
         }
 
         else
         {
             cameraRotateCore.RotateAround(cameraCenter.position, Vector3.up, _degreeX);
         }
+    }
+
+    private static float Elevation(Vector3 _vector)
+    {
+        return Mathf.Atan2(_vector.y, new Vector2(_vector.x, _vector.z).magnitude) * Mathf.Rad2Deg;
     }
 }
