@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -13,6 +14,7 @@ public class ChillAura : MonoBehaviour
     #region Global Fields
     [SerializeField]
     private float chillMult;
+    private HashSet<GameObject> slowedMinions = new HashSet<GameObject>();
     #endregion
     #region Behaviour Methods
 
@@ -28,6 +30,19 @@ public class ChillAura : MonoBehaviour
         chillMult = _chillMult;
     }
 
+    private void OnDisable()
+    {
+        foreach (GameObject _owner in slowedMinions)
+        {
+            if (_owner != null)
+            {
+                _owner.GetComponent<MinionBehaviourN>().IncreaseAttackSpeedByMultiplier(chillMult);
+                Destroy(_owner.GetComponent<ChillMark>());
+            }
+        }
+        slowedMinions.Clear();
+    }
+
     private void OnTriggerStay(Collider other)
     {
         if (gameObject.tag == "AllyMinion")
@@ -41,6 +56,7 @@ public class ChillAura : MonoBehaviour
                 {
                     _owner.GetComponent<MinionBehaviourN>().DecreaseAttackSpeedByMultiplier(chillMult);
                     _owner.AddComponent<ChillMark>();
+                    slowedMinions.Add(_owner);
                 }
             }
         }
@@ -53,6 +69,7 @@ public class ChillAura : MonoBehaviour
                 {
                     _owner.GetComponent<MinionBehaviourN>().DecreaseAttackSpeedByMultiplier(chillMult);
                     _owner.AddComponent<ChillMark>();
+                    slowedMinions.Add(_owner);
                 }
             }
         }
@@ -65,9 +82,9 @@ public class ChillAura : MonoBehaviour
             if (other.tag == "EnemyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
             {
                 GameObject _owner = other.transform.parent.gameObject;
-                // The first aura the minion leaves restores the speed and clears the mark, even if
-                // it is still inside another chill aura.
-                if (_owner.GetComponent<ChillMark>() != null)
+                // Leaving the chill aura that applied the slow restores the speed and clears the
+                // mark.
+                if (slowedMinions.Remove(_owner))
                 {
                     _owner.GetComponent<MinionBehaviourN>().IncreaseAttackSpeedByMultiplier(chillMult);
                     Destroy(_owner.GetComponent<ChillMark>());
@@ -79,7 +96,7 @@ public class ChillAura : MonoBehaviour
             if (other.tag == "AllyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
             {
                 GameObject _owner = other.transform.parent.gameObject;
-                if (_owner.GetComponent<ChillMark>() != null)
+                if (slowedMinions.Remove(_owner))
                 {
                     _owner.GetComponent<MinionBehaviourN>().IncreaseAttackSpeedByMultiplier(chillMult);
                     Destroy(_owner.GetComponent<ChillMark>());
