@@ -48,6 +48,7 @@ public class EnemySubBossBehaviour : MonoBehaviour, IBattleObject
     private bool isSlowed;
     private float slowAmount;
     private bool isStunned;
+    private float stunEndTime;
     private Coroutine dpsCorou;
     private Coroutine endSlowCorou;
 
@@ -91,7 +92,10 @@ public class EnemySubBossBehaviour : MonoBehaviour, IBattleObject
         {
             case BossState.normal:
                 FindNearestEnemy();
-                CheckShootProjectileTimer();
+                if (!isStunned)
+                {
+                    CheckShootProjectileTimer();
+                }
                 break;
             case BossState.dead:
 
@@ -393,10 +397,12 @@ public class EnemySubBossBehaviour : MonoBehaviour, IBattleObject
     }
     public void Stunned(float _stunDuration)
     {
-        // isStunned is set but nothing in Update reads it. Each call adds its own EndStun, so an
-        // earlier, shorter stun can end a longer one.
+        // Update skips shooting while isStunned is set. Overlapping stuns last until the latest
+        // scheduled end.
         isStunned = true;
-        Invoke("EndStun", _stunDuration);
+        stunEndTime = Mathf.Max(stunEndTime, Time.time + _stunDuration);
+        CancelInvoke("EndStun");
+        Invoke("EndStun", stunEndTime - Time.time);
     }
     private void EndStun()
     {
