@@ -26,6 +26,7 @@ public class EventDailyLogin : MonoBehaviour
 
     private DailyLoginData[] instanceDailyData;// daily datas
     private DailyLoginRewardItem[] rewardItem;//daily login reward items instance
+    private bool rewardClaimed;
 
     private void Start()
     {
@@ -60,6 +61,9 @@ public class EventDailyLogin : MonoBehaviour
     IEnumerator LoginReward(int index)
     {
         yield return new WaitForSeconds(0.5f);
+        if (rewardClaimed)
+            yield break;
+        rewardClaimed = true;
         rewardGroup[index].alpha = 1;
         rewardAnim[index].SetActive(true);
 
