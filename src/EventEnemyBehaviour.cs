@@ -357,8 +357,8 @@ public class EventEnemyBehaviour : MonoBehaviour, IBattleObject
         // Every few shots, a weighted burst replaces the single shot.
         if (currentShootCount >= shootCountTillBurstChance)
         {
-            BurstAttack();
             currentShootCount = -1;
+            BurstAttack();
             return;
         }
 
@@ -552,7 +552,7 @@ public class EventEnemyBehaviour : MonoBehaviour, IBattleObject
 
         // Random offset in [-3, 3] on both X and Z around a random spawn point. Y keeps the
         // minion's current height.
-        Vector2 spawnOffset = new Vector2(-3, 3) + new Vector2(Random.Range(0f, 6f), Random.Range(0f, 6f));
+        Vector2 spawnOffset = new Vector2(-3, -3) + new Vector2(Random.Range(0f, 6f), Random.Range(0f, 6f));
         int j = Random.Range(0, spawnPoints.Length);
         tempMinion.transform.position = new Vector3(spawnPoints[j].position.x + spawnOffset.x, tempMinion.transform.position.y,
             spawnPoints[j].position.z + spawnOffset.y);
