@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +13,7 @@ public class FrenzyAura : MonoBehaviour
     #region Global Fields
     [SerializeField]
     private float frenzyMult;
+    private HashSet<GameObject> boostedMinions = new HashSet<GameObject>();
     #endregion
     #region Behaviour Methods
 
@@ -24,6 +26,19 @@ public class FrenzyAura : MonoBehaviour
     public void Setup(float _frenzyMult)
     {
         frenzyMult = _frenzyMult;
+    }
+
+    private void OnDisable()
+    {
+        foreach (GameObject _owner in boostedMinions)
+        {
+            if (_owner != null)
+            {
+                _owner.GetComponent<MinionBehaviourN>().DecreaseAttackSpeedByMultiplier(frenzyMult);
+                Destroy(_owner.GetComponent<FrenzyMark>());
+            }
+        }
+        boostedMinions.Clear();
     }
 
     private void OnTriggerStay(Collider other)
@@ -39,6 +54,7 @@ public class FrenzyAura : MonoBehaviour
                 {
                     _owner.GetComponent<MinionBehaviourN>().IncreaseAttackSpeedByMultiplier(frenzyMult);
                     _owner.AddComponent<FrenzyMark>();
+                    boostedMinions.Add(_owner);
                 }
             }
         }
@@ -51,6 +67,7 @@ public class FrenzyAura : MonoBehaviour
                 {
                     _owner.GetComponent<MinionBehaviourN>().IncreaseAttackSpeedByMultiplier(frenzyMult);
                     _owner.AddComponent<FrenzyMark>();
+                    boostedMinions.Add(_owner);
                 }
             }
         }
@@ -63,9 +80,8 @@ public class FrenzyAura : MonoBehaviour
             if (other.tag == "AllyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
             {
                 GameObject _owner = other.transform.parent.gameObject;
-                // Leaving any frenzy aura removes the single boost, even while still inside
-                // another one.
-                if (_owner.GetComponent<FrenzyMark>() != null)
+                // Leaving the frenzy aura that applied the boost removes it and clears the mark.
+                if (boostedMinions.Remove(_owner))
                 {
                     _owner.GetComponent<MinionBehaviourN>().DecreaseAttackSpeedByMultiplier(frenzyMult);
                     Destroy(_owner.GetComponent<FrenzyMark>());
@@ -77,7 +93,7 @@ public class FrenzyAura : MonoBehaviour
             if (other.tag == "EnemyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
             {
                 GameObject _owner = other.transform.parent.gameObject;
-                if (_owner.GetComponent<FrenzyMark>() != null)
+                if (boostedMinions.Remove(_owner))
                 {
                     _owner.GetComponent<MinionBehaviourN>().DecreaseAttackSpeedByMultiplier(frenzyMult);
                     Destroy(_owner.GetComponent<FrenzyMark>());
