@@ -30,6 +30,7 @@ public class GameplaySceneConstants : MonoBehaviour
   }
   private void OnDestroy()
   {
-    _instance = null;
+    if (_instance == this)
+      _instance = null;
   }
 }
