@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +13,7 @@ public class MaliceAura : MonoBehaviour
     #region Global Fields
     [SerializeField]
     private float damageMult;
+    private HashSet<GameObject> reducedMinions = new HashSet<GameObject>();
     #endregion
     #region Behaviour Methods
 
@@ -23,6 +25,19 @@ public class MaliceAura : MonoBehaviour
     public void Setup(float _damageMult)
     {
         damageMult = _damageMult;
+    }
+
+    private void OnDisable()
+    {
+        foreach (GameObject _owner in reducedMinions)
+        {
+            if (_owner != null)
+            {
+                _owner.GetComponent<MinionBehaviourN>().IncreaseDamageByMultiplier(damageMult);
+                Destroy(_owner.GetComponent<MaliceMark>());
+            }
+        }
+        reducedMinions.Clear();
     }
 
     private void OnTriggerStay(Collider other)
@@ -38,6 +53,7 @@ public class MaliceAura : MonoBehaviour
                 {
                     _owner.GetComponent<MinionBehaviourN>().DecreaseDamageByMultiplier(damageMult);
                     _owner.AddComponent<MaliceMark>();
+                    reducedMinions.Add(_owner);
                 }
             }
         }
@@ -50,6 +66,7 @@ public class MaliceAura : MonoBehaviour
                 {
                     _owner.GetComponent<MinionBehaviourN>().DecreaseDamageByMultiplier(damageMult);
                     _owner.AddComponent<MaliceMark>();
+                    reducedMinions.Add(_owner);
                 }
             }
         }
@@ -62,8 +79,8 @@ public class MaliceAura : MonoBehaviour
             if (other.tag == "EnemyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
             {
                 GameObject _owner = other.transform.parent.gameObject;
-                // Leaving any malice aura restores the damage and clears the mark.
-                if (_owner.GetComponent<MaliceMark>() != null)
+                // Leaving the malice aura that applied the reduction restores the damage and clears the mark.
+                if (reducedMinions.Remove(_owner))
                 {
                     _owner.GetComponent<MinionBehaviourN>().IncreaseDamageByMultiplier(damageMult);
                     Destroy(_owner.GetComponent<MaliceMark>());
@@ -75,7 +92,7 @@ public class MaliceAura : MonoBehaviour
             if (other.tag == "AllyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
             {
                 GameObject _owner = other.transform.parent.gameObject;
-                if (_owner.GetComponent<MaliceMark>() != null)
+                if (reducedMinions.Remove(_owner))
                 {
                     _owner.GetComponent<MinionBehaviourN>().IncreaseDamageByMultiplier(damageMult);
                     Destroy(_owner.GetComponent<MaliceMark>());
