@@ -259,6 +259,7 @@ public class MinionBehaviour : MonoBehaviour
                 }
             }
             Despawn();
+            return;
         }
 
         //STATE MACHINE
@@ -975,8 +976,10 @@ public class MinionBehaviour : MonoBehaviour
 
     public void SlowMsStart(float _slowMs, float _duration)
     {
-        // Calling this again before the first slow ends overwrites slowedMs, so a pending
-        // SlowMsEnd restores only the latest amount.
+        // Calling this again before the first slow ends restores the earlier slow first, so only
+        // the latest amount is active and pending.
+        CancelInvoke("SlowMsEnd");
+        SlowMsEnd();
         slowedMs = _slowMs;
 
         // When the slow exceeds the current speed, only the speed that was actually removed is
@@ -1459,6 +1462,11 @@ public class MinionBehaviour : MonoBehaviour
                         // The target's return value is subtracted from this minion's own HP, so a
                         // target with a return percentage hurts the attacker on every hit.
                         currentHP -= targetBehaviour.ReceiveDamage(false, (int)damage);
+
+                        if (currentHP <= 0)
+                        {
+                            Despawn();
+                        }
                     }
                 }
                 else if (state == MinionStateMachine.AttackBoss) // attack boss
