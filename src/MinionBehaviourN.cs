@@ -905,6 +905,7 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                     }
                     break;
 
+                case "Revenge":
                 case "Last Will":
                     {
                         deathEffectParticle.startColor = Color.red;
@@ -1749,6 +1750,8 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
 
                     case "Multishot":
                         {
+                            p.Setup(currentEnemyTargeted.transform, currentDamage, false);
+                            p.gameObject.SetActive(true);
                             int activatedCount = 0;
                             for (int i = 0; i < enemiesInAttackRange.Count; i++)
                             {
@@ -2138,6 +2141,7 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
         // one is, and it only needs its values replaced.
         if (dpsDuration == 0)
         {
+            dpsTimer = 0;
             dpsDamage = _dps;
             dpsDuration = _duration;
             StartCoroutine(DPS_Corou());
@@ -2178,31 +2182,32 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
         if (!isSlowed)
         {
             isSlowed = true;
+            slowTimer = 0;
             StopCoroutine(BodyFlashRedCorou());
 
-            // A slow replaces an active haste. Only the flag is cleared here, because the haste's
-            // values are overwritten just below.
+            // A slow replaces an active haste. The flag is cleared and EndHaste stopped here, and the
+            // haste's values are overwritten just below.
             if (isHasted)
             {
                 isHasted = false;
-                StopCoroutine(EndHaste());
+                StopCoroutine(nameof(EndHaste));
             }
 
             // Movement speed is divided by slowAmount. With movementSpeed 4 and slowAmount 2, the
             // agent runs at 2.
             myNavMeshAgent.speed = movementSpeed / _slowAmount;
-            currentAttackSpeed = attackSpeed / _slowAmount;
+            currentAttackSpeed = attackSpeed;
             myRenderer.material.color = Color.blue;
             slowAmount = _slowAmount;
             slowDuration = _slowDuration;
-            StartCoroutine(EndSlow());
+            StartCoroutine(nameof(EndSlow));
         }
         else
         {
             // Overwrite timer.
             slowTimer = 0;
             myNavMeshAgent.speed = movementSpeed / _slowAmount;
-            currentAttackSpeed = attackSpeed / _slowAmount;
+            currentAttackSpeed = attackSpeed;
             slowAmount = _slowAmount;
             slowDuration = _slowDuration;
         }
@@ -2211,7 +2216,7 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
     /// <summary>
     /// Counts in real frame time and stops early on death. A re-applied slow resets slowTimer,
     /// which extends this same loop. On exit, movement speed, attack interval and tint all return
-    /// to base values, which also undoes any haste.
+    /// to base values.
     /// </summary>
     private IEnumerator EndSlow()
     {
@@ -2246,14 +2251,15 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
             isSlowed = false;
             myRenderer.material.color = Color.yellow;
 
-            StopCoroutine(EndSlow());
+            StopCoroutine(nameof(EndSlow));
 
+            hasteTimer = 0;
             hasteAmount = _hasteAmount;
             hasteDuration = _hasteDuration;
             // attackSpeed is the interval between attacks, so a hasteAmount below 1 shortens it.
             // With 1.2 and 0.5, the interval becomes 0.6.
             currentAttackSpeed = attackSpeed * hasteAmount;
-            StartCoroutine(EndHaste());
+            StartCoroutine(nameof(EndHaste));
         }
         else
         {
@@ -2292,6 +2298,7 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
         // active only restarts the timer and keeps the original multiplier.
         if (amplifyDuration == 0)
         {
+            amplifyTimer = 0;
             amplifyDuration = _duration;
             amplifyDmgMultiplier = _multiplier;
 
@@ -2380,6 +2387,9 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
             }
         }
 
+        CancelInvoke(nameof(SpawnProjectile));
+        CancelInvoke(nameof(MeleeAttack));
+        attackStopCountdown = false;
         isDead = true;
 
         if (blockGo != null && blockGo.gameObject.activeSelf)
@@ -2485,6 +2495,9 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
         }
         
         // This will cancel any pending attack animations.
+        CancelInvoke(nameof(SpawnProjectile));
+        CancelInvoke(nameof(MeleeAttack));
+        attackStopCountdown = false;
         isDead = true;
         isInvul = false;
 
@@ -2596,6 +2609,7 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
             switch (myTrait.name)
             {
                 case "Revenge":
+                case "Last Will":
                     // The bomb runs 0.01 s before DestroyMe, so it is created while the minion is
                     // still active and still has its current damage and position.
                     Invoke("CreateRevengeBomb", 1f);
