@@ -76,9 +76,12 @@ public class MinionPoolManager : MonoBehaviour
             if (aliveFriendlyMinion.Contains(_minion))
             {
                 aliveFriendlyMinion.Remove(_minion);
-                // Each friendly minion removed from the alive list heals the main boss once. This
-                // call needs mainBoss to have been found in Start.
-                mainBoss.HealWhenEnemyMinionDead();
+                // Each friendly minion removed from the alive list heals the main boss once. The
+                // heal is skipped when no main boss was found in Start.
+                if (mainBoss != null)
+                {
+                    mainBoss.HealWhenEnemyMinionDead();
+                }
             }
         }
         else
