@@ -115,10 +115,6 @@ public class MinionSpawner : MonoBehaviour
             );
         }
 
-        projectilePool = ProjectilePoolManager.singleton.AddPool(
-                SummonerManager.singleton.summonerList[SaveDataManager.singleton.saveData.selectedSummonerIndex].projectilePrefab
-            );
-
         for (int i = 0; i < minionList.Length; i++)
         {
             minionName[i] = minionList[i].name;
@@ -369,6 +365,7 @@ public class MinionSpawner : MonoBehaviour
     #region Function
     public void IncreaseProjectileAmount(int _amount){
         testAmount += _amount;
+        projectileNum += _amount;
     }
 
     public void UnlockMinion(int x) {
