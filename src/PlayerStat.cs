@@ -226,7 +226,9 @@ public class PlayerStat : MonoBehaviour
             mana = maxMana;
         }
 
-        // The UI is refreshed by the next Update's regen step, not here.
+        // The UI is refreshed here, since the regen step skips it once a value is full.
+        UpdateHpUi();
+        UpdateManaUi();
         healthRecoverText.text = "+ " + hpRecover;
         manaRecoverText.text = "+ " + mpRecover;
         recoverUIHolder.Play("recoverHP");
