@@ -22,8 +22,8 @@ public class PoolManager : MonoBehaviour
         {
             if (searchedPool.name == _poolName)
             {
-                // Every lookup rebuilds the pool and makes startingPoolSize new objects without
-                // removing the old ones, so callers should fetch a pool once and keep it.
+                // The first lookup builds the pool with startingPoolSize objects; later lookups
+                // return the same pool.
                 searchedPool.Initialize();
 
                 return searchedPool;
@@ -56,6 +56,9 @@ public class Pool
 
     public void Initialize()
     {
+        if (pool != null)
+            return;
+
         pool = new List<PoolObject>();
         for (int i = 0; i < startingPoolSize; i++)
         {
