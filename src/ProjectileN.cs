@@ -90,7 +90,7 @@ public class ProjectileN : MonoBehaviour
         {
             // If the target dies mid-flight the projectile bursts where it is. The target must
             // carry an IBattleObject or this throws.
-            if (target.GetComponent<IBattleObject>().IsDead())
+            if (!destroyed && target.GetComponent<IBattleObject>().IsDead())
             {
                 HitSomething();
             }
@@ -265,6 +265,11 @@ public class ProjectileN : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
+        if (destroyed)
+        {
+            return;
+        }
+
         // The projectile's own tag picks which side it hurts and which tags count as hits.
         switch (gameObject.tag)
         {
