@@ -8,6 +8,8 @@ public class ProjectilePoolManager : MonoBehaviour
 
     public static ProjectilePoolManager singleton;
 
+    private readonly HashSet<ProjectilePool> initializedPools = new HashSet<ProjectilePool>();
+
     /// <summary>
     /// With dontDestroyOnLoad set, the first instance persists across scenes and later ones destroy
     /// themselves; otherwise the newest instance replaces the singleton.
@@ -18,6 +20,9 @@ public class ProjectilePoolManager : MonoBehaviour
         {
             if (singleton != null)
             {
+                // The new scene has removed the kept manager's pooled instances, so each pool
+                // builds again on its next lookup.
+                singleton.initializedPools.Clear();
                 Destroy(gameObject);
                 return;
             }
@@ -38,9 +43,9 @@ public class ProjectilePoolManager : MonoBehaviour
             // first pool listed.
             if (pool.CompareName(_prefab.name))
             {
-                // Each lookup rebuilds the pool, creating startingPoolSize new instances and
-                // dropping references to earlier ones, which stay in the scene.
-                pool.InitializePool();
+                // The first lookup builds the pool; later lookups reuse its instances.
+                if (initializedPools.Add(pool))
+                    pool.InitializePool();
                 return pool;
             }
         }
@@ -52,6 +57,7 @@ public class ProjectilePoolManager : MonoBehaviour
     {
         ProjectilePool newPool = new ProjectilePool(_prefab);
         poolList.Add(newPool);
+        initializedPools.Add(newPool);
         return newPool;
     }
 }
