@@ -56,9 +56,11 @@ public class ReturnSoul : MonoBehaviour
         {
             particles[i].startColor = _color;
         }
-        // Only the fields of the chosen mode are written. Values left from an earlier use of this
-        // pooled soul stay in place.
+        // Values left from an earlier use of this pooled soul are cleared before the chosen mode is
+        // written.
         returnByPercentage = !_byValue;
+        returnManaValue = returnHealthValue = returnManaPercentage = returnHealthPercentage = 0;
+        returnSupportChargeValue = 0;
         if (_byValue)
         {
             returnManaValue = _mana;
@@ -72,8 +74,7 @@ public class ReturnSoul : MonoBehaviour
     }
 
     /// <summary>
-    /// Zeroes the flat values but not the percentages. A percentage left from an earlier Setup
-    /// would still be restored.
+    /// Zeroes the flat values and the percentages, so only the support charge is restored.
     /// </summary>
     public void SetupSupport(Color _color, float _supportChargeValue)
     {
@@ -85,6 +86,8 @@ public class ReturnSoul : MonoBehaviour
         returnSupportChargeValue = _supportChargeValue;
         returnManaValue = 0;
         returnHealthValue = 0;
+        returnManaPercentage = 0;
+        returnHealthPercentage = 0;
     }
 
     private void OnTriggerEnter(Collider collider)
