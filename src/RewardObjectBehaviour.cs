@@ -149,9 +149,9 @@ public class RewardObjectBehaviour : MonoBehaviour
                 {
                     Home2TutorialManager.singleton.DisableGoldArrow();
                 }
-                // Index 4 is hard-wired as this quest; the guard only checks the list is
-                // non-empty, so it assumes at least five entries.
-                if (SaveDataManager.singleton.saveData.activeQuestSaveDatas.Count > 0)
+                // Index 4 is hard-wired as this quest; the guard checks the list has at least
+                // five entries.
+                if (SaveDataManager.singleton.saveData.activeQuestSaveDatas.Count > 4)
                 {
                     SaveDataManager.singleton.saveData.activeQuestSaveDatas[4].currentCount
                         += 1;
