@@ -97,8 +97,6 @@ public class RollLootsManager : MonoBehaviour
         {
             lootIds.Add(_lootList.summonerLootIds[i]);
             lootIsSummoner.Add(true);
-            // A rarity with no case (Legendary for summoners here) adds no weight, so lootWeights
-            // falls out of step with lootIds and every later index points at the wrong id.
             switch (SummonerDatabaseN.instance.GetSummonerWithId(_lootList.summonerLootIds[i]).rarity)
             {
                 case Rarity.Common:
@@ -114,6 +112,10 @@ public class RollLootsManager : MonoBehaviour
                     totalWeight += 3;
                     break;
                 case Rarity.Unique:
+                    lootWeights.Add(1);
+                    totalWeight += 1;
+                    break;
+                case Rarity.Legendary:
                     lootWeights.Add(1);
                     totalWeight += 1;
                     break;
@@ -302,8 +304,7 @@ public class RollLootsManager : MonoBehaviour
                         lootWeights.Add(1);
                         totalWeight += 1;
                         break;
-                    // Here Legendary summoners get weight 1, which the non-stacked method has no
-                    // case for.
+                    // Here Legendary summoners get weight 1, as in the non-stacked method.
                     case Rarity.Legendary:
                         lootWeights.Add(1);
                         totalWeight += 1;
@@ -470,7 +471,7 @@ public class RollLootsManager : MonoBehaviour
     /// </summary>
     public void GiveDoubleReward()
     {
-        for (int i = 0; i < loots.Length; i++)
+        for (int i = 0; i < loots.Length && i < indexForDoubleReward.Length; i++)
         {
             
             if (i >= lootIds.Capacity)
@@ -487,9 +488,9 @@ public class RollLootsManager : MonoBehaviour
             }
             else
             {
-                if (indexForDoubleReward[i] >= lootIds[indexForDoubleReward[i]].Length)
+                if (indexForDoubleReward[i] >= lootIds.Count)
                 {
-                    return;
+                    continue;
                 }
                 MinionN minion = MinionDatabaseN.instance.GetMinionWithId(lootIds[indexForDoubleReward[i]]);
                 if (minion != null)
