@@ -339,9 +339,8 @@ public class SkillBuff : MonoBehaviour
 
                 if (minionDmgReceive > 0)
                 {
-                    // The reduction adds to any value already present, but BuffMinionEnd sets it
-                    // to 0 instead of subtracting, which clears reductions from other sources as
-                    // well.
+                    // The reduction adds to any value already present, and BuffMinionEnd
+                    // subtracts the same amount, leaving reductions from other sources in place.
                     assignedMinion.reduceDamage += currentMinionDmgReceive;
                 }
 
@@ -430,7 +429,7 @@ public class SkillBuff : MonoBehaviour
 
                 if (minionDmgReceive > 0f)
                 {
-                    assignedMinion.reduceDamage = 0;
+                    assignedMinion.reduceDamage -= currentMinionDmgReceive;
                 }
 
                 gameObject.SetActive(false);
@@ -461,7 +460,7 @@ public class SkillBuff : MonoBehaviour
 
                 if (minionDmgReceive > 0f)
                 {
-                    assignedMinion.reduceDamage = 0;
+                    assignedMinion.reduceDamage += currentMinionDmgReceive;
                 }
 
                 gameObject.SetActive(false);
