@@ -649,6 +649,11 @@ public class SkillButton : MonoBehaviour
 			if (anotherButton.isOnStandby)
 			{
 				anotherButton.CancelPreparation();
+
+				anotherButton.spawnAreaAnim.speed = 1f;
+				anotherButton.pointTargetIndicator.SetActive(false);
+				MinionSpawner.singleton.minionSpawnEnable = true;
+				TouchInputManager.canTouch = true;
 			}
 		}
 
