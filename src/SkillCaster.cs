@@ -133,7 +133,11 @@ public class SkillCaster : MonoBehaviour
                                     {
                                         // Skill 2 goes straight to the portrait pause and cast
                                         // rather than through CastSkill.
-                                        PlaySkillCastEffectAndCast(1, hit.point);
+                                        if (GameStarter.singleton.gameIsReady && PlayerStat.instance.mana >= skillList[1].currentManaCost)
+                                        {
+                                            PlayerStat.instance.ConsumeMana(skillList[1].currentManaCost);
+                                            PlaySkillCastEffectAndCast(1, hit.point);
+                                        }
                                         aimCircle.gameObject.SetActive(false);
                                         skill2Prepared = false;
                                         skillAoeInitiated = false;
@@ -262,8 +266,8 @@ public class SkillCaster : MonoBehaviour
 
         PlayerStat.instance.ConsumeMana(skill.currentManaCost);
 
-        // For skill 2, mana is already spent here, but the cooldown and spawn wait until the
-        // portrait pause is over.
+        // For skill 2, mana is spent and the button blocked here, but the cooldown timer and
+        // spawn wait until the portrait pause is over.
         if (_index == 1)
         {
             PlaySkillCastEffectAndCast(_index);
@@ -481,11 +485,15 @@ public class SkillCaster : MonoBehaviour
 
     public void PlaySkillCastEffectAndCast(int _index)
     {
+        skillInCoolDown[_index] = true;
+        (_index == 0 ? skill1Button : skill2Button).interactable = false;
         StartCoroutine(IEnWaitAndCastSkill(_index));
     }
 
     public void PlaySkillCastEffectAndCast(int _index, Vector3 _targetPosition)
     {
+        skillInCoolDown[_index] = true;
+        (_index == 0 ? skill1Button : skill2Button).interactable = false;
         StartCoroutine(IEnWaitAndCastSkill(_index, _targetPosition));
     }
 
