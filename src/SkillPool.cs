@@ -54,9 +54,9 @@ public class SkillPool
             }
         }
 
-        // A new instance here gets no position or rotation from the arguments; only the
+        // A new instance here is placed at the given position and rotation; only the
         // self-destroy timer is started.
-        SummonerSkillBehaviour newObject = Object.Instantiate(poolPrefab);
+        SummonerSkillBehaviour newObject = Object.Instantiate(poolPrefab, _position, _rotation);
         newObject.skillCasted = true;
         newObject.StartSelfDestroy(_lifeTime);
         pooledObjects.Add(newObject);
@@ -76,7 +76,7 @@ public class SkillPool
 
         // The suffix is the list count before adding, giving each grown instance a distinct name;
         // this instance is not passed through Spawn.
-        SummonerSkillBehaviour newObject = Object.Instantiate(poolPrefab);
+        SummonerSkillBehaviour newObject = Object.Instantiate(poolPrefab, _position, _rotation);
         newObject.name += " (" + pooledObjects.Count + ")";
         newObject.skillCasted = true;
         pooledObjects.Add(newObject);
@@ -95,7 +95,7 @@ public class SkillPool
             }
         }
 
-        SummonerSkillBehaviour newObject = Object.Instantiate(poolPrefab);
+        SummonerSkillBehaviour newObject = Object.Instantiate(poolPrefab, _position, _rotation);
         newObject.StartSelfDestroy(_lifeTime);
         newObject.skillCasted = true;
         pooledObjects.Add(newObject);
