@@ -39,10 +39,11 @@ public class SkillProjectileMove : MonoBehaviour {
 
 
    /// <summary>
-   /// Uses targetIsBoss, targetBoss and targetMinion, none of which is set in this class.
+   /// Uses targetIsBoss, targetBoss and targetMinion, none of which is set in this class, so a call
+   /// does nothing.
    /// </summary>
    public void DamageTarget() {
-      if (targetIsBoss) targetBoss.TakeDamage(behaviour.skill.currentBaseDamage);
-      else targetMinion.ReceiveDamage(behaviour.skill.currentBaseDamage);
+      if (targetIsBoss) { if (targetBoss != null) targetBoss.TakeDamage(behaviour.skill.currentBaseDamage); }
+      else if (targetMinion != null) targetMinion.ReceiveDamage(behaviour.skill.currentBaseDamage);
    }
 }
