@@ -215,6 +215,7 @@ public class SkillProjectileNEW : MonoBehaviour
         {
             durationTimer = currentDuration;
             damageDelayTimer = currentDamageDelay;
+            if(currentDamageDelay > 0) myCollider.enabled = false;
             if(isStatic)
             {
                 transform.position = new Vector3(_targetPos.x, 0, _targetPos.z);
@@ -251,6 +252,7 @@ public class SkillProjectileNEW : MonoBehaviour
         {
             durationTimer = currentDuration;
             damageDelayTimer = currentDamageDelay;
+            if (currentDamageDelay > 0) myCollider.enabled = false;
             if (isStatic)
             {
                 transform.position = new Vector3(_targetPos.x, 0, _targetPos.z);
