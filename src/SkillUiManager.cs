@@ -182,10 +182,11 @@ public class SkillUiManager : MonoBehaviour {
 	//check the upgrade button if can upgrade or not
 	void CheckUpgradeButton(bool _canUpgrade){
 		// When the upgrade is not affordable or allowed, the button is disabled and the cost turns
-		// red, but the cost text is left as it was.
+		// red.
 		if(!_canUpgrade){
 			upgradeButton.GetComponent<Button>().interactable = false;
 			detailSkillCost.color = Color.red;
+			detailSkillCost.text = viewingSkill.currentUpgradeCost.ToString();
 			return;
 		}else{
 			upgradeButton.GetComponent<Button>().interactable = true;
