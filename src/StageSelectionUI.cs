@@ -831,6 +831,8 @@ public class StageSelectionUI : MonoBehaviour
     /// </summary>
     void UnlockNewStageAfterWon()
     {
+        bool earthFinalAlreadyCompleted = saveDataManager.saveData.earthStageCompleted[7];
+
         if (selectedStageSing.selectedWorld == 0)
         {
             if (!saveDataManager.saveData.underworldStageCompleted[selectedStageSing.selectedStage])
@@ -1017,7 +1019,7 @@ public class StageSelectionUI : MonoBehaviour
         saveDataManager.SaveFile();
 
         // Checks a fixed earth stage index, so earthStageCompleted must have at least 8 entries.
-        if (firstTimeCompleteAll && saveDataManager.saveData.earthStageCompleted[7])
+        if (firstTimeCompleteAll && !earthFinalAlreadyCompleted && saveDataManager.saveData.earthStageCompleted[7])
         {
             firstTimeCompleteAll = false;
             StartCoroutine(DialogueManager.instance.StartDialogueWithDelay("Ending", 1f));
