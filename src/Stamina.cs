@@ -106,7 +106,7 @@ public class Stamina
     /// </summary>
     public void DecreaseCurrentStamina()
     {
-        // Only a zero or negative value is refused, so decrementing 2 from 1 leaves -1.
+        // Only a zero or negative value is refused.
         if (currentStamina <= 0)
             return;
 
@@ -114,11 +114,11 @@ public class Stamina
     }
 
     /// <summary>
-    /// Decreases by decrement (unless it is already 0)
+    /// Decreases by decrement (unless there is not enough)
     /// </summary>
     public void DecreaseCurrentStamina(int _decrement)
     {
-        if (currentStamina <= 0)
+        if (currentStamina < _decrement)
             return;
 
         currentStamina -= _decrement;
@@ -228,7 +228,7 @@ public class WorldStamina : Stamina
     }
 
     /// <summary>
-    /// Decreases by decrement (unless it is already 0)
+    /// Decreases by decrement (unless there is not enough)
     /// </summary>
     public new void DecreaseCurrentStamina(int _decrement)
     {
@@ -349,7 +349,7 @@ public class EventStamina : Stamina
     }
 
     /// <summary>
-    /// Decreases by decrement (unless it is already 0)
+    /// Decreases by decrement (unless there is not enough)
     /// </summary>
     public new void DecreaseCurrentStamina(int _decrement)
     {
