@@ -386,13 +386,13 @@ public class Summoner
             Debug.Log(name + " current base hp : " + currentBaseHP);
             currentBaseHP += (int)((i * HPIncreaseMultiplier) * HPIncreaseRate);
             currentBaseHPRecover += (int)((i * HPRecoverIncreaseMultiplier) * HPRecoverIncreaseRate);
-            currentBaseHPRegen += (int)((i * HPRegenIncreaseMultiplier) * HPRegenIncreaseRate);
+            currentBaseHPRegen += (i * HPRegenIncreaseMultiplier) * HPRegenIncreaseRate;
 
             currentBaseMP += (int)((i * MPIncreaseMultiplier) * MPIncreaseRate);
             currentBaseMPRecover += (int)((i * MPRecoverIncreaseMultiplier) * MPRecoverIncreaseRate);
-            currentBaseMPRegen += (int)((i * MPRegenIncreaseMultiplier) * MPRegenIncreaseRate);
+            currentBaseMPRegen += (i * MPRegenIncreaseMultiplier) * MPRegenIncreaseRate;
 
-            requireLevelCard += (i * levelupCardIncreaseRate) + baseLevelupCard;
+            requireLevelCard += (i * levelupCardIncreaseRate) + (i > 0 ? baseLevelupCard : 0);
 
             // previousRequireLevelCard skips the last pass, so it ends one level behind
             // requireLevelCard.
@@ -445,13 +445,13 @@ public class Summoner
         {
             currentBaseHP += (int)((i * HPIncreaseMultiplier) * HPIncreaseRate);
             currentBaseHPRecover += (int)((i * HPRecoverIncreaseMultiplier) * HPRecoverIncreaseRate);
-            currentBaseHPRegen += (int)((i * HPRegenIncreaseMultiplier) * HPRegenIncreaseRate);
+            currentBaseHPRegen += (i * HPRegenIncreaseMultiplier) * HPRegenIncreaseRate;
 
             currentBaseMP += (int)((i * MPIncreaseMultiplier) * MPIncreaseRate);
             currentBaseMPRecover += (int)((i * MPRecoverIncreaseMultiplier) * MPRecoverIncreaseRate);
-            currentBaseMPRegen += (int)((i * MPRegenIncreaseMultiplier) * MPRegenIncreaseRate);
+            currentBaseMPRegen += (i * MPRegenIncreaseMultiplier) * MPRegenIncreaseRate;
 
-            requireLevelCard += (i * levelupCardIncreaseRate) + baseLevelupCard;
+            requireLevelCard += (i * levelupCardIncreaseRate) + (i > 0 ? baseLevelupCard : 0);
 
             if (i < currentLevel - 1)
             {
@@ -497,16 +497,16 @@ public class Summoner
         {
             currentBaseHP += (int)((i * HPIncreaseMultiplier) * HPIncreaseRate);
             currentBaseHPRecover += (int)((i * HPRecoverIncreaseMultiplier) * HPRecoverIncreaseRate);
-            currentBaseHPRegen += (int)((i * HPRegenIncreaseMultiplier) * HPRegenIncreaseRate);
+            currentBaseHPRegen += (i * HPRegenIncreaseMultiplier) * HPRegenIncreaseRate;
 
             currentBaseMP += (int)((i * MPIncreaseMultiplier) * MPIncreaseRate);
             currentBaseMPRecover += (int)((i * MPRecoverIncreaseMultiplier) * MPRecoverIncreaseRate);
-            currentBaseMPRegen += (int)((i * MPRegenIncreaseMultiplier) * MPRegenIncreaseRate);
+            currentBaseMPRegen += (i * MPRegenIncreaseMultiplier) * MPRegenIncreaseRate;
 
-            requireLevelCard += (i * levelupCardIncreaseRate) + baseLevelupCard;
+            requireLevelCard += (i * levelupCardIncreaseRate) + (i > 0 ? baseLevelupCard : 0);
 
-            // Each pass adds the gold increment for currentLevel, not for i.
-            currentLevelGold += (currentLevel * levelupGoldIncreaseRate) + baseLevelupGold;
+            // Each pass adds the gold increment for level i.
+            currentLevelGold += (i * levelupGoldIncreaseRate) + (i > 0 ? baseLevelupGold : 0);
 
             if (i < currentLevel - 1)
             {

@@ -142,16 +142,16 @@ public class HomeTests : GameTest
     [Fact]
     public void B5_SummonerUpgradeSpendsGoldAndCards()
     {
-        // A loaded level-1 summoner needs 20 cards and 200 gold (ApplyNewSummonerData adds one step for level 1).
+        // A loaded level-1 summoner needs 10 cards and 100 gold, as a fresh one does.
         OpenHome(s => { s.totalGold = 300; s.summonerData[0].totalCard = 22; });
         Menu.OpenSummonerList();
         Menu.OpenSummonerDetail(0);
         Menu.OpenSummonerStatus();
         Menu.UpgradeSummoner();
         Assert.Equal(2, Save.summonerData[0].currentLevel);
-        Assert.Equal(2, Save.summonerData[0].totalCard);
-        Assert.Equal(100, Save.totalGold);
-        Assert.Equal("100", Get<Text>(HomeDisplayUI.Singleton, "goldText").text);
+        Assert.Equal(12, Save.summonerData[0].totalCard);
+        Assert.Equal(200, Save.totalGold);
+        Assert.Equal("200", Get<Text>(HomeDisplayUI.Singleton, "goldText").text);
     }
 
     [Fact]
