@@ -320,8 +320,8 @@ public class SummonerBehaviourN : MonoBehaviour, IBattleObject
             cameraShake.shakeDuration = 0.1f;
         }
         
-        // Health that lands exactly on 0 does not trigger Dead in this overload.
-        if (currentHealth < 0)
+        // Health that lands exactly on 0 also triggers Dead in this overload.
+        if (currentHealth <= 0)
         {
             currentHealth = 0;
             Dead();
@@ -368,7 +368,7 @@ public class SummonerBehaviourN : MonoBehaviour, IBattleObject
             cameraShake.shakeDuration = 0.1f;
         }
         
-        if (currentHealth < 0)
+        if (currentHealth <= 0)
         {
             currentHealth = 0;
             Dead();
@@ -458,6 +458,7 @@ public class SummonerBehaviourN : MonoBehaviour, IBattleObject
     /// </summary>
     void Dead()
     {
+        if (isDead) return;
         isDead = true;
         myAnim.Play("dead");
 
