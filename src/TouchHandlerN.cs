@@ -438,6 +438,8 @@ public class TouchHandlerN : MonoBehaviour
         // Skill
         for (int i = 0; i < activeSkills.Length; i++) // skill setup
         {
+            if (activeSkills[i] == null)
+                continue;
             List<GameObject> temp = new List<GameObject>();
             // Pool size depends on skill type: one projectile per projectile count, one object per
             // AoE impact, and a single instance for buff and spawn skills.
@@ -916,6 +918,7 @@ public class TouchHandlerN : MonoBehaviour
                         {
                             inactiveTroop = Instantiate(minion1Prefab).GetComponent<MinionBehaviourN>();
                             inactiveTroop.transform.SetParent(minionPoolParent);
+                            inactiveTroop.SetupProperties(summonerMinion1, passiveSkillMinion);
                             minion1Pooled.Add(inactiveTroop);
                         }
 
@@ -1022,6 +1025,7 @@ public class TouchHandlerN : MonoBehaviour
                         {
                             inactiveTroop = Instantiate(minion2Prefab).GetComponent<MinionBehaviourN>();
                             inactiveTroop.transform.SetParent(minionPoolParent);
+                            inactiveTroop.SetupProperties(summonerMinion2, passiveSkillMinion);
                             minion2Pooled.Add(inactiveTroop);
                         }
 
@@ -1120,6 +1124,7 @@ public class TouchHandlerN : MonoBehaviour
                         {
                             inactiveTroop = Instantiate(minion3Prefab).GetComponent<MinionBehaviourN>();
                             inactiveTroop.transform.SetParent(minionPoolParent);
+                            inactiveTroop.SetupProperties(summonerMinion3, passiveSkillMinion);
                             minion3Pooled.Add(inactiveTroop);
                         }
 
@@ -1227,6 +1232,7 @@ public class TouchHandlerN : MonoBehaviour
                         {
                             inactiveTroop = Instantiate(minion1Prefab).GetComponent<MinionBehaviourN>();
                             inactiveTroop.transform.SetParent(minionPoolParent);
+                            inactiveTroop.SetupProperties(summonerMinion1, passiveSkillMinion);
                             minion1Pooled.Add(inactiveTroop);
                         }
 
@@ -1333,6 +1339,7 @@ public class TouchHandlerN : MonoBehaviour
                         {
                             inactiveTroop = Instantiate(minion2Prefab).GetComponent<MinionBehaviourN>();
                             inactiveTroop.transform.SetParent(minionPoolParent);
+                            inactiveTroop.SetupProperties(summonerMinion2, passiveSkillMinion);
                             minion2Pooled.Add(inactiveTroop);
                         }
 
@@ -1438,6 +1445,7 @@ public class TouchHandlerN : MonoBehaviour
                         {
                             inactiveTroop = Instantiate(minion3Prefab).GetComponent<MinionBehaviourN>();
                             inactiveTroop.transform.SetParent(minionPoolParent);
+                            inactiveTroop.SetupProperties(summonerMinion3, passiveSkillMinion);
                             minion3Pooled.Add(inactiveTroop);
                         }
 
@@ -2447,7 +2455,7 @@ public class TouchHandlerN : MonoBehaviour
             return;
         }
 
-        if (!skillOnCooldown[_skillIndex] && activeSkills[_skillIndex].manaCost < summoner.GetCurrentMana())
+        if (!skillOnCooldown[_skillIndex] && activeSkills[_skillIndex].GetCurrentManaCost() <= summoner.GetCurrentMana())
         {
             // Mana is spent, the cooldown is started and the cast coroutine is launched in that
             // order, all in one frame, so a second press in the same frame already sees the
@@ -2646,7 +2654,14 @@ public class TouchHandlerN : MonoBehaviour
                 inactiveMinion.transform.position = new Vector3(spawnPoint.position.x + randomCircle.x, inactiveMinion.transform.position.y, spawnPoint.position.z + randomCircle.y);
                 inactiveMinion.gameObject.SetActive(true);
                 inactiveMinion.Spawned();
-                EnemyBossBehaviour.instance.AddNewEnemy(inactiveMinion.transform);
+                if (ArenaEnemyBehaviour.instance != null)
+                {
+                    ArenaEnemyBehaviour.instance.AddNewEnemy(inactiveMinion.transform);
+                }
+                else
+                {
+                    EnemyBossBehaviour.instance.AddNewEnemy(inactiveMinion.transform);
+                }
                 break;
         }
     }
@@ -2786,7 +2801,14 @@ public class TouchHandlerN : MonoBehaviour
                 inactiveMinion.transform.position = new Vector3(spawnPoint.position.x + randomCircle.x, inactiveMinion.transform.position.y, spawnPoint.position.z + randomCircle.y);
                 inactiveMinion.gameObject.SetActive(true);
                 inactiveMinion.Spawned();
-                EnemyBossBehaviour.instance.AddNewEnemy(inactiveMinion.transform);
+                if (ArenaEnemyBehaviour.instance != null)
+                {
+                    ArenaEnemyBehaviour.instance.AddNewEnemy(inactiveMinion.transform);
+                }
+                else
+                {
+                    EnemyBossBehaviour.instance.AddNewEnemy(inactiveMinion.transform);
+                }
                 break;
         }
     }
