@@ -175,11 +175,11 @@ public static class UsefulFunction
 
     #region NEW TIMER SYSTEM
     /// <summary>
-    /// Ignores _time and always encodes the current UTC time.
+    /// Encodes _time as UTC.
     /// </summary>
     public static string DateTimeToString(System.DateTime _time)
     {
-        return System.DateTime.Now.ToUniversalTime().ToBinary().ToString();
+        return _time.ToUniversalTime().ToBinary().ToString();
     }
 
     public static System.DateTime DateTimeFromString(string _time)
