@@ -314,6 +314,7 @@ public class WinMenuController : MonoBehaviour
         SelectedStage.instance.wonStarRank = starAmount;
 
         timespan = TimeSpan.FromSeconds(usedTime);
+        startExp = EXPGain;
         runEXPAnim = true;
 
         // Loot is dropped after the star count is final, because that count sets how many items
@@ -721,8 +722,9 @@ public class WinMenuController : MonoBehaviour
     {
         if (runEXPAnim == true)
         {
-            // Shows startExp every frame while runEXPAnim is set, which happens in CheckRank.
+            // Shows startExp once after runEXPAnim is set, which happens in CheckRank.
             ExpValue.text = "+ " + startExp;
+            runEXPAnim = false;
         }
     }
 
