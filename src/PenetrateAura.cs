@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +13,7 @@ public class PenetrateAura : MonoBehaviour
     #region Global Fields
     [SerializeField]
     private float penetrateMult;
+    private HashSet<GameObject> boostedMinions = new HashSet<GameObject>();
     #endregion
     #region Behaviour Methods
 
@@ -23,6 +25,19 @@ public class PenetrateAura : MonoBehaviour
     public void Setup(float _penetrateMult)
     {
         penetrateMult = _penetrateMult;
+    }
+
+    private void OnDisable()
+    {
+        foreach (GameObject _owner in boostedMinions)
+        {
+            if (_owner != null)
+            {
+                _owner.GetComponent<MinionBehaviourN>().DecreaseDamageByMultiplier(penetrateMult);
+                Destroy(_owner.GetComponent<PenetrateMark>());
+            }
+        }
+        boostedMinions.Clear();
     }
 
     private void OnTriggerStay(Collider other)
@@ -38,6 +53,7 @@ public class PenetrateAura : MonoBehaviour
                 {
                     _owner.GetComponent<MinionBehaviourN>().IncreaseDamageByMultiplier(penetrateMult);
                     _owner.AddComponent<PenetrateMark>();
+                    boostedMinions.Add(_owner);
                 }
             }
         }
@@ -50,6 +66,7 @@ public class PenetrateAura : MonoBehaviour
                 {
                     _owner.GetComponent<MinionBehaviourN>().IncreaseDamageByMultiplier(penetrateMult);
                     _owner.AddComponent<PenetrateMark>();
+                    boostedMinions.Add(_owner);
                 }
             }
         }
@@ -62,9 +79,9 @@ public class PenetrateAura : MonoBehaviour
             if (other.tag == "AllyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
             {
                 GameObject _owner = other.transform.parent.gameObject;
-                // Only a minion holding the mark is reverted, so the decrease always pairs with an
-                // earlier increase.
-                if (_owner.GetComponent<PenetrateMark>() != null)
+                // Only a minion this aura boosted is reverted, so the decrease always pairs with
+                // its own increase.
+                if (boostedMinions.Remove(_owner))
                 {
                     _owner.GetComponent<MinionBehaviourN>().DecreaseDamageByMultiplier(penetrateMult);
                     Destroy(_owner.GetComponent<PenetrateMark>());
@@ -76,7 +93,7 @@ public class PenetrateAura : MonoBehaviour
             if (other.tag == "EnemyMinion" && other.GetComponent<MinionBodyTriggerN>() != null)
             {
                 GameObject _owner = other.transform.parent.gameObject;
-                if (_owner.GetComponent<PenetrateMark>() != null)
+                if (boostedMinions.Remove(_owner))
                 {
                     _owner.GetComponent<MinionBehaviourN>().DecreaseDamageByMultiplier(penetrateMult);
                     Destroy(_owner.GetComponent<PenetrateMark>());
