@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -11,6 +12,7 @@ public class VitalityAura : MonoBehaviour
 
     [SerializeField]
     private float vitIncMult;
+    private HashSet<GameObject> boostedMinions = new HashSet<GameObject>();
 
     // Start is called before the first frame update
     void Start()
@@ -23,6 +25,19 @@ public class VitalityAura : MonoBehaviour
     public void Setup(float _vitIncMult)
     {
         vitIncMult = _vitIncMult;
+    }
+
+    private void OnDisable()
+    {
+        foreach (GameObject nearbyMinion in boostedMinions)
+        {
+            if (nearbyMinion != null)
+            {
+                nearbyMinion.GetComponent<MinionBehaviourN>().DecreaseHealthByMultiplier(vitIncMult);
+                Destroy(nearbyMinion.GetComponent<VitalityMark>());
+            }
+        }
+        boostedMinions.Clear();
     }
 
     /// <summary>
@@ -43,9 +58,10 @@ public class VitalityAura : MonoBehaviour
                     if(nearbyMinion.GetComponent<VitalityMark>() == null)
                     {
                         nearbyMinion.GetComponent<MinionBehaviourN>().IncreaseHealthByMultiplier(vitIncMult);
-                        // The mark is added right after the boost and doubles as the flag that
-                        // exit undoes exactly this boost.
+                        // The mark is added right after the boost, and the set records that exit
+                        // and OnDisable undo exactly this boost.
                         nearbyMinion.AddComponent<VitalityMark>();
+                        boostedMinions.Add(nearbyMinion);
                     }
                 }
             }
@@ -61,6 +77,7 @@ public class VitalityAura : MonoBehaviour
                     {
                         nearbyMinion.GetComponent<MinionBehaviourN>().IncreaseHealthByMultiplier(vitIncMult);
                         nearbyMinion.AddComponent<VitalityMark>();
+                        boostedMinions.Add(nearbyMinion);
                     }
                 }
             }
@@ -68,8 +85,8 @@ public class VitalityAura : MonoBehaviour
     }
 
     /// <summary>
-    /// Only minions carrying the mark lose health here, so a minion that entered but was never
-    /// boosted is left untouched.
+    /// Only minions this aura boosted lose health here, so a minion that entered but was never
+    /// boosted by it is left untouched.
     /// </summary>
     private void OnTriggerExit(Collider other)
     {
@@ -80,7 +97,7 @@ public class VitalityAura : MonoBehaviour
                 if (other.GetComponent<MinionBodyTriggerN>() != null)
                 {
                     GameObject nearbyMinion = other.transform.parent.gameObject;
-                    if (nearbyMinion.GetComponent<VitalityMark>() != null)
+                    if (boostedMinions.Remove(nearbyMinion))
                     {
                         // Must use the same multiplier as the increase; changing vitIncMult
                         // through Setup while minions are marked makes the two sides differ.
@@ -100,7 +117,7 @@ public class VitalityAura : MonoBehaviour
                 if (other.GetComponent<MinionBodyTriggerN>() != null)
                 {
                     GameObject nearbyMinion = other.transform.parent.gameObject;
-                    if (nearbyMinion.GetComponent<VitalityMark>() != null)
+                    if (boostedMinions.Remove(nearbyMinion))
                     {
                         nearbyMinion.GetComponent<MinionBehaviourN>().DecreaseHealthByMultiplier(vitIncMult);
 
