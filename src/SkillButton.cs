@@ -695,6 +695,7 @@ public class SkillButton : MonoBehaviour
             }
             else if (isBuff)
             {
+                isOnCooldown = true;
                 StartCoroutine(BuffCastSkillAnim());
             }
             else if (isDirectTarget)
@@ -766,6 +767,7 @@ public class SkillButton : MonoBehaviour
             }
             else if (isSpawnMinion)
             {
+                isOnCooldown = true;
                 StartCoroutine(SpawnMinionCastSkillAnim());
             }
         }
