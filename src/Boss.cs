@@ -340,8 +340,8 @@ public class EnemyBossBehaviour : MonoBehaviour, IBattleObject
 		// fires 4 plain shots (counts 0..3) before the call that rolls a burst instead.
 		if(currentShootCount >= shootCountTillBurstChance)
 		{
-			BurstAttack();
 			currentShootCount = -1;
+			BurstAttack();
 
 			return;
 		}
@@ -547,9 +547,9 @@ public class EnemyBossBehaviour : MonoBehaviour, IBattleObject
 			minionsPooled[_minionIndex].Add(tempMinion);
 		}
 
-		// This adds an offset of -3..3 on x and 3..9 on z to the chosen spawn point; the minion
+		// This adds an offset of -3..3 on x and -3..3 on z to the chosen spawn point; the minion
 		// keeps its own height.
-		Vector2 randomHorizontalSpawnPos = new Vector2(-3f, 3f) + new Vector2(Random.Range(0, 6f), Random.Range(0, 6f));
+		Vector2 randomHorizontalSpawnPos = new Vector2(-3f, -3f) + new Vector2(Random.Range(0, 6f), Random.Range(0, 6f));
 		var _tempRandomSpawnPoint = Random.Range(0, spawnPoints.Length);
 		tempMinion.transform.position = new Vector3(spawnPoints[_tempRandomSpawnPoint].position.x + randomHorizontalSpawnPos.x, tempMinion.transform.position.y, spawnPoints[_tempRandomSpawnPoint].position.z + randomHorizontalSpawnPos.y);
 
