@@ -326,8 +326,8 @@ public class TouchHandlerN : MonoBehaviour
         summonerDamage = summonerChosen.GetCurrentDamage();
 
         // Passive minion bonuses start at summoner level 3, and a second passive adds on top from
-        // level 7. A missing passive skill ends Start here, so nothing after this point runs.
-        if (summonerChosen.level >= 3)
+        // level 7. A missing passive skill is skipped.
+        if (summonerChosen.level >= 3 && SkillDatabase.instance.GetSkill(summonerChosen.skillIds[1]) != null)
         {
             SkillN pSkill = SkillDatabase.instance.GetSkill(summonerChosen.skillIds[1]);
             if (pSkill == null)
@@ -337,7 +337,7 @@ public class TouchHandlerN : MonoBehaviour
             passiveSkillMinion.passiveManaCostReduction = pSkill.GetCurrentPassiveMinionManaCostReduction();
             passiveSkillMinion.passiveSpeed = pSkill.GetCurrentPassiveMinionSpeed();
             
-            if (summonerChosen.level >= 7)
+            if (summonerChosen.level >= 7 && SkillDatabase.instance.GetSkill(summonerChosen.skillIds[3]) != null)
             {
                 SkillN nSkill = SkillDatabase.instance.GetSkill(summonerChosen.skillIds[3]);
                 if (nSkill == null)
