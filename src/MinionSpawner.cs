@@ -75,6 +75,7 @@ public class MinionSpawner : MonoBehaviour
     public bool minionSpawnEnable { get; set; }
     public bool projectileEnable { get; set; }
     public bool stunned { get; set; }
+    float stunEndTime;
 
     #region Initialize
     private void Awake(){
@@ -403,12 +404,13 @@ public class MinionSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call schedules its own end. With overlapping stuns, the earliest scheduled end clears
-    /// the flag.
+    /// Overlapping stuns last until the latest scheduled end.
     /// </summary>
     public void Stunned(float _stunDuration){
         stunned = true;
-        Invoke("StunEnd", _stunDuration);
+        stunEndTime = Mathf.Max(stunEndTime, Time.time + _stunDuration);
+        CancelInvoke("StunEnd");
+        Invoke("StunEnd", stunEndTime - Time.time);
     }
 
     void StunEnd(){
