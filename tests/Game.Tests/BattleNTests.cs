@@ -155,6 +155,10 @@ public class BattleNTests : GameTest
         Assert.Contains(minion.transform, Get<System.Collections.Generic.List<Transform>>(Boss, "enemies"));
         Assert.True(Summoner.GetCurrentMana() < mana);
         Assert.False(Get<GameObject[]>(Touch, "minionChargeCount")[0].activeSelf);
+        // A burst of level 0 is one plain shot, after which the shot count starts over.
+        Set(Boss, "burstProjectileChances", new float[] { 1, 0, 0, 0, 0, 0 });
+        Set(Boss, "currentShootCount", Get<float>(Boss, "shootCountTillBurstChance") - 1);
+        Assert.True(EngineLoop.RunUntil(() => Get<float>(Boss, "currentShootCount") == 0, 3f));
 
         for (int i = 0; i < 4; i++) Tap(land);
         Touch.ReadySpawnMinion(0);
@@ -231,7 +235,11 @@ public class BattleNTests : GameTest
         Assert.True(EngineLoop.RunUntil(() => (summoned = Minions("AllyMinion").SingleOrDefault()) != null, 3f));
         Assert.Equal(300, Get<float>(summoned, "currentHealth"));
         Assert.Contains(summoned.transform, Get<System.Collections.Generic.List<Transform>>(Boss, "enemies"));
+        // Mana just equal to the cost is enough, and all of it is spent.
+        Summoner.UseMana(1000);
+        Summoner.RestoreMana(buff.GetCurrentManaCost(), 0);
         Touch.CastSkill(0);
+        Assert.Equal(0, Summoner.GetCurrentMana(), 3);
         SkillBuffBehaviour zone = null;
         Assert.True(EngineLoop.RunUntil(() => (zone = UnityEngine.Object.FindObjectOfType<SkillBuffBehaviour>()) != null, 3f));
         zone.OnTriggerEnter(summoned.GetComponentInChildren<CapsuleCollider>());
@@ -257,6 +265,10 @@ public class BattleNTests : GameTest
         support.StartSupportActiveTime(0);
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(0, Summoner.GetCurrentSupportChargeSoul());
+        // A second press during the cast's 1 s opening spends no soul.
+        Summoner.RestoreSupportCharge(30);
+        support.StartSupportActiveTime(0);
+        Assert.Equal(30, Summoner.GetCurrentSupportChargeSoul());
         EngineLoop.RunUntil(support.GetSupportSkillActived, 2f);
         for (int i = 0; i < 4; i++) Tap(land);
         Assert.Equal(new[] { 1, 0, 0 }, support.multiplierValue);
@@ -285,7 +297,8 @@ public class BattleNTests : GameTest
         SceneManager.LoadScene("gameplayN");
         EngineLoop.RunUntil(() => Touch != null && Summoner != null, 5f);
         EngineLoop.RunFor(3.2f);
-        Summoner.Damaged(10000);
+        // A hit that takes it to exactly 0 fells it.
+        Summoner.Damaged(Get<float>(Summoner, "currentHealth"));
         Assert.True(Summoner.IsDead());
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "loseN", 1f));
         Assert.Empty(EngineLoop.errors);
@@ -340,6 +353,10 @@ public class BattleNTests : GameTest
         Summon();
         eventBoss.AddNewEnemy(Minions("AllyMinion")[0].transform);
         Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ProjectileN>().Any(p => p.CompareTag("EnemySummonerProjectile") && Get<Transform>(p, "target") != null), 3f));
+        // A burst of level 0 is one plain shot, after which the shot count starts over.
+        Set(eventBoss, "burstProjectileChances", new float[] { 1, 0, 0, 0, 0, 0 });
+        Set(eventBoss, "currentShootCount", Get<float>(eventBoss, "shootCountTillBurstChance") - 1);
+        Assert.True(EngineLoop.RunUntil(() => Get<float>(eventBoss, "currentShootCount") == 0, 3f));
         ChristmasKill kills = UnityEngine.Object.FindObjectOfType<ChristmasKill>();
         int killed = kills.kill;
         Touch.enemies[0].GetComponent<MinionBehaviourN>().Damaged(10000);
