@@ -183,9 +183,13 @@ public class BattleTests : GameTest
         Assert.True(MinionSpawner.singleton.minionSpawnEnable);
 
         buttons[1].PrepareSkill();
-        EngineLoop.RunFor(1f);
+        // A second tap during the cast starts no second cast (the mana below is spent once, no error).
+        EngineLoop.RunFor(0.2f);
+        buttons[1].PrepareSkill();
+        EngineLoop.RunFor(0.8f);
         Assert.Equal(10f, PlayerStat.instance.GetExtraSkillDmg());
         Assert.InRange(PlayerStat.instance.mana, 150 - 20 - 15, 150 - 20 - 15 + 5);
+        Assert.Empty(EngineLoop.errors);
         EngineLoop.RunFor(3f);
         Assert.Equal(0f, PlayerStat.instance.GetExtraSkillDmg());
 
@@ -198,10 +202,19 @@ public class BattleTests : GameTest
         EngineLoop.RunFor(0.6f);
         Assert.Equal(940, boss.bossHP);
         buttons[1].PrepareSkill();
+        // Likewise a second tap during the spawn-minion cast: one minion, the mana spent once.
+        EngineLoop.RunFor(0.2f);
+        buttons[1].PrepareSkill();
         EngineLoop.RunFor(0.6f);
         Assert.Single(Allies());
         Assert.InRange(PlayerStat.instance.mana, 150 - 25 - 30, 150 - 25 - 30 + 5);
         Assert.True(buttons[1].isOnCooldown);
+
+        // Aiming with the first button, a tap on the second while it cools down gives back spawning and touch.
+        Assert.True(EngineLoop.RunUntil(() => !buttons[0].isOnCooldown, 5f));
+        buttons[0].PrepareSkill();
+        buttons[1].PrepareSkill();
+        Assert.True(buttons[1].isOnCooldown && MinionSpawner.singleton.minionSpawnEnable && TouchInputManager.canTouch);
         Assert.Empty(EngineLoop.errors);
     }
 

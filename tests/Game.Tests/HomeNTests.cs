@@ -190,6 +190,12 @@ public class HomeNTests : GameTest
         Assert.Equal(diamond + 10, save.diamond);
         Assert.Equal(1f, Get<CanvasGroup[]>(login, "rewardGroup")[1].alpha);
         Assert.True(Await(() => Stored("currency") != null && JsonUtility.FromJson<CurrencyServerData>(Stored("currency")).diamond == diamond + 10));
+
+        // Closed and reopened (as the event panels switch), the panel does not grant the day again.
+        login.gameObject.SetActive(false);
+        login.gameObject.SetActive(true);
+        EngineLoop.RunFor(0.6f);
+        Assert.Equal(diamond + 10, save.diamond);
         Assert.Empty(EngineLoop.errors);
     }
 
@@ -275,6 +281,9 @@ public class HomeNTests : GameTest
         Assert.False(reward.claimButton.interactable);
         Assert.True(Await(() => Stored("arenaNews_arena_season_1") != null));
         Assert.StartsWith("True|1|", Stored("arenaNews_arena_season_1"));
+        // Reopened from its row, the claimed reward keeps its claim button off.
+        Find<ArenaDetails>("ArenaNews1").ShowDetail();
+        Assert.False(reward.claimButton.interactable);
         Assert.Empty(EngineLoop.errors);
     }
 
