@@ -39,7 +39,7 @@ public class AIHitCollider : MonoBehaviour
             // whose minion controller is set.
             if (other.tag == "MinnionHit")
             {
-                other.GetComponent<AIHitCollider>().AIAgentController.ReceiveDamage((float) AIEnemyController.hp);
+                other.GetComponent<AIHitCollider>().AIAgentController.ReceiveDamage(AIEnemyController.hp);
             }
         }
         else

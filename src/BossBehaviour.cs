@@ -388,7 +388,7 @@ public class BossBehaviour : MonoBehaviour
                 if (bossHP < 0) bossHP = 0;
 
                 bossCurValue.text = bossHP.ToString() + "/" + bossMaxHP.ToString();
-                bossHPBar.fillAmount = (float)bossHP / (float)bossMaxHP;
+                bossHPBar.fillAmount = bossHP / (float)bossMaxHP;
 
                 RefreshActionChance();
 
@@ -409,7 +409,7 @@ public class BossBehaviour : MonoBehaviour
             bossHP -= displayDamage;
             if (bossHP < 0) bossHP = 0;
 
-            bossHPBar.fillAmount = (float)bossHP / (float)bossMaxHP;
+            bossHPBar.fillAmount = bossHP / (float)bossMaxHP;
         }
 
         if (bossAnim != null && playGetHitAnimation)
@@ -478,7 +478,7 @@ public class BossBehaviour : MonoBehaviour
 
         // This runs before the block check, so a blocked hit still moves the bar even though HP
         // does not change.
-        bossHPBar.fillAmount = (float)curHealth / (float)bossMaxHP;
+        bossHPBar.fillAmount = curHealth / (float)bossMaxHP;
 
         if (isMainBoss)
         {
@@ -827,13 +827,13 @@ public class BossBehaviour : MonoBehaviour
     {
         // Healing has no upper cap, so HP can go above max and the bar then stays full.
         bossHP += _healAmount;
-        bossHPBar.fillAmount = (float)bossHP / (float)bossMaxHP;
+        bossHPBar.fillAmount = bossHP / (float)bossMaxHP;
     }
 
     public void HealWhenEnemyMinionDead()
     {
         bossHP += unitDeadRecover;
-        bossHPBar.fillAmount = (float)bossHP / (float)bossMaxHP;
+        bossHPBar.fillAmount = bossHP / (float)bossMaxHP;
     }
 
     public void SetUnitDeadHealAmount(int _healAmount)

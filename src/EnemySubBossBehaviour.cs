@@ -236,7 +236,7 @@ public class EnemySubBossBehaviour : MonoBehaviour, IBattleObject
         // When melee hero and Projectile attack, delay bar filing will lag (smooth damage) if still remain health
         if (hpBarDelay != null)
         {
-            healthBarDelayFiling.fillAmount = (float)currentHealth / health;
+            healthBarDelayFiling.fillAmount = currentHealth / health;
             StopCoroutine(hpBarDelay);
         }
 
@@ -261,7 +261,7 @@ public class EnemySubBossBehaviour : MonoBehaviour, IBattleObject
             }
         }
 
-        healthBarFiling.fillAmount = (float)currentHealth / health;
+        healthBarFiling.fillAmount = currentHealth / health;
         hpBarDelay = StartCoroutine(HealthBarDelayFiling(healthBarFiling.fillAmount));
     }
     public void Damaged(float _damage, bool _isCrit)
@@ -269,7 +269,7 @@ public class EnemySubBossBehaviour : MonoBehaviour, IBattleObject
         // When melee hero and Projectile attack, delay bar filing will lag (smooth damage) if still remain health
         if (hpBarDelay != null)
         {
-            healthBarDelayFiling.fillAmount = (float)currentHealth / health;
+            healthBarDelayFiling.fillAmount = currentHealth / health;
             StopCoroutine(hpBarDelay);
         }
 
@@ -290,7 +290,7 @@ public class EnemySubBossBehaviour : MonoBehaviour, IBattleObject
             }
         }
 
-        healthBarFiling.fillAmount = (float)currentHealth / health;
+        healthBarFiling.fillAmount = currentHealth / health;
         hpBarDelay = StartCoroutine(HealthBarDelayFiling(healthBarFiling.fillAmount));
     }
     public void Damaged(float _damage, float _heroKillerDmgMult, float _towerKillerDmgMult)
@@ -298,7 +298,7 @@ public class EnemySubBossBehaviour : MonoBehaviour, IBattleObject
         // When melee hero and Projectile attack, delay bar filing will lag (smooth damage) if still remain health
         if (hpBarDelay != null)
         {
-            healthBarDelayFiling.fillAmount = (float)currentHealth / health;
+            healthBarDelayFiling.fillAmount = currentHealth / health;
             StopCoroutine(hpBarDelay);
         }
 
@@ -323,7 +323,7 @@ public class EnemySubBossBehaviour : MonoBehaviour, IBattleObject
             }
         }
 
-        healthBarFiling.fillAmount = (float)currentHealth / health;
+        healthBarFiling.fillAmount = currentHealth / health;
         hpBarDelay = StartCoroutine(HealthBarDelayFiling(healthBarFiling.fillAmount));
     }
     private IEnumerator BodyFlashRedCorou()
@@ -472,7 +472,7 @@ public class EnemySubBossBehaviour : MonoBehaviour, IBattleObject
             currentHealth = health;
         }
 
-        healthBarFiling.fillAmount = (float)currentHealth / health;
+        healthBarFiling.fillAmount = currentHealth / health;
         // The delayed bar snaps to match, because its drain coroutine only moves it downward.
         healthBarDelayFiling.fillAmount = healthBarFiling.fillAmount;
     }

@@ -2177,7 +2177,7 @@ public class MenuUiManager : MonoBehaviour
 			// 0.3. Float division means a zero cost does not throw.
 			int summonTotalPieces = currentlyViewedSummoner.minion[i].totalPieces;
 			int summonCurrentPieces = currentlyViewedSummoner.minion[i].currentUnlockCost;
-			float progress = (float)summonTotalPieces / (float)summonCurrentPieces;
+			float progress = summonTotalPieces / (float)summonCurrentPieces;
 
 			minionIcon[i].sprite = currentlyViewedSummoner.minion[i].icon;
 			minionName[i].text = currentlyViewedSummoner.minion[i].name;

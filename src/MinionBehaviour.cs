@@ -165,7 +165,7 @@ public class MinionBehaviour : MonoBehaviour
             // touchEndurance 4, each touch deals 25. The base value is used even when the
             // multiplied maxHP is higher. A touchEndurance of 0 gives infinity, so a single touch
             // kills.
-            touchDamage = (float)e_maxHP / (float)touchEndurance;
+            touchDamage = e_maxHP / (float)touchEndurance;
             manaStar = Instantiate(PlayerStat.instance.manaStarPrefab);
             manaStar.gameObject.SetActive(false);
             manaStar.manaDrop = manaDrop;
@@ -1157,7 +1157,7 @@ public class MinionBehaviour : MonoBehaviour
 
         var color = Color.red;
 
-        UIElementSpawner.singleton.SpawnTextWithSound(transform.position, 50f, ((int)_damage).ToString(), color, takeDamageSound);
+        UIElementSpawner.singleton.SpawnTextWithSound(transform.position, 50f, _damage.ToString(), color, takeDamageSound);
 
         if (currentHP <= 0)
         {

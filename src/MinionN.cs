@@ -111,7 +111,7 @@ public class MinionN
     public float GetCurrentHealth()
     {
         // Grows geometrically: base 100, mult 1.1, level 3 gives 100 * 1.21 = 121.
-        return baseHealth * Mathf.Pow(healthIncMult, (float)(level - 1));
+        return baseHealth * Mathf.Pow(healthIncMult, level - 1);
     }
 
     public float GetBattleRating()
@@ -133,17 +133,17 @@ public class MinionN
 
     public float GetCurrentHealth(int _level)
     {
-        return baseHealth * Mathf.Pow(healthIncMult, (float)(_level - 1));
+        return baseHealth * Mathf.Pow(healthIncMult, _level - 1);
     }
 
     public float GetCurrentDamage()
     {
-        return baseDamage * Mathf.Pow(dmgIncMult, (float)(level - 1));
+        return baseDamage * Mathf.Pow(dmgIncMult, level - 1);
     }
 
     public float GetCurrentDamage(int _level)
     {
-        return baseDamage * Mathf.Pow(dmgIncMult, (float)(_level - 1));
+        return baseDamage * Mathf.Pow(dmgIncMult, _level - 1);
     }
 
     /// <summary>
@@ -207,7 +207,7 @@ public class MinionN
         if (level > 0)
         {
             if (level < 10)
-                return (float)cardPieceAmount / (float)upgradeCardCost[level - 1];
+                return cardPieceAmount / (float)upgradeCardCost[level - 1];
             else
                 return 0;
         }

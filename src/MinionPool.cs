@@ -28,7 +28,7 @@ public class MinionPool
         pool = new List<MinionBehaviour>();
         for (int i = 0; i < startingPoolSize; i++)
         {
-            MinionBehaviour newObject = GameObject.Instantiate(prefab) as MinionBehaviour;
+            MinionBehaviour newObject = GameObject.Instantiate(prefab);
             newObject.Initialize();
             newObject.gameObject.SetActive(false);
             pool.Add(newObject);
@@ -48,7 +48,7 @@ public class MinionPool
             }
         }
 
-        MinionBehaviour newObject = GameObject.Instantiate(prefab) as MinionBehaviour;
+        MinionBehaviour newObject = GameObject.Instantiate(prefab);
         newObject.Initialize();
         newObject.Spawn(_position, _rotation);
         pool.Add(newObject);
@@ -65,7 +65,7 @@ public class MinionPool
             }
         }
 
-        MinionBehaviour newObject = GameObject.Instantiate(prefab) as MinionBehaviour;
+        MinionBehaviour newObject = GameObject.Instantiate(prefab);
         newObject.Initialize();
         newObject.Spawn(_position, _rotation, _hpMultiplier, _attackMultiplier);
         pool.Add(newObject);
@@ -82,7 +82,7 @@ public class MinionPool
             }
         }
 
-        MinionBehaviour newObject = GameObject.Instantiate(prefab) as MinionBehaviour;
+        MinionBehaviour newObject = GameObject.Instantiate(prefab);
         // Position is set before Initialize so anything Initialize reads from the transform sees
         // the spawn point, not the prefab's.
         newObject.transform.position = _position;
@@ -106,7 +106,7 @@ public class MinionPool
             }
         }
 
-        MinionBehaviour newObject = GameObject.Instantiate(prefab) as MinionBehaviour;
+        MinionBehaviour newObject = GameObject.Instantiate(prefab);
         newObject.Initialize();
         newObject.Spawn(_position, _rotation);
         pool.Add(newObject);
@@ -126,7 +126,7 @@ public class MinionPool
 
         // Instantiating at the spawn pose means the new object never appears, even briefly, at the
         // prefab's position.
-        MinionBehaviour newObject = GameObject.Instantiate(prefab, _position, _rotation) as MinionBehaviour;
+        MinionBehaviour newObject = GameObject.Instantiate(prefab, _position, _rotation);
         newObject.Initialize();
         newObject.Spawn(_position, _rotation, _targetPosition);
         pool.Add(newObject);

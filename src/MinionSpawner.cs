@@ -169,7 +169,7 @@ public class MinionSpawner : MonoBehaviour
             if(!isTutorial){
                 // One extra projectile per projectileIncreaseLevel summoner levels, using integer
                 // division: level 12 with step 5 gives 1 + 2 = 3 projectiles.
-                projectileNum += (int)SummonerManager.singleton.summonerList[SaveDataManager.singleton.saveData.selectedSummonerIndex].GetCurrentLevel() / projectileIncreaseLevel;
+                projectileNum += SummonerManager.singleton.summonerList[SaveDataManager.singleton.saveData.selectedSummonerIndex].GetCurrentLevel() / projectileIncreaseLevel;
             }
         }
         else{

@@ -34,7 +34,7 @@ public class PreSpawnMinionBehaviour : MonoBehaviour
                     if (prefabsList[j].name == _chosen.minion[i].name)
                     {
 
-                        model[i] = Instantiate(prefabsList[j].prefab, transform.position, transform.rotation) as GameObject;
+                        model[i] = Instantiate(prefabsList[j].prefab, transform.position, transform.rotation);
                         model[i].transform.SetParent(transform);
                         if (model[i].GetComponent<Collider>() != null)
                         {
@@ -55,7 +55,7 @@ public class PreSpawnMinionBehaviour : MonoBehaviour
             {
                 // In the tutorial the first three prefabs are used in order, so prefabsList needs
                 // at least three entries.
-                model[i] = Instantiate(prefabsList[i].prefab, transform.position, transform.rotation) as GameObject;
+                model[i] = Instantiate(prefabsList[i].prefab, transform.position, transform.rotation);
                 model[i].transform.SetParent(transform);
                 if (model[i].GetComponent<Collider>() != null)
                 {

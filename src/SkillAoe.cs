@@ -34,7 +34,7 @@ public class SkillAoe : MonoBehaviour {
       // Each enemy is damaged once per cast even if it re-enters the trigger.
       if (collider.tag == "Enemy" && !hittedTarget.Contains(collider.gameObject)) {
          hittedTarget.Add(collider.gameObject);
-         collider.GetComponent<MinionBehaviour>().ReceiveDamage((float) behaviour.skill.currentBaseDamage);
+         collider.GetComponent<MinionBehaviour>().ReceiveDamage(behaviour.skill.currentBaseDamage);
       }
    }
 

@@ -33,7 +33,7 @@ public class SkillSakuraMoonBeam : MonoBehaviour {
       // The hit list stops one enemy from taking repeated damage in a single cast.
       if (collider.tag == "Enemy" && !hittedTarget.Contains(collider.gameObject)) {
          hittedTarget.Add(collider.gameObject);
-         collider.GetComponent<MinionBehaviour>().ReceiveDamage((float) behaviour.skill.currentBaseDamage);
+         collider.GetComponent<MinionBehaviour>().ReceiveDamage(behaviour.skill.currentBaseDamage);
       }
    }
 

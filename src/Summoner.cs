@@ -211,7 +211,7 @@ public class Summoner
     /// </summary>
     public float GetCardProgress()
     {
-        return (float)(totalCard) / (float)(requireLevelCard);
+        return totalCard / (float)(requireLevelCard);
     }
 
     public int GetCurrentBaseHP()

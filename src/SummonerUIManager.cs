@@ -494,7 +494,7 @@ public class SummonerUIManager : MonoBehaviour {
             // Fill fraction of pieces over the cost: 3 pieces toward a cost of 10 gives 0.3. A
             // cost of 0 gives infinity or NaN under float division, not an exception. At max level
             // the fill is forced to 1 below.
-            float percent = (float)totalPieces / (float)currentCost;
+            float percent = totalPieces / (float)currentCost;
             
             minionIcon[i].sprite = viewingSummoner.minion[i].icon;
             minionName[i].text = viewingSummoner.minion[i].name;
@@ -663,7 +663,7 @@ public class SummonerUIManager : MonoBehaviour {
         //Update progress;
         int currentAmount = viewingMinion.totalPieces;
         int costAmount = viewingMinion.currentUnlockCost;
-        float percent = (float)currentAmount / (float)costAmount;
+        float percent = currentAmount / (float)costAmount;
         minionProgressText[viewingMinionIndex].text = viewingMinion.totalPieces + "/" + costAmount;
         minionProgress[viewingMinionIndex].fillAmount = percent;
 

@@ -2817,8 +2817,8 @@ public class TouchHandlerN : MonoBehaviour
     {
         // Both support icons read from one shared charge against their own maximums. Example: 3 of
         // 10 shows 0.7 still covered, and 3 of 5 shows 0.4.
-        supportCooldowns[0].fillAmount = 1f - (((float)_currentCharge) / (float)_maxCharge1);
-        supportCooldowns[1].fillAmount = 1f - (((float)_currentCharge) / (float)_maxCharge2);
+        supportCooldowns[0].fillAmount = 1f - (_currentCharge / (float)_maxCharge1);
+        supportCooldowns[1].fillAmount = 1f - (_currentCharge / (float)_maxCharge2);
     }
 
     private void StartQuickSpawn()

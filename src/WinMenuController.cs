@@ -441,7 +441,7 @@ public class WinMenuController : MonoBehaviour
                     // The gold multiplier is applied before saving and the text is written again,
                     // so the doubled reward later adds this multiplied amount. For example, 50
                     // gold at 1.5 saves 75, truncated toward zero.
-                    lootAmount[i] = (int)((float)lootAmount[i] * EndGameDetails.instance.goldDropMultiplier);
+                    lootAmount[i] = (int)(lootAmount[i] * EndGameDetails.instance.goldDropMultiplier);
                     SaveDataManager.singleton.saveData.totalGold += lootAmount[i];
                     loot.isNew = false;
                     amountText[i].text = "x " + lootAmount[i];
