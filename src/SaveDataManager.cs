@@ -1,122 +1,127 @@
-using System.Collections.Generic;
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
-/// Singleton holding the live save data. Other managers read it in Start, after this Awake has run.
+/// Persistent owner of the in-memory save data and its file path; actual serialisation is done by
+/// SaveFileManager.
 /// </summary>
-public class SaveDataManagerN : MonoBehaviour
+public class SaveDataManager : MonoBehaviour
 {
-    public static SaveDataManagerN instance
-    {
-        get;
-        private set;
-    }
-    
-    public SaveDataN saveData;
-    
+    [Header("Server Variables")]
+    [SerializeField]
+    private string saveName = "TsData";
+    [SerializeField]
+    private Texture2D cover;
+    [Header("Testing Variables")]
+    [SerializeField]
+    private bool createNewDataOnStart;
+    [SerializeField]
+    private bool skipTutorial;
+    [SerializeField]
+    private bool unlockAll;
+
+    public static SaveDataManager singleton { get; private set; }
+
+    // Save Data
+    public SaveData saveData;
+    // File Path
+    string filePath;
+    // Check if connection has been retried
+    private bool connectionRetried;
+    // Check if save file has been checked
+    private bool saveFileChecked;
+
     private void Awake()
     {
-        if (instance == null)
-        {
-            instance = this;
+        InitialiseSingleton();
+    }
 
-            if (transform.parent == null)
-            {
-                DontDestroyOnLoad(gameObject);
-            }
+    /// <summary>
+    /// Reads the save an earlier start wrote; a first start writes a new one.
+    /// </summary>
+    private void Start()
+    {
+        StartCoroutine(ReadSaveFileCoroutine());
+        if (System.IO.File.Exists(filePath))
+        {
+            CompareSaveFiles();
         }
-        else if (instance != this)
+        else
+        {
+            saveData = new SaveData();
+            SaveFile();
+        }
+    }
+
+    /// <summary>
+    /// The first instance survives scene loads; later copies destroy themselves so singleton stays
+    /// the original.
+    /// </summary>
+    private void InitialiseSingleton()
+    {
+        if (singleton == null)
+        {
+            singleton = this;
+            DontDestroyOnLoad(gameObject);
+        }
+        else
         {
             Destroy(gameObject);
         }
     }
-}
 
-
-/// <summary>
-/// Serialized player progress. Each world keeps parallel per-stage arrays whose length is that
-/// world's stage count: 7, 9, 8, 8 and 8.
-/// </summary>
-[System.Serializable]
-public class SaveDataN
-{
-    public string summonerChosen;
-    public string support1Chosen;
-    public string support2Chosen;
-    public int throneRoomChosen;
-    public int battleWorldChosen;
-    public string arenaSummonerChosen;
-    public int arenaRank = 0;
-    public int pointsAccumulated = 0;
-    public bool chest1Claimed;
-    public bool chest2Claimed;
-
+    #region FILE HANDLING
+    /// <summary>
+    /// Check save file and properties on unity editor
+    /// </summary>
+    private void CheckSaveFileUnityEditor()
+    {
+        Debug.Log("Reading save file on unity editor.");
+    }
 
     /// <summary>
-    /// New saves start with 1 of each currency.
+    /// Reset server save file and quit the application
     /// </summary>
-    public int diamond = 1;
-    public int soul = 1;
-    public int gold = 1;
-    public bool[] worldUnlocked = new bool[] {true, true, true, true, true};
-    /// <summary>
-    /// The time is taken in UTC when the object is created, which includes creating it for
-    /// deserialization.
-    /// </summary>
-    public DateTimeData saveTime = new DateTimeData(System.DateTime.Now.ToUniversalTime());
+    private void ResetServerSaveFile()
+    {
+        saveData = new SaveData();
+        Application.Quit();
+    }
+    #endregion
 
-    public List<ActiveQuestSaveData> activeQuestSaveDatas = new List<ActiveQuestSaveData>();
-    public DateTimeData lastRefreshedDate = new DateTimeData();
+    public IEnumerator ReadSaveFileCoroutine()
+    {
+        // Path must be set by this coroutine before CompareSaveFiles or SaveFile use it, or they
+        // get a null path.
+        filePath = Application.persistentDataPath + "/tsdata.dat";
+        // If player pref hasn't been set, new default value for "FirstTime" value
+        if (!PlayerPrefs.HasKey("FirstTime"))
+        {
+            PlayerPrefs.SetInt("FirstTime", 0);
+        }
+        yield break;
+    }
 
+    public bool GetUnlockAll()
+    {
+        return unlockAll;
+    }
 
-    public bool[] underworldStageCompleted = new bool[7];
-    public bool[] underworldStageIsNext = new bool[7];
-    public bool[] underworldStageMediumUnlocked = new bool[7];
-    public bool[] underworldStageHardUnlocked = new bool[7];
-    public int[] underworldStageStarEasy = new int[7];
-    public int[] underworldStageStarNormal = new int[7];
-    public int[] underworldStageStarHard = new int[7];
+    public void CompareSaveFiles()
+    {
+        // Replaces saveData wholesale with the file contents; a missing file throws from
+        // File.ReadAllBytes.
+        saveData = SaveFileManager.singleton.ReadSaveFile<SaveData>(filePath);
+    }
 
-    public bool[] hellfireStageCompleted = new bool[9];
-    public bool[] hellfireStageIsNext = new bool[9];
-    public bool[] hellfireStageMediumUnlocked = new bool[9];
-    public bool[] hellfireStageHardUnlocked = new bool[9];
-    public int[] hellfireStageStarEasy = new int[9];
-    public int[] hellfireStageStarNormal = new int[9];
-    public int[] hellfireStageStarHard = new int[9];
+    public void SaveFile()
+    {
+        // Stamps the save with server time, so ServerTimeGetter must be ready before saving.
+        saveData.saveTime.FromSystemTime(ServerTimeGetter.singleton.GetCurrentDateTime());
+        SaveFileManager.singleton.SaveFile<SaveData>(saveData, filePath);
+    }
 
-    public bool[] earthStageCompleted = new bool[8];
-    public bool[] earthStageIsNext = new bool[8];
-    public bool[] earthStageMediumUnlocked = new bool[8];
-    public bool[] earthStageHardUnlocked = new bool[8];
-    public int[] earthStageStarEasy = new int[8];
-    public int[] earthStageStarNormal = new int[8];
-    public int[] earthStageStarHard = new int[8];
-
-    public bool[] freezeStageCompleted = new bool[8];
-    public bool[] freezeStageIsNext = new bool[8];
-    public bool[] freezeStageMediumUnlocked = new bool[8];
-    public bool[] freezeStageHardUnlocked = new bool[8];
-    public int[] freezeStageStarEasy = new int[8];
-    public int[] freezeStageStarNormal = new int[8];
-    public int[] freezeStageStarHard = new int[8];
-
-    public bool[] celestialStageCompleted = new bool[8];
-    public bool[] celestialStageIsNext = new bool[8];
-    public bool[] celestialStageMediumUnlocked = new bool[8];
-    public bool[] celestialStageHardUnlocked = new bool[8];
-    public int[] celestialStageStarEasy = new int[8];
-    public int[] celestialStageStarNormal = new int[8];
-    public int[] celestialStageStarHard = new int[8];
-
-    public bool firstTimeCompleteAll = true;
-}
-
-[System.Serializable]
-public class SummonerSaveDataN
-{
-    public int summonerLevel;
-
-    public int[] minionLevels = new int[3];
-    public int[] skillLevels = new int[4];
+    public void ClearSaveFile()
+    {
+    }
 }
