@@ -308,11 +308,11 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         battlecryParticle.SetActive(true);
 
                         if (myTraitLevel == 1)
-                            battlecryAttackCountLeft = 3;
+                            battlecryAttackCountLeft = ConstantsN.BATTLECRY_1_ATKCOUNT;
                         else if (myTraitLevel == 2)
-                            battlecryAttackCountLeft = 6;
+                            battlecryAttackCountLeft = ConstantsN.BATTLECRY_2_ATKCOUNT;
                         else
-                            battlecryAttackCountLeft = 9;
+                            battlecryAttackCountLeft = ConstantsN.BATTLECRY_3_ATKCOUNT;
                     }
                     break;
 
@@ -322,60 +322,60 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         {
                             // 45%.
                             var rand = Random.Range(0, 100);
-                            if (rand < 45)
+                            if (rand < ConstantsN.ROULETTE_1_CHANCE)
                             {
                                 DamageTextPoolN.instance.SpawnDamageText(transform.position, new Color(1, 0.5f, 0), 50, "x2!");
                                 // Only the current values are scaled. Base damage, health and
                                 // lifetime stay unchanged, so ratios against them, such as the
                                 // health bar fill, can exceed 1.
-                                currentDamage *= 2;
-                                currentHealth *= 2;
-                                currentLifetime *= 2;
+                                currentDamage *= ConstantsN.ROULETTE_SUCCESS_MULT;
+                                currentHealth *= ConstantsN.ROULETTE_SUCCESS_MULT;
+                                currentLifetime *= ConstantsN.ROULETTE_SUCCESS_MULT;
                             }
                             else
                             {
                                 DamageTextPoolN.instance.SpawnDamageText(transform.position, Color.grey, 30, "x0.5..");
-                                currentDamage *= 0.5f;
-                                currentHealth *= 0.5f;
-                                currentLifetime *= 0.5f;
+                                currentDamage *= ConstantsN.ROULETTE_FAIL_MULT;
+                                currentHealth *= ConstantsN.ROULETTE_FAIL_MULT;
+                                currentLifetime *= ConstantsN.ROULETTE_FAIL_MULT;
                             }
                         }
                         else if (myTraitLevel == 2)
                         {
                             // 55%.
                             var rand = Random.Range(0, 100);
-                            if (rand < 55)
+                            if (rand < ConstantsN.ROULETTE_2_CHANCE)
                             {
                                 DamageTextPoolN.instance.SpawnDamageText(transform.position, new Color(1, 0.5f, 0), 50, "x2!");
-                                currentDamage *= 2;
-                                currentHealth *= 2;
-                                currentLifetime *= 2;
+                                currentDamage *= ConstantsN.ROULETTE_SUCCESS_MULT;
+                                currentHealth *= ConstantsN.ROULETTE_SUCCESS_MULT;
+                                currentLifetime *= ConstantsN.ROULETTE_SUCCESS_MULT;
                             }
                             else
                             {
                                 DamageTextPoolN.instance.SpawnDamageText(transform.position, Color.grey, 30, "x0.5..");
-                                currentDamage *= 0.5f;
-                                currentHealth *= 0.5f;
-                                currentLifetime *= 0.5f;
+                                currentDamage *= ConstantsN.ROULETTE_FAIL_MULT;
+                                currentHealth *= ConstantsN.ROULETTE_FAIL_MULT;
+                                currentLifetime *= ConstantsN.ROULETTE_FAIL_MULT;
                             }
                         }
                         else
                         {
                             // 65%.
                             var rand = Random.Range(0, 100);
-                            if (rand < 65)
+                            if (rand < ConstantsN.ROULETTE_3_CHANCE)
                             {
                                 DamageTextPoolN.instance.SpawnDamageText(transform.position, new Color(1, 0.5f, 0), 50, "x2!");
-                                currentDamage *= 2;
-                                currentHealth *= 2;
-                                currentLifetime *= 2;
+                                currentDamage *= ConstantsN.ROULETTE_SUCCESS_MULT;
+                                currentHealth *= ConstantsN.ROULETTE_SUCCESS_MULT;
+                                currentLifetime *= ConstantsN.ROULETTE_SUCCESS_MULT;
                             }
                             else
                             {
                                 DamageTextPoolN.instance.SpawnDamageText(transform.position, Color.grey, 30, "x0.5..");
-                                currentDamage *= 0.5f;
-                                currentHealth *= 0.5f;
-                                currentLifetime *= 0.5f;
+                                currentDamage *= ConstantsN.ROULETTE_FAIL_MULT;
+                                currentHealth *= ConstantsN.ROULETTE_FAIL_MULT;
+                                currentLifetime *= ConstantsN.ROULETTE_FAIL_MULT;
                             }
                         }
                     }
@@ -387,7 +387,7 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         {
                             // Float Random.Range includes both ends, so the factor lies anywhere
                             // in 0.7–1.3 and scales damage, health and lifetime together.
-                            var rand = Random.Range(0.7f, 1.3f);
+                            var rand = Random.Range(ConstantsN.UNSTABLE_MIN_MULT, ConstantsN.UNSTABLE_1_MAX_MULT);
                             if (rand > 1)
                                 DamageTextPoolN.instance.SpawnDamageText(transform.position, Color.green, 50, "^");
                             else
@@ -399,7 +399,7 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         }
                         else if (myTraitLevel == 2)
                         {
-                            var rand = Random.Range(0.7f, 1.5f);
+                            var rand = Random.Range(ConstantsN.UNSTABLE_MIN_MULT, ConstantsN.UNSTABLE_2_MAX_MULT);
                             if (rand > 1)
                                 DamageTextPoolN.instance.SpawnDamageText(transform.position, Color.green, 50, "^");
                             else
@@ -411,7 +411,7 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         }
                         else
                         {
-                            var rand = Random.Range(0.7f, 1.7f);
+                            var rand = Random.Range(ConstantsN.UNSTABLE_MIN_MULT, ConstantsN.UNSTABLE_3_MAX_MULT);
                             if (rand > 1)
                                 DamageTextPoolN.instance.SpawnDamageText(transform.position, Color.green, 50, "^");
                             else
@@ -432,18 +432,18 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         var shield = gameObject.AddComponent<Shield>();
                         if (myTraitLevel == 1)
                         {
-                            shield.Setup(shieldPrefab, 999f, maxHealth * 0.2f);
-                            myHealthBar.SetShieldFiling((maxHealth * 0.2f) / maxHealth);
+                            shield.Setup(shieldPrefab, 999f, maxHealth * ConstantsN.SHIELDING_1_HP_PERCENTAGE);
+                            myHealthBar.SetShieldFiling((maxHealth * ConstantsN.SHIELDING_1_HP_PERCENTAGE) / maxHealth);
                         }
                         else if (myTraitLevel == 2)
                         {
-                            shield.Setup(shieldPrefab, 999f, maxHealth * 0.3f);
-                            myHealthBar.SetShieldFiling((maxHealth * 0.3f) / maxHealth);
+                            shield.Setup(shieldPrefab, 999f, maxHealth * ConstantsN.SHIELDING_2_HP_PERCENTAGE);
+                            myHealthBar.SetShieldFiling((maxHealth * ConstantsN.SHIELDING_2_HP_PERCENTAGE) / maxHealth);
                         }
                         else
                         {
-                            shield.Setup(shieldPrefab, 999f, maxHealth * 0.4f);
-                            myHealthBar.SetShieldFiling((maxHealth * 0.4f) / maxHealth);
+                            shield.Setup(shieldPrefab, 999f, maxHealth * ConstantsN.SHIELDING_3_HP_PERCENTAGE);
+                            myHealthBar.SetShieldFiling((maxHealth * ConstantsN.SHIELDING_3_HP_PERCENTAGE) / maxHealth);
                         }
                     }
                     break;
@@ -454,17 +454,17 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         {
                             // Block absorbs whole hits, not damage amounts: 3, 6 or 9 at levels 1
                             // to 3.
-                            blockGo.SetupBlock(3);
+                            blockGo.SetupBlock(ConstantsN.BLOCK_1_INSTANCE);
                             blockGo.gameObject.SetActive(true);
                         }
                         else if (myTraitLevel == 2)
                         {
-                            blockGo.SetupBlock(6);
+                            blockGo.SetupBlock(ConstantsN.BLOCK_2_INSTANCE);
                             blockGo.gameObject.SetActive(true);
                         }
                         else
                         {
-                            blockGo.SetupBlock(9);
+                            blockGo.SetupBlock(ConstantsN.BLOCK_3_INSTANCE);
                             blockGo.gameObject.SetActive(true);
                         }
                     }
@@ -696,22 +696,22 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                 case "Mana Return":
                     {
                         if (myTraitLevel == 1)
-                            manaReturnMult = 0.01f;
+                            manaReturnMult = ConstantsN.MANARETURN_1_MULT;
                         else if (myTraitLevel == 2)
-                            manaReturnMult = 0.02f;
+                            manaReturnMult = ConstantsN.MANARETURN_2_MULT;
                         else
-                            manaReturnMult = 0.03f;
+                            manaReturnMult = ConstantsN.MANARETURN_3_MULT;
                     }
                     break;
 
                 case "Health Return":
                     {
                         if (myTraitLevel == 1)
-                            healthReturnMult = 0.02f;
+                            healthReturnMult = ConstantsN.HEALTHRETURN_1_MULT;
                         else if (myTraitLevel == 2)
-                            healthReturnMult = 0.04f;
+                            healthReturnMult = ConstantsN.HEALTHRETURN_2_MULT;
                         else
-                            healthReturnMult = 0.06f;
+                            healthReturnMult = ConstantsN.HEALTHRETURN_3_MULT;
                     }
                     break;
 
@@ -719,18 +719,18 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                     {
                         if (myTraitLevel == 1)
                         {
-                            soulReturnManaMult = 0.01f;
-                            soulReturnHealthMult = 0.02f;
+                            soulReturnManaMult = ConstantsN.SOULRETURN_1_MANAMULT;
+                            soulReturnHealthMult = ConstantsN.SOULRETURN_1_HEALTHMULT;
                         }
                         else if (myTraitLevel == 2)
                         {
-                            soulReturnManaMult = 0.02f;
-                            soulReturnHealthMult = 0.04f;
+                            soulReturnManaMult = ConstantsN.SOULRETURN_2_MANAMULT;
+                            soulReturnHealthMult = ConstantsN.SOULRETURN_2_HEALTHMULT;
                         }
                         else
                         {
-                            soulReturnManaMult = 0.03f;
-                            soulReturnHealthMult = 0.06f;
+                            soulReturnManaMult = ConstantsN.SOULRETURN_3_MANAMULT;
+                            soulReturnHealthMult = ConstantsN.SOULRETURN_3_HEALTHMULT;
                         }
                     }
                     break;
@@ -738,89 +738,89 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                 case "Frenzy Aura":
                     {
                         if (myTraitLevel == 1)
-                            frenzyAuraGo.GetComponent<FrenzyAura>().Setup(0.1f);
+                            frenzyAuraGo.GetComponent<FrenzyAura>().Setup(ConstantsN.FRENZYAURA_1_MULT);
                         else if (myTraitLevel == 2)
-                            frenzyAuraGo.GetComponent<FrenzyAura>().Setup(0.2f);
+                            frenzyAuraGo.GetComponent<FrenzyAura>().Setup(ConstantsN.FRENZYAURA_2_MULT);
                         else
-                            frenzyAuraGo.GetComponent<FrenzyAura>().Setup(0.3f);
+                            frenzyAuraGo.GetComponent<FrenzyAura>().Setup(ConstantsN.FRENZYAURA_3_MULT);
                     }
                     break;
 
                 case "Chill Aura":
                     {
                         if (myTraitLevel == 1)
-                            chillAuraGo.GetComponent<ChillAura>().Setup(0.1f);
+                            chillAuraGo.GetComponent<ChillAura>().Setup(ConstantsN.CHILLAURA_1_MULT);
                         else if (myTraitLevel == 2)
-                            chillAuraGo.GetComponent<ChillAura>().Setup(0.2f);
+                            chillAuraGo.GetComponent<ChillAura>().Setup(ConstantsN.CHILLAURA_2_MULT);
                         else
-                            chillAuraGo.GetComponent<ChillAura>().Setup(0.3f);
+                            chillAuraGo.GetComponent<ChillAura>().Setup(ConstantsN.CHILLAURA_3_MULT);
                     }
                     break;
 
                 case "Malice Aura":
                     {
                         if (myTraitLevel == 1)
-                            maliceAuraGo.GetComponent<MaliceAura>().Setup(0.1f);
+                            maliceAuraGo.GetComponent<MaliceAura>().Setup(ConstantsN.MALICEAURA_1_MULT);
                         else if (myTraitLevel == 2)
-                            maliceAuraGo.GetComponent<MaliceAura>().Setup(0.2f);
+                            maliceAuraGo.GetComponent<MaliceAura>().Setup(ConstantsN.MALICEAURA_2_MULT);
                         else
-                            maliceAuraGo.GetComponent<MaliceAura>().Setup(0.3f);
+                            maliceAuraGo.GetComponent<MaliceAura>().Setup(ConstantsN.MALICEAURA_3_MULT);
                     }
                     break;
 
                 case "Invulnerable":
                     {
-                        invulDuration = 1f;
+                        invulDuration = ConstantsN.INVULNERABLE_DURATION;
                         if (myTraitLevel == 1)
-                            invulAfterAttack = 6;
+                            invulAfterAttack = ConstantsN.INVULNERABLE_1_ATKCOUNT;
                         else if (myTraitLevel == 2)
-                            invulAfterAttack = 5;
+                            invulAfterAttack = ConstantsN.INVULNERABLE_2_ATKCOUNT;
                         else
-                            invulAfterAttack = 4;
+                            invulAfterAttack = ConstantsN.INVULNERABLE_3_ATKCOUNT;
                     }
                     break;
 
                 case "Penetrate Aura":
                     {
                         if (myTraitLevel == 1)
-                            penetrateAuraGo.GetComponent<PenetrateAura>().Setup(0.1f);
+                            penetrateAuraGo.GetComponent<PenetrateAura>().Setup(ConstantsN.PENETRATEAURA_1_MULT);
                         else if (myTraitLevel == 2)
-                            penetrateAuraGo.GetComponent<PenetrateAura>().Setup(0.2f);
+                            penetrateAuraGo.GetComponent<PenetrateAura>().Setup(ConstantsN.PENETRATEAURA_2_MULT);
                         else
-                            penetrateAuraGo.GetComponent<PenetrateAura>().Setup(0.3f);
+                            penetrateAuraGo.GetComponent<PenetrateAura>().Setup(ConstantsN.PENETRATEAURA_3_MULT);
                     }
                     break;
 
                 case "Vitality Aura":
                     {
                         if (myTraitLevel == 1)
-                            vitalityAuraGo.GetComponent<VitalityAura>().Setup(0.1f);
+                            vitalityAuraGo.GetComponent<VitalityAura>().Setup(ConstantsN.VITALITYAURA_1_MULT);
                         else if (myTraitLevel == 2)
-                            vitalityAuraGo.GetComponent<VitalityAura>().Setup(0.2f);
+                            vitalityAuraGo.GetComponent<VitalityAura>().Setup(ConstantsN.VITALITYAURA_2_MULT);
                         else
-                            vitalityAuraGo.GetComponent<VitalityAura>().Setup(0.3f);
+                            vitalityAuraGo.GetComponent<VitalityAura>().Setup(ConstantsN.VITALITYAURA_3_MULT);
                     }
                     break;
 
                 case "Evasion":
                     {
                         if (myTraitLevel == 1)
-                            evadeChance = 10;
+                            evadeChance = ConstantsN.EVASION_1_CHANCE;
                         else if (myTraitLevel == 2)
-                            evadeChance = 20;
+                            evadeChance = ConstantsN.EVASION_2_CHANCE;
                         else
-                            evadeChance = 30;
+                            evadeChance = ConstantsN.EVASION_3_CHANCE;
                     }
                     break;
 
                 case "Regeneration":
                     {
                         if (myTraitLevel == 1)
-                            regenMult = 0.005f;
+                            regenMult = ConstantsN.REGEN_1_MULT;
                         else if (myTraitLevel == 2)
-                            regenMult = 0.01f;
+                            regenMult = ConstantsN.REGEN_2_MULT;
                         else
-                            regenMult = 0.015f;
+                            regenMult = ConstantsN.REGEN_3_MULT;
                     }
                     break;
 
@@ -828,21 +828,21 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                     {
                         if (myTraitLevel == 1)
                         {
-                            chainDamageMultiplier = 0.9f;
-                            chainInitialPercentage = 70;
-                            chainPercentageDecrease = 10;
+                            chainDamageMultiplier = ConstantsN.CHAIN_LIGHTNING_1_DMG_MULT;
+                            chainInitialPercentage = ConstantsN.CHAIN_LIGHTNING_1_TRIG_CHANCE;
+                            chainPercentageDecrease = ConstantsN.CHAIN_LIGHTNING_1_CHANCE_DROP_PER_BOUNCE;
                         }
                         else if (myTraitLevel == 2)
                         {
-                            chainDamageMultiplier = 0.925f;
-                            chainInitialPercentage = 80;
-                            chainPercentageDecrease = 7.5f;
+                            chainDamageMultiplier = ConstantsN.CHAIN_LIGHTNING_2_DMG_MULT;
+                            chainInitialPercentage = ConstantsN.CHAIN_LIGHTNING_2_TRIG_CHANCE;
+                            chainPercentageDecrease = ConstantsN.CHAIN_LIGHTNING_2_CHANCE_DROP_PER_BOUNCE;
                         }
                         else
                         {
-                            chainDamageMultiplier = 0.95f;
-                            chainInitialPercentage = 90;
-                            chainPercentageDecrease = 5;
+                            chainDamageMultiplier = ConstantsN.CHAIN_LIGHTNING_3_DMG_MULT;
+                            chainInitialPercentage = ConstantsN.CHAIN_LIGHTNING_3_TRIG_CHANCE;
+                            chainPercentageDecrease = ConstantsN.CHAIN_LIGHTNING_3_CHANCE_DROP_PER_BOUNCE;
                         }
                     }
                     break;
@@ -850,33 +850,33 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                 case "Troop":
                     {
                         if (myTraitLevel == 1)
-                            extraMinionSpawn = 1;
+                            extraMinionSpawn = ConstantsN.TROOP_1_EXTRA_SPAWN;
                         else if (myTraitLevel == 2)
-                            extraMinionSpawn = 2;
+                            extraMinionSpawn = ConstantsN.TROOP_2_EXTRA_SPAWN;
                         else
-                            extraMinionSpawn = 3;
+                            extraMinionSpawn = ConstantsN.TROOP_3_EXTRA_SPAWN;
                     }
                     break;
 
                 case "Splash":
                     {
                         if (myTraitLevel == 1)
-                            splashDamageMultiplier = 0.15f;
+                            splashDamageMultiplier = ConstantsN.MINIBOMBS_1_DMG_MULT;
                         else if (myTraitLevel == 2)
-                            splashDamageMultiplier = 0.2f;
+                            splashDamageMultiplier = ConstantsN.MINIBOMBS_2_DMG_MULT;
                         else
-                            splashDamageMultiplier = 0.25f;
+                            splashDamageMultiplier = ConstantsN.MINIBOMBS_3_DMG_MULT;
                     }
                     break;
 
                 case "Shockwaves":
                     {
                         if (myTraitLevel == 1)
-                            splashDamageMultiplier = 0.3f;
+                            splashDamageMultiplier = ConstantsN.SHOCKWAVES_1_DMG_MULT;
                         else if (myTraitLevel == 2)
-                            splashDamageMultiplier = 0.4f;
+                            splashDamageMultiplier = ConstantsN.SHOCKWAVES_2_DMG_MULT;
                         else
-                            splashDamageMultiplier = 0.5f;
+                            splashDamageMultiplier = ConstantsN.SHOCKWAVES_3_DMG_MULT;
 
                         // One splash object is created up front. Further ones are created by
                         // GetSplashObjectFromPool when all are active.
@@ -889,18 +889,18 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                     {
                         if (myTraitLevel == 1)
                         {
-                            multishotExtraTarget = 1;
-                            multishotDamageMultiplier = 0.3f;
+                            multishotExtraTarget = ConstantsN.MULTISHOT_1_MAX_TARGET;
+                            multishotDamageMultiplier = ConstantsN.MULTISHOT_1_DMG_MULT;
                         }
                         else if (myTraitLevel == 2)
                         {
-                            multishotExtraTarget = 2;
-                            multishotDamageMultiplier = 0.35f;
+                            multishotExtraTarget = ConstantsN.MULTISHOT_2_MAX_TARGET;
+                            multishotDamageMultiplier = ConstantsN.MULTISHOT_2_DMG_MULT;
                         }
                         else
                         {
-                            multishotExtraTarget = 3;
-                            multishotDamageMultiplier = 0.4f;
+                            multishotExtraTarget = ConstantsN.MULTISHOT_3_MAX_TARGET;
+                            multishotDamageMultiplier = ConstantsN.MULTISHOT_3_DMG_MULT;
                         }
                     }
                     break;
@@ -910,11 +910,11 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                     {
                         deathEffectParticle.startColor = Color.red;
                         if (myTraitLevel == 1)
-                            revengeSplashDamageMultiplier = 0.8f;
+                            revengeSplashDamageMultiplier = ConstantsN.LASTWILL_1_DMG_MULT;
                         else if (myTraitLevel == 2)
-                            revengeSplashDamageMultiplier = 1f;
+                            revengeSplashDamageMultiplier = ConstantsN.LASTWILL_2_DMG_MULT;
                         else
-                            revengeSplashDamageMultiplier = 1.2f;
+                            revengeSplashDamageMultiplier = ConstantsN.LASTWILL_3_DMG_MULT;
                     }
                     break;
 
@@ -922,11 +922,11 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                     {
                         deathEffectParticle.startColor = Color.red;
                         if (myTraitLevel == 1)
-                            revengeSplashDamageMultiplier = 1.5f;
+                            revengeSplashDamageMultiplier = ConstantsN.SUICIDE_1_DMG_MULT;
                         else if (myTraitLevel == 2)
-                            revengeSplashDamageMultiplier = 1.75f;
+                            revengeSplashDamageMultiplier = ConstantsN.SUICIDE_2_DMG_MULT;
                         else
-                            revengeSplashDamageMultiplier = 2f;
+                            revengeSplashDamageMultiplier = ConstantsN.SUICIDE_3_DMG_MULT;
                         // Suicider overrides the spawned values: it stops at 3, has attack range
                         // 4.5 and is always melee. These are set before the detection radius in
                         // Start would use them.
@@ -939,34 +939,34 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                 case "Hero Killer":
                     {
                         if (myTraitLevel == 1)
-                            heroKillerDmgMult = 0.5f;
+                            heroKillerDmgMult = ConstantsN.HEROKILLER_1_DMG_MULT;
                         else if (myTraitLevel == 2)
-                            heroKillerDmgMult = 0.75f;
+                            heroKillerDmgMult = ConstantsN.HEROKILLER_2_DMG_MULT;
                         else
-                            heroKillerDmgMult = 1f;
+                            heroKillerDmgMult = ConstantsN.HEROKILLER_3_DMG_MULT;
                     }
                     break;
 
                 case "Sieging":
                     {
                         if (myTraitLevel == 1)
-                            towerKillerDmgMult = 0.5f;
+                            towerKillerDmgMult = ConstantsN.SIEGING_1_DMG_MULT;
                         else if (myTraitLevel == 2)
-                            towerKillerDmgMult = 0.75f;
+                            towerKillerDmgMult = ConstantsN.SIEGING_2_DMG_MULT;
                         else
-                            towerKillerDmgMult = 1f;
+                            towerKillerDmgMult = ConstantsN.SIEGING_3_DMG_MULT;
                     }
                     break;
 
                 case "Healing Aura":
                     {
-                        healAuraInterval = 7f;
+                        healAuraInterval = ConstantsN.HEALAURA_INTERVAL;
                         if (myTraitLevel == 1)
-                            healAuraMult = 0.12f;
+                            healAuraMult = ConstantsN.HEALAURA_1_HEAL_MULT;
                         else if (myTraitLevel == 2)
-                            healAuraMult = 0.16f;
+                            healAuraMult = ConstantsN.HEALAURA_2_HEAL_MULT;
                         else
-                            healAuraMult = 0.2f;
+                            healAuraMult = ConstantsN.HEALAURA_3_HEAL_MULT;
 
                         // Pass on values.
                         healAuraGo.GetComponent<HealingAura>().Setup(healAuraMult);
@@ -976,11 +976,11 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                 case "Last Hope":
                     {
                         if (myTraitLevel == 1)
-                            lastHopeMult = 0.05f;
+                            lastHopeMult = ConstantsN.LASTHOPE_1_MULT;
                         else if (myTraitLevel == 2)
-                            lastHopeMult = 0.1f;
+                            lastHopeMult = ConstantsN.LASTHOPE_2_MULT;
                         else
-                            lastHopeMult = 0.15f;
+                            lastHopeMult = ConstantsN.LASTHOPE_3_MULT;
 
                         // Pass on values.
                         lastHopeGo.GetComponent<HealingAura>().Setup(lastHopeMult);
@@ -989,13 +989,13 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
 
                 case "Heal":
                     {
-                        healInterval = 5f;
+                        healInterval = ConstantsN.HEAL_INTERVAL;
                         if (myTraitLevel == 1)
-                            healMult = 0.03f;
+                            healMult = ConstantsN.HEAL_1_MULT;
                         else if (myTraitLevel == 2)
-                            healMult = 0.05f;
+                            healMult = ConstantsN.HEAL_2_MULT;
                         else
-                            healMult = 0.07f;
+                            healMult = ConstantsN.HEAL_3_MULT;
                     }
                     break;
 
@@ -1003,18 +1003,18 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                     {
                         if (myTraitLevel == 1)
                         {
-                            critChance = 20;
-                            critDmgMult = 1.2f;
+                            critChance = ConstantsN.EAGLE_1_CRITCHANCE;
+                            critDmgMult = ConstantsN.EAGLE_1_CRITMULT;
                         }
                         else if (myTraitLevel == 2)
                         {
-                            critChance = 25;
-                            critDmgMult = 1.4f;
+                            critChance = ConstantsN.EAGLE_2_CRITCHANCE;
+                            critDmgMult = ConstantsN.EAGLE_2_CRITMULT;
                         }
                         else
                         {
-                            critChance = 33;
-                            critDmgMult = 1.6f;
+                            critChance = ConstantsN.EAGLE_3_CRITCHANCE;
+                            critDmgMult = ConstantsN.EAGLE_3_CRITMULT;
                         }
                     }
                     break;
@@ -1022,11 +1022,11 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                 case "Frenzy":
                     {
                         if (myTraitLevel == 1)
-                            frenzySpeedIncrease = 0.025f;
+                            frenzySpeedIncrease = ConstantsN.FRENZY_1_ATKSPEED;
                         else if (myTraitLevel == 2)
-                            frenzySpeedIncrease = 0.05f;
+                            frenzySpeedIncrease = ConstantsN.FRENZY_2_ATKSPEED;
                         else
-                            frenzySpeedIncrease = 0.075f;
+                            frenzySpeedIncrease = ConstantsN.FRENZY_3_ATKSPEED;
                     }
                     break;
             }
@@ -1062,18 +1062,18 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                 case "Vitality":
                     {
                         if (myTraitLevel == 1)
-                            maxHealth += maxHealth * 0.3f;
+                            maxHealth += maxHealth * ConstantsN.VITALITY_1_HEALTH_MULT;
                         else if (myTraitLevel == 2)
-                            maxHealth += maxHealth * 0.4f;
+                            maxHealth += maxHealth * ConstantsN.VITALITY_2_HEALTH_MULT;
                         else
-                            maxHealth += maxHealth * 0.5f;
+                            maxHealth += maxHealth * ConstantsN.VITALITY_3_HEALTH_MULT;
                     }
                     break;
 
                 case "Penetrate":
                     {
                         if (myTraitLevel == 1)
-                            damage += damage * 0.3f;
+                            damage += damage * ConstantsN.PENETRATE_1_DMG_MULT;
                         else if (myTraitLevel == 2)
                             damage += damage * 0.3f;
                         else
@@ -1086,20 +1086,20 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         // +100% HP, -50% DMG.
                         if (myTraitLevel == 1)
                         {
-                            maxHealth *= 2;
-                            damage *= 0.5f;
+                            maxHealth *= ConstantsN.FORTIFIED_HEALTH_MULT;
+                            damage *= ConstantsN.FORTIFIED_1_ATTACK_MULT;
                         }
                         // +100% HP, -40% DMG.
                         else if (myTraitLevel == 2)
                         {
-                            maxHealth *= 2;
-                            damage *= 0.6f;
+                            maxHealth *= ConstantsN.FORTIFIED_HEALTH_MULT;
+                            damage *= ConstantsN.FORTIFIED_2_ATTACK_MULT;
                         }
                         // +100% HP, -30% DMG.
                         else
                         {
-                            maxHealth *= 2;
-                            damage *= 0.7f;
+                            maxHealth *= ConstantsN.FORTIFIED_HEALTH_MULT;
+                            damage *= ConstantsN.FORTIFIED_3_ATTACK_MULT;
                         }
                     }
                     break;
@@ -1109,20 +1109,20 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         // -50% HP, +50% DMG.
                         if (myTraitLevel == 1)
                         {
-                            damage *= 1.5f;
-                            maxHealth *= 0.5f;
+                            damage *= ConstantsN.ENRAGED_DAMAGE_MULT;
+                            maxHealth *= ConstantsN.ENRAGED_1_HEALTH_MULT;
                         }
                         // -40% HP, +50% DMG.
                         else if (myTraitLevel == 2)
                         {
-                            damage *= 1.5f;
-                            maxHealth *= 0.6f;
+                            damage *= ConstantsN.ENRAGED_DAMAGE_MULT;
+                            maxHealth *= ConstantsN.ENRAGED_2_HEALTH_MULT;
                         }
                         // -30% HP, +50% DMG.
                         else
                         {
-                            damage *= 1.5f;
-                            maxHealth *= 0.7f;
+                            damage *= ConstantsN.ENRAGED_DAMAGE_MULT;
+                            maxHealth *= ConstantsN.ENRAGED_3_HEALTH_MULT;
                         }
                     }
                     break;
@@ -1153,8 +1153,8 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
 
         // This passive is applied during battle preparation.
         attackSpeed = _minionData.attackSpeed - (_minionData.attackSpeed * _passiveValues.passiveSpeed);
-        if (attackSpeed < 0.25f)
-            attackSpeed = 0.25f;
+        if (attackSpeed < ConstantsN.MAX_MINION_ATK_SPEED)
+            attackSpeed = ConstantsN.MAX_MINION_ATK_SPEED;
         movementSpeed = _minionData.movementSpeed;
         isRange = _minionData.isRange;
         attackRange = _minionData.attackRange;
@@ -1167,18 +1167,18 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                 case "Vitality":
                     {
                         if (myTraitLevel == 1)
-                            maxHealth += maxHealth * 0.3f;
+                            maxHealth += maxHealth * ConstantsN.VITALITY_1_HEALTH_MULT;
                         else if (myTraitLevel == 2)
-                            maxHealth += maxHealth * 0.4f;
+                            maxHealth += maxHealth * ConstantsN.VITALITY_2_HEALTH_MULT;
                         else
-                            maxHealth += maxHealth * 0.5f;
+                            maxHealth += maxHealth * ConstantsN.VITALITY_3_HEALTH_MULT;
                     }
                     break;
 
                 case "Penetrate":
                     {
                         if (myTraitLevel == 1)
-                            damage += damage * 0.3f;
+                            damage += damage * ConstantsN.PENETRATE_1_DMG_MULT;
                         else if (myTraitLevel == 2)
                             damage += damage * 0.3f;
                         else
@@ -1191,20 +1191,20 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         // +100% HP, -50% DMG.
                         if (myTraitLevel == 1)
                         {
-                            maxHealth *= 2;
-                            damage *= 0.5f;
+                            maxHealth *= ConstantsN.FORTIFIED_HEALTH_MULT;
+                            damage *= ConstantsN.FORTIFIED_1_ATTACK_MULT;
                         }
                         // +100% HP, -40% DMG.
                         else if (myTraitLevel == 2)
                         {
-                            maxHealth *= 2;
-                            damage *= 0.6f;
+                            maxHealth *= ConstantsN.FORTIFIED_HEALTH_MULT;
+                            damage *= ConstantsN.FORTIFIED_2_ATTACK_MULT;
                         }
                         // +100% HP, -30% DMG.
                         else
                         {
-                            maxHealth *= 2;
-                            damage *= 0.7f;
+                            maxHealth *= ConstantsN.FORTIFIED_HEALTH_MULT;
+                            damage *= ConstantsN.FORTIFIED_3_ATTACK_MULT;
                         }
                     }
                     break;
@@ -1214,20 +1214,20 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         // -50% HP, +50% DMG.
                         if (myTraitLevel == 1)
                         {
-                            damage *= 1.5f;
-                            maxHealth *= 0.5f;
+                            damage *= ConstantsN.ENRAGED_DAMAGE_MULT;
+                            maxHealth *= ConstantsN.ENRAGED_1_HEALTH_MULT;
                         }
                         // -40% HP, +50% DMG.
                         else if (myTraitLevel == 2)
                         {
-                            damage *= 1.5f;
-                            maxHealth *= 0.6f;
+                            damage *= ConstantsN.ENRAGED_DAMAGE_MULT;
+                            maxHealth *= ConstantsN.ENRAGED_2_HEALTH_MULT;
                         }
                         // -30% HP, +50% DMG.
                         else
                         {
-                            damage *= 1.5f;
-                            maxHealth *= 0.7f;
+                            damage *= ConstantsN.ENRAGED_DAMAGE_MULT;
+                            maxHealth *= ConstantsN.ENRAGED_3_HEALTH_MULT;
                         }
                     }
                     break;
@@ -1261,18 +1261,18 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                 case "Vitality":
                     {
                         if (myTraitLevel == 1)
-                            maxHealth += maxHealth * 0.3f;
+                            maxHealth += maxHealth * ConstantsN.VITALITY_1_HEALTH_MULT;
                         else if (myTraitLevel == 2)
-                            maxHealth += maxHealth * 0.4f;
+                            maxHealth += maxHealth * ConstantsN.VITALITY_2_HEALTH_MULT;
                         else
-                            maxHealth += maxHealth * 0.5f;
+                            maxHealth += maxHealth * ConstantsN.VITALITY_3_HEALTH_MULT;
                     }
                     break;
 
                 case "Penetrate":
                     {
                         if (myTraitLevel == 1)
-                            damage += damage * 0.3f;
+                            damage += damage * ConstantsN.PENETRATE_1_DMG_MULT;
                         else if (myTraitLevel == 2)
                             damage += damage * 0.3f;
                         else
@@ -1285,20 +1285,20 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         // +100% HP, -50% DMG.
                         if (myTraitLevel == 1)
                         {
-                            maxHealth *= 2;
-                            damage *= 0.5f;
+                            maxHealth *= ConstantsN.FORTIFIED_HEALTH_MULT;
+                            damage *= ConstantsN.FORTIFIED_1_ATTACK_MULT;
                         }
                         // +100% HP, -40% DMG.
                         else if (myTraitLevel == 2)
                         {
-                            maxHealth *= 2;
-                            damage *= 0.6f;
+                            maxHealth *= ConstantsN.FORTIFIED_HEALTH_MULT;
+                            damage *= ConstantsN.FORTIFIED_2_ATTACK_MULT;
                         }
                         // +100% HP, -30% DMG.
                         else
                         {
-                            maxHealth *= 2;
-                            damage *= 0.7f;
+                            maxHealth *= ConstantsN.FORTIFIED_HEALTH_MULT;
+                            damage *= ConstantsN.FORTIFIED_3_ATTACK_MULT;
                         }
                     }
                     break;
@@ -1308,20 +1308,20 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                         // -50% HP, +50% DMG.
                         if (myTraitLevel == 1)
                         {
-                            damage *= 1.5f;
-                            maxHealth *= 0.5f;
+                            damage *= ConstantsN.ENRAGED_DAMAGE_MULT;
+                            maxHealth *= ConstantsN.ENRAGED_1_HEALTH_MULT;
                         }
                         // -40% HP, +50% DMG.
                         else if (myTraitLevel == 2)
                         {
-                            damage *= 1.5f;
-                            maxHealth *= 0.6f;
+                            damage *= ConstantsN.ENRAGED_DAMAGE_MULT;
+                            maxHealth *= ConstantsN.ENRAGED_2_HEALTH_MULT;
                         }
                         // -30% HP, +50% DMG.
                         else
                         {
-                            damage *= 1.5f;
-                            maxHealth *= 0.7f;
+                            damage *= ConstantsN.ENRAGED_DAMAGE_MULT;
+                            maxHealth *= ConstantsN.ENRAGED_3_HEALTH_MULT;
                         }
                     }
                     break;
@@ -1799,8 +1799,8 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
         // of 0.25 s. Example: from 1.0 s at 0.05 per attack, the floor is reached after 15
         // attacks.
         currentAttackSpeed -= _increaseRate;
-        if (currentAttackSpeed < 0.25f)
-            currentAttackSpeed = 0.25f;
+        if (currentAttackSpeed < ConstantsN.MAX_MINION_ATK_SPEED)
+            currentAttackSpeed = ConstantsN.MAX_MINION_ATK_SPEED;
     }
 
     private void MeleeAttack()
@@ -1972,11 +1972,11 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
                     {
                         float mult = 0;
                         if (myTraitLevel == 1)
-                            mult = 0.02f;
+                            mult = ConstantsN.SADISM_1_MULT;
                         else if (myTraitLevel == 2)
-                            mult = 0.04f;
+                            mult = ConstantsN.SADISM_2_MULT;
                         else
-                            mult = 0.06f;
+                            mult = ConstantsN.SADISM_3_MULT;
 
                         // Increase.
                         currentHealth += maxHealth * mult;
