@@ -423,7 +423,7 @@ public class EnemyBossBehaviour : MonoBehaviour, IBattleObject
 					ProjectileN proj = GetBurstProjectileFromPool();
 					proj.transform.position = shootPoint[i].position;
 					proj.transform.forward = shootPoint[i].forward;
-					proj.Setup(enemies[enemyIndex], projectileDamage * 1.5f, true);
+					proj.Setup(enemies[enemyIndex], projectileDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
 					proj.gameObject.SetActive(true);
 				}
 				break;
@@ -436,7 +436,7 @@ public class EnemyBossBehaviour : MonoBehaviour, IBattleObject
 					ProjectileN proj = GetBurstProjectileFromPool();
 					proj.transform.position = shootPoint[i].position;
 					proj.transform.forward = shootPoint[i].forward;
-					proj.Setup(enemies[enemyIndex], projectileDamage * 1.5f, true);
+					proj.Setup(enemies[enemyIndex], projectileDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
 					proj.gameObject.SetActive(true);
 				}
 				break;
@@ -449,7 +449,7 @@ public class EnemyBossBehaviour : MonoBehaviour, IBattleObject
 					ProjectileN proj = GetBurstProjectileFromPool();
 					proj.transform.position = shootPoint[i].position;
 					proj.transform.forward = shootPoint[i].forward;
-					proj.Setup(enemies[enemyIndex], projectileDamage * 1.5f, true);
+					proj.Setup(enemies[enemyIndex], projectileDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
 					proj.gameObject.SetActive(true);
 				}
 				break;
@@ -462,7 +462,7 @@ public class EnemyBossBehaviour : MonoBehaviour, IBattleObject
 					ProjectileN proj = GetBurstProjectileFromPool();
 					proj.transform.position = shootPoint[i].position;
 					proj.transform.forward = shootPoint[i].forward;
-					proj.Setup(enemies[enemyIndex], projectileDamage * 1.5f, true);
+					proj.Setup(enemies[enemyIndex], projectileDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
 					proj.gameObject.SetActive(true);
 				}
 				break;
@@ -475,7 +475,7 @@ public class EnemyBossBehaviour : MonoBehaviour, IBattleObject
 					ProjectileN proj = GetBurstProjectileFromPool();
 					proj.transform.position = shootPoint[i].position;
 					proj.transform.forward = shootPoint[i].forward;
-					proj.Setup(enemies[enemyIndex], projectileDamage * 1.5f, true);
+					proj.Setup(enemies[enemyIndex], projectileDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
 					proj.gameObject.SetActive(true);
 				}
 				break;

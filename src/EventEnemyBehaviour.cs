@@ -439,7 +439,7 @@ public class EventEnemyBehaviour : MonoBehaviour, IBattleObject
                     ProjectileN projectile = GetBurstProjectileFromPool();
                     projectile.transform.position = shootPoint[i].position;
                     projectile.transform.forward = shootPoint[i].forward;
-                    projectile.Setup(enemies[j], projectileDamage * 1.5f, true);
+                    projectile.Setup(enemies[j], projectileDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
                     projectile.gameObject.SetActive(true);
                 }
                 break;
@@ -450,7 +450,7 @@ public class EventEnemyBehaviour : MonoBehaviour, IBattleObject
                     ProjectileN projectile = GetBurstProjectileFromPool();
                     projectile.transform.position = shootPoint[i].position;
                     projectile.transform.forward = shootPoint[i].forward;
-                    projectile.Setup(enemies[j], projectileDamage * 1.5f, true);
+                    projectile.Setup(enemies[j], projectileDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
                     projectile.gameObject.SetActive(true);
                 }
                 break;
@@ -461,7 +461,7 @@ public class EventEnemyBehaviour : MonoBehaviour, IBattleObject
                     ProjectileN projectile = GetBurstProjectileFromPool();
                     projectile.transform.position = shootPoint[i].position;
                     projectile.transform.forward = shootPoint[i].forward;
-                    projectile.Setup(enemies[j], projectileDamage * 1.5f, true);
+                    projectile.Setup(enemies[j], projectileDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
                     projectile.gameObject.SetActive(true);
                 }
                 break;
@@ -472,7 +472,7 @@ public class EventEnemyBehaviour : MonoBehaviour, IBattleObject
                     ProjectileN projectile = GetBurstProjectileFromPool();
                     projectile.transform.position = shootPoint[i].position;
                     projectile.transform.forward = shootPoint[i].forward;
-                    projectile.Setup(enemies[j], projectileDamage * 1.5f, true);
+                    projectile.Setup(enemies[j], projectileDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
                     projectile.gameObject.SetActive(true);
                 }
                 break;
@@ -483,7 +483,7 @@ public class EventEnemyBehaviour : MonoBehaviour, IBattleObject
                     ProjectileN projectile = GetBurstProjectileFromPool();
                     projectile.transform.position = shootPoint[i].position;
                     projectile.transform.forward = shootPoint[i].forward;
-                    projectile.Setup(enemies[j], projectileDamage * 1.5f, true);
+                    projectile.Setup(enemies[j], projectileDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
                     projectile.gameObject.SetActive(true);
                 }
                 break;

@@ -1705,7 +1705,7 @@ public class TouchHandlerN : MonoBehaviour
                     ProjectileN tempProj = GetBurstProjectileFromPool();
                     tempProj.transform.position = projectileShootPoint[i].position;
                     tempProj.transform.forward = projectileShootPoint[i].forward;
-                    tempProj.Setup(enemies[target], summonerDamage * 1.5f, true);
+                    tempProj.Setup(enemies[target], summonerDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
                     tempProj.gameObject.SetActive(true);
                 }
                 break;
@@ -1716,7 +1716,7 @@ public class TouchHandlerN : MonoBehaviour
                     ProjectileN tempProj = GetBurstProjectileFromPool();
                     tempProj.transform.position = projectileShootPoint[i].position;
                     tempProj.transform.forward = projectileShootPoint[i].forward;
-                    tempProj.Setup(enemies[target], summonerDamage * 1.5f, true);
+                    tempProj.Setup(enemies[target], summonerDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
                     tempProj.gameObject.SetActive(true);
                 }
                 break;
@@ -1727,7 +1727,7 @@ public class TouchHandlerN : MonoBehaviour
                     ProjectileN tempProj = GetBurstProjectileFromPool();
                     tempProj.transform.position = projectileShootPoint[i].position;
                     tempProj.transform.forward = projectileShootPoint[i].forward;
-                    tempProj.Setup(enemies[target], summonerDamage * 1.5f, true);
+                    tempProj.Setup(enemies[target], summonerDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
                     tempProj.gameObject.SetActive(true);
                 }
                 break;
@@ -1738,7 +1738,7 @@ public class TouchHandlerN : MonoBehaviour
                     ProjectileN tempProj = GetBurstProjectileFromPool();
                     tempProj.transform.position = projectileShootPoint[i].position;
                     tempProj.transform.forward = projectileShootPoint[i].forward;
-                    tempProj.Setup(enemies[target], summonerDamage * 1.5f, true);
+                    tempProj.Setup(enemies[target], summonerDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
                     tempProj.gameObject.SetActive(true);
                 }
                 break;
@@ -1749,7 +1749,7 @@ public class TouchHandlerN : MonoBehaviour
                     ProjectileN tempProj = GetBurstProjectileFromPool();
                     tempProj.transform.position = projectileShootPoint[i].position;
                     tempProj.transform.forward = projectileShootPoint[i].forward;
-                    tempProj.Setup(enemies[target], summonerDamage * 1.5f, true);
+                    tempProj.Setup(enemies[target], summonerDamage * ConstantsN.BURST_PROJECTILE_DMG_MULT, true);
                     tempProj.gameObject.SetActive(true);
                 }
                 break;
