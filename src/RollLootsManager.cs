@@ -100,16 +100,16 @@ public class RollLootsManager : MonoBehaviour
             switch (SummonerDatabaseN.instance.GetSummonerWithId(_lootList.summonerLootIds[i]).rarity)
             {
                 case Rarity.Common:
-                    lootWeights.Add(10);
-                    totalWeight += 10;
+                    lootWeights.Add(ConstantsN.SUMMONER_COMMON_WEIGHT);
+                    totalWeight += ConstantsN.SUMMONER_COMMON_WEIGHT;
                     break;
                 case Rarity.Rare:
-                    lootWeights.Add(7);
-                    totalWeight += 7;
+                    lootWeights.Add(ConstantsN.SUMMONER_RARE_WEIGHT);
+                    totalWeight += ConstantsN.SUMMONER_RARE_WEIGHT;
                     break;
                 case Rarity.Epic:
-                    lootWeights.Add(3);
-                    totalWeight += 3;
+                    lootWeights.Add(ConstantsN.SUMMONER_EPIC_WEIGHT);
+                    totalWeight += ConstantsN.SUMMONER_EPIC_WEIGHT;
                     break;
                 case Rarity.Unique:
                     lootWeights.Add(1);
@@ -128,16 +128,16 @@ public class RollLootsManager : MonoBehaviour
             switch (MinionDatabaseN.instance.GetMinionWithId(_lootList.minionLootIds[i]).rarity)
             {
                 case Rarity.Common:
-                    lootWeights.Add(40);
-                    totalWeight += 40;
+                    lootWeights.Add(ConstantsN.MINION_COMMON_WEIGHT);
+                    totalWeight += ConstantsN.MINION_COMMON_WEIGHT;
                     break;
                 case Rarity.Rare:
-                    lootWeights.Add(20);
-                    totalWeight += 20;
+                    lootWeights.Add(ConstantsN.MINION_RARE_WEIGHT);
+                    totalWeight += ConstantsN.MINION_RARE_WEIGHT;
                     break;
                 case Rarity.Epic:
-                    lootWeights.Add(6);
-                    totalWeight += 6;
+                    lootWeights.Add(ConstantsN.MINION_EPIC_WEIGHT);
+                    totalWeight += ConstantsN.MINION_EPIC_WEIGHT;
                     break;
                 case Rarity.Unique:
                     lootWeights.Add(2);
@@ -289,16 +289,16 @@ public class RollLootsManager : MonoBehaviour
                 switch (SummonerDatabaseN.instance.GetSummonerWithId(_lootList.summonerLootIds[i]).rarity)
                 {
                     case Rarity.Common:
-                        lootWeights.Add(10);
-                        totalWeight += 10;
+                        lootWeights.Add(ConstantsN.SUMMONER_COMMON_WEIGHT);
+                        totalWeight += ConstantsN.SUMMONER_COMMON_WEIGHT;
                         break;
                     case Rarity.Rare:
-                        lootWeights.Add(7);
-                        totalWeight += 7;
+                        lootWeights.Add(ConstantsN.SUMMONER_RARE_WEIGHT);
+                        totalWeight += ConstantsN.SUMMONER_RARE_WEIGHT;
                         break;
                     case Rarity.Epic:
-                        lootWeights.Add(3);
-                        totalWeight += 3;
+                        lootWeights.Add(ConstantsN.SUMMONER_EPIC_WEIGHT);
+                        totalWeight += ConstantsN.SUMMONER_EPIC_WEIGHT;
                         break;
                     case Rarity.Unique:
                         lootWeights.Add(1);
@@ -322,16 +322,16 @@ public class RollLootsManager : MonoBehaviour
                 switch (MinionDatabaseN.instance.GetMinionWithId(_lootList.minionLootIds[i]).rarity)
                 {
                     case Rarity.Common:
-                        lootWeights.Add(40);
-                        totalWeight += 40;
+                        lootWeights.Add(ConstantsN.MINION_COMMON_WEIGHT);
+                        totalWeight += ConstantsN.MINION_COMMON_WEIGHT;
                         break;
                     case Rarity.Rare:
-                        lootWeights.Add(20);
-                        totalWeight += 20;
+                        lootWeights.Add(ConstantsN.MINION_RARE_WEIGHT);
+                        totalWeight += ConstantsN.MINION_RARE_WEIGHT;
                         break;
                     case Rarity.Epic:
-                        lootWeights.Add(6);
-                        totalWeight += 6;
+                        lootWeights.Add(ConstantsN.MINION_EPIC_WEIGHT);
+                        totalWeight += ConstantsN.MINION_EPIC_WEIGHT;
                         break;
                     case Rarity.Unique:
                         lootWeights.Add(2);
