@@ -178,7 +178,7 @@ public class MinionN
     {
         if (level > 0)
         {
-            if (level < 10)
+            if (level < ConstantsN.MAX_LEVEL)
                 return upgradeCardCost[level - 1];
             else
                 return 0;
@@ -190,7 +190,7 @@ public class MinionN
     {
         if (level > 0)
         {
-            if (level < 10)
+            if (level < ConstantsN.MAX_LEVEL)
                 return upgradeSoulCost[level - 1];
             else
                 return 0;
@@ -206,7 +206,7 @@ public class MinionN
     {
         if (level > 0)
         {
-            if (level < 10)
+            if (level < ConstantsN.MAX_LEVEL)
                 return cardPieceAmount / (float)upgradeCardCost[level - 1];
             else
                 return 0;

@@ -145,7 +145,7 @@ public class SkillN {
 	public void LevelUp() {
 		// Level is capped at 10; a level already above 10 still increments, since only the exact
 		// value 10 is checked.
-		if(level != 10) {
+		if(level != ConstantsN.MAX_LEVEL) {
 			level++;
 		}
 	}
@@ -153,7 +153,7 @@ public class SkillN {
 	// Current upgrade cost based on level.
 	public float GetCurrentUpgradeGoldCost() {
 		if(level > 0) {
-			if(level < 10) {
+			if(level < ConstantsN.MAX_LEVEL) {
 				// upgradeGoldCost is indexed by level - 1, so the array needs at least 9 entries
 				// for levels 1 to 9; level 10 and level 0 or below return 0 without touching it.
 				return upgradeGoldCost[level - 1];

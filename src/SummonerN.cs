@@ -87,7 +87,7 @@ public class SummonerN {
     {
         if (level > 0)
         {
-            if (level < 10)
+            if (level < ConstantsN.MAX_LEVEL)
             {
                 return upgradeCardCost[level - 1];
             }
@@ -105,7 +105,7 @@ public class SummonerN {
     {
         if (level > 0)
         {
-            if (level < 10)
+            if (level < ConstantsN.MAX_LEVEL)
             {
                 return upgradeGoldCost[level - 1];
             }
@@ -123,7 +123,7 @@ public class SummonerN {
     public void LevelUp()
     {
 
-        if (level != 10)
+        if (level != ConstantsN.MAX_LEVEL)
         {
             cardPieceAmount -= upgradeCardCost[(level - 1)];
             level++;
