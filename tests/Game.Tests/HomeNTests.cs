@@ -1,4 +1,4 @@
-// The N home "throneRoomN" (issue 7, home side): account link and transfer, bug report, events, Christmas, daily
+// The N home "throneRoomN": account link and transfer, bug report, events, Christmas, daily
 // login, daily chests, arena, news, the team and stage start that gameplayN reads, the stage progress a win records,
 // and what comes back after a restart; through the host's scenes and the game server stand-in.
 using System;
