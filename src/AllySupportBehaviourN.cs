@@ -90,10 +90,6 @@ public class AllySupportBehaviourN : MonoBehaviour
             if (supporterDetail[0].supportSummoner.level >= 3 && SkillDatabase.instance.GetSkill(supporterDetail[0].supportSummoner.skillIds[1]) != null)
             {
                 SkillN passiveSkill = SkillDatabase.instance.GetSkill(supporterDetail[0].supportSummoner.skillIds[1]);
-                if (passiveSkill == null)
-                {
-                    return;
-                }
                 this.passiveSkillMinion[0].passiveHealth = passiveSkill.GetCurrentPassiveMinionHealth();
                 this.passiveSkillMinion[0].passiveManaCostReduction = passiveSkill.GetCurrentPassiveMinionManaCostReduction();
                 this.passiveSkillMinion[0].passiveSpeed = passiveSkill.GetCurrentPassiveMinionSpeed();
@@ -101,10 +97,6 @@ public class AllySupportBehaviourN : MonoBehaviour
                 if (supporterDetail[0].supportSummoner.level >= 7 && SkillDatabase.instance.GetSkill(supporterDetail[0].supportSummoner.skillIds[3]) != null)
                 {
                     SkillN passiveSkill2 = SkillDatabase.instance.GetSkill(supporterDetail[0].supportSummoner.skillIds[3]);
-                    if (passiveSkill2 == null)
-                    {
-                        return;
-                    }
                     this.passiveSkillMinion[0].passiveHealth += passiveSkill2.GetCurrentPassiveMinionHealth();
                     this.passiveSkillMinion[0].passiveManaCostReduction += passiveSkill2.GetCurrentPassiveMinionManaCostReduction();
                     this.passiveSkillMinion[0].passiveSpeed += passiveSkill2.GetCurrentPassiveMinionSpeed();
@@ -153,10 +145,6 @@ public class AllySupportBehaviourN : MonoBehaviour
             if (supporterDetail[1].supportSummoner.level >= 3 && SkillDatabase.instance.GetSkill(supporterDetail[1].supportSummoner.skillIds[1]) != null)
             {
                 SkillN passiveSkill = SkillDatabase.instance.GetSkill(supporterDetail[1].supportSummoner.skillIds[1]);
-                if (passiveSkill == null)
-                {
-                    return;
-                }
                 this.passiveSkillMinion[1].passiveHealth = passiveSkill.GetCurrentPassiveMinionHealth();
                 this.passiveSkillMinion[1].passiveManaCostReduction = passiveSkill.GetCurrentPassiveMinionManaCostReduction();
                 this.passiveSkillMinion[1].passiveSpeed = passiveSkill.GetCurrentPassiveMinionSpeed();
@@ -164,10 +152,6 @@ public class AllySupportBehaviourN : MonoBehaviour
                 if (supporterDetail[1].supportSummoner.level >= 7 && SkillDatabase.instance.GetSkill(supporterDetail[1].supportSummoner.skillIds[3]) != null)
                 {
                     SkillN passiveSkill2 = SkillDatabase.instance.GetSkill(supporterDetail[1].supportSummoner.skillIds[3]);
-                    if (passiveSkill2 == null)
-                    {
-                        return;
-                    }
                     this.passiveSkillMinion[1].passiveHealth += passiveSkill2.GetCurrentPassiveMinionHealth();
                     this.passiveSkillMinion[1].passiveManaCostReduction += passiveSkill2.GetCurrentPassiveMinionManaCostReduction();
                     this.passiveSkillMinion[1].passiveSpeed += passiveSkill2.GetCurrentPassiveMinionSpeed();

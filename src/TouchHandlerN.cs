@@ -330,8 +330,6 @@ public class TouchHandlerN : MonoBehaviour
         if (summonerChosen.level >= 3 && SkillDatabase.instance.GetSkill(summonerChosen.skillIds[1]) != null)
         {
             SkillN pSkill = SkillDatabase.instance.GetSkill(summonerChosen.skillIds[1]);
-            if (pSkill == null)
-                yield break;
 
             passiveSkillMinion.passiveHealth = pSkill.GetCurrentPassiveMinionHealth();
             passiveSkillMinion.passiveManaCostReduction = pSkill.GetCurrentPassiveMinionManaCostReduction();
@@ -340,8 +338,6 @@ public class TouchHandlerN : MonoBehaviour
             if (summonerChosen.level >= 7 && SkillDatabase.instance.GetSkill(summonerChosen.skillIds[3]) != null)
             {
                 SkillN nSkill = SkillDatabase.instance.GetSkill(summonerChosen.skillIds[3]);
-                if (nSkill == null)
-                    yield break;
                 Debug.Log("B: " + passiveSkillMinion.passiveManaCostReduction);
                 passiveSkillMinion.passiveHealth += nSkill.GetCurrentPassiveMinionHealth();
                 passiveSkillMinion.passiveManaCostReduction += nSkill.GetCurrentPassiveMinionManaCostReduction();
