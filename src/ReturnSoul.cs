@@ -59,7 +59,10 @@ public class ReturnSoul : MonoBehaviour
         // Values left from an earlier use of this pooled soul are cleared before the chosen mode is
         // written.
         returnByPercentage = !_byValue;
-        returnManaValue = returnHealthValue = returnManaPercentage = returnHealthPercentage = 0;
+        returnManaValue = 0;
+        returnHealthValue = 0;
+        returnManaPercentage = 0;
+        returnHealthPercentage = 0;
         returnSupportChargeValue = 0;
         if (_byValue)
         {
