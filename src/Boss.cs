@@ -965,8 +965,7 @@ public class EnemyBossBehaviour : MonoBehaviour, IBattleObject
 
 		health = bossData.health;
 		normalMultiplier = bossData.normalMultiplier;
-		// hardMultiplier is set from normalMultiplier, so hard scales exactly like normal.
-		hardMultiplier = bossData.normalMultiplier;
+		hardMultiplier = bossData.hardMultiplier;
 		spawnMinionProperties = bossData.spawnMinionProperties;
 		projectileDamage = bossData.projectileDamage;
 		shootProjectileInterval = bossData.shootProjectileInterval;

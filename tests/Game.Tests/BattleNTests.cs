@@ -501,9 +501,9 @@ public class BattleNTests : GameTest
     public void DifficultyScalesTheBossAndTheRetryCostsThreeFiveOrSeven()
     {
         Battle(null, Difficulty.hard);
-        // Hard takes the normal multiplier (1.5) as the stage's set-up reads it.
-        Assert.Equal(7500, Get<float>(Boss, "health"));
-        Assert.Equal(30, Get<float>(Boss, "projectileDamage"));
+        // Hard takes the stage's hard multiplier (2).
+        Assert.Equal(10000, Get<float>(Boss, "health"));
+        Assert.Equal(40, Get<float>(Boss, "projectileDamage"));
         LoseBattle();
         Lose.retryBtn();
         Assert.Equal(30 - 7 - 7, WorldStamina.GetCurrentStamina());
