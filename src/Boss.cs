@@ -715,9 +715,9 @@ public class EnemyBossBehaviour : MonoBehaviour, IBattleObject
 			StopCoroutine(hpBarDelay);
 		}
 
-		// The multipliers add on top of base damage: 100 with amplify 1 and heroKiller 0.5 deals
-		// 150. _towerKillerDmgMult is not used.
-		_damage = _damage + (_damage * amplifyDmgMultiplier * _heroKillerDmgMult);
+		// The hero-killer share adds on top of base damage and amplify scales the sum: 100 with
+		// amplify 1 and heroKiller 0.5 deals 150. _towerKillerDmgMult is not used.
+		_damage = (_damage + _damage * _heroKillerDmgMult) * amplifyDmgMultiplier;
 		currentHealth -= _damage;
 
 		DamageTextPoolN.instance.SpawnDamageText(transform.position, Color.red, ((int)_damage).ToString());

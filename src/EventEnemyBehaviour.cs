@@ -671,9 +671,9 @@ public class EventEnemyBehaviour : MonoBehaviour, IBattleObject
             StopCoroutine(hpBarDelay);
         }
 
-        // Base damage plus an extra amount scaled by amplify and the hero multiplier. For example,
-        // 100 with amplify 1 and multiplier 0.5 deals 150. _towerKillerDmgMult is not read.
-        _damage = _damage + (_damage * amplifyDmgMultiplier) * _heroKillerDmgMult;
+        // Base damage plus the hero multiplier's share, all scaled by amplify. For example, 100
+        // with amplify 1 and multiplier 0.5 deals 150. _towerKillerDmgMult is not read.
+        _damage = (_damage + _damage * _heroKillerDmgMult) * amplifyDmgMultiplier;
         currentHealth -= _damage;
 
         DamageTextPoolN.instance.SpawnDamageText(transform.position, Color.red, ((int)_damage).ToString());

@@ -669,8 +669,8 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
         // Effect cooldown.
         CooldownTrait();
 
-        // Object died during the execution of previous function, skip.
-        if (currentState == MinionState.dead)
+        // Object died during the execution of previous function, or is stunned, skip.
+        if (currentState == MinionState.dead || isStunned)
             return;
 
         // Check for ranged enemy.
@@ -1529,8 +1529,8 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
         // Effect cooldown.
         CooldownTrait();
 
-        // Object died during the execution of previous function, skip.
-        if (currentState == MinionState.dead)
+        // Object died during the execution of previous function, or is stunned, skip.
+        if (currentState == MinionState.dead || isStunned)
             return;
 
         if (currentEnemyTargeted != null && currentEnemyTargeted.GetComponent<IBattleObject>() != null && !currentEnemyTargeted.GetComponent<IBattleObject>().IsDead())
@@ -2329,15 +2329,22 @@ public class MinionBehaviourN : MonoBehaviour, IBattleObject
         amplifyDmgMultiplier = 1f;
     }
 
+    /// <summary>
+    /// A stun halts the agent and skips moving and attacking; its lifetime and trait timers run on.
+    /// </summary>
     public void Stunned(float _stunDuration)
     {
         isStunned = true;
+        if (myNavMeshAgent.enabled)
+            myNavMeshAgent.Stop();
         Invoke(nameof(EndStun), _stunDuration);
     }
 
     private void EndStun()
     {
         isStunned = false;
+        if (myNavMeshAgent.enabled)
+            myNavMeshAgent.Resume();
     }
 
     private IEnumerator BodyFlashRedCorou()

@@ -126,11 +126,11 @@ public class SkillButton : MonoBehaviour
         }
         else
         {
-            // In the tutorial only button 0 gets a skill; for other buttons skill stays null and
-            // the code below throws on it.
+            // In the tutorial every button takes the first summoner's skill; only button 0 is
+            // unlocked here and given its damage and icon.
+            skill = allSummonerSkillHolder.GetSkillFromSummoner(0, buttonIndex);
             if (buttonIndex == 0)
             {
-                skill = allSummonerSkillHolder.GetSkillFromSummoner(0, buttonIndex);
                 // The tutorial sets damage on the shared prefab itself, not on a spawned copy.
                 skill.GetComponent<SkillProjectileNEW>().currentDamage = 15f;
                 skill.unlocked = true; // For tutorial, unlock the prefab manually. 

@@ -856,17 +856,16 @@ public class SkillUiManager : MonoBehaviour {
 	}
 
 	public void LevelUpSkill(){
-		// Level 0 before LevelUp marks this press as the first unlock. The lock overlay is set
-		// from the unlocked flag as it stands before LevelUp runs, and the button label switches
-		// from its unlock wording to "Upgrade".
+		// Level 0 before LevelUp marks this press as the first unlock, and the button label
+		// switches from its unlock wording to "Upgrade".
 		if(viewingSkill.level == 0){
-			summonerDetailSkillLocks[selectedSkillIndex].SetActive(!viewingSkill.unlocked);
 			detailSkillUpgradeText.text = "Upgrade";
 		}
 
 		// LevelUp changes viewingSkill only; saving and redrawing happen in
-		// UpdateSkillAfterUpgrade.
+		// UpdateSkillAfterUpgrade. The lock overlay follows the unlocked flag that it leaves.
 		viewingSkill.LevelUp();
+		summonerDetailSkillLocks[selectedSkillIndex].SetActive(!viewingSkill.unlocked);
 	}
 
 	public void ShowSummonerFullPanelPassiveValues(){

@@ -380,9 +380,10 @@ public class SummonerBehaviourN : MonoBehaviour, IBattleObject
     }
     
     /// <summary>
-    /// Adds the amplified damage times the hero-killer multiplier on top of the base. With damage
-    /// 100, amplify 1 and mult 0.5, the hit is 150. The tower-killer multiplier is not used. The
-    /// shake threshold checks the final value, and a hit of exactly 0 health counts as death.
+    /// Adds the damage times the hero-killer multiplier on top of the base, then amplifies the
+    /// sum. With damage 100, amplify 1 and mult 0.5, the hit is 150. The tower-killer multiplier is
+    /// not used. The shake threshold checks the final value, and a hit of exactly 0 health counts
+    /// as death.
     /// </summary>
     public void Damaged(float _damage, float _heroKillerDmgMult, float _towerKillerDmgMult)
     {
@@ -392,7 +393,7 @@ public class SummonerBehaviourN : MonoBehaviour, IBattleObject
             StopCoroutine(hpBarDelay);
         }
 
-        _damage += (_damage * amplifyDmgMultiplier) * _heroKillerDmgMult;
+        _damage = (_damage + _damage * _heroKillerDmgMult) * amplifyDmgMultiplier;
         currentHealth -= _damage;
         
         DamageTextPoolN.instance.SpawnDamageText(transform.position, Color.red, ((int)_damage).ToString());

@@ -536,11 +536,18 @@ public class BattleNTests : GameTest
         Boss.AmplifyDamageReceived(2, 1);
         Boss.Damaged(100);
         Assert.Equal(4800, Get<float>(Boss, "currentHealth"));
+        // The amplification scales a hero killer's hit too, on the boss and on the summoner.
+        Boss.Damaged(100, 0, 0);
+        Assert.Equal(4600, Get<float>(Boss, "currentHealth"));
+        float summonerHealth = Get<float>(Summoner, "currentHealth");
+        Summoner.AmplifyDamageReceived(2, 1);
+        Summoner.Damaged(100, 0, 0);
+        Assert.Equal(summonerHealth - 200, Get<float>(Summoner, "currentHealth"));
         EngineLoop.RunFor(1.1f);
         // Hero killers add their share on top of the hit.
         Boss.Damaged(100, 0.5f, 0);
-        Assert.Equal(4650, Get<float>(Boss, "currentHealth"));
-        Boss.Damaged(4650);
+        Assert.Equal(4450, Get<float>(Boss, "currentHealth"));
+        Boss.Damaged(4450);
         Assert.False(Boss.IsDead());
         Boss.Damaged(0.5f);
         Assert.True(Boss.IsDead());
@@ -552,8 +559,15 @@ public class BattleNTests : GameTest
         MinionBehaviourN minion = Summon();
         Summoner.UseMana(1000);
         Assert.Equal(0, Summoner.GetCurrentMana());
+        // A stun halts the minion until it ends.
+        EngineLoop.RunFor(1f);
+        var agent = Get<UnityEngine.AI.NavMeshAgent>(minion, "myNavMeshAgent");
+        minion.Stunned(1f);
+        Assert.True(agent.isStopped);
+        EngineLoop.RunFor(1.1f);
+        Assert.False(agent.isStopped);
         // minion_1 lives 20 seconds.
-        EngineLoop.RunFor(19f);
+        EngineLoop.RunFor(16.9f);
         Assert.False(minion.IsDead());
         EngineLoop.RunFor(2f);
         Assert.True(minion.IsDead());

@@ -175,6 +175,7 @@ public class HomeTests : GameTest
         Menu.OpenSummonerDetail(0);
         Get<Button[]>(SkillUiManager.instance, "skillButtons")[1].GetComponent<ViewSkillDetailButton>().ViewSkillDetail();
         SkillUiManager.instance.LevelUpSkill();
+        Assert.False(Get<GameObject[]>(SkillUiManager.instance, "summonerDetailSkillLocks")[1].activeSelf);
         SkillUiManager.instance.LevelUpSkill();
         Assert.Equal(2, Save.summonerData[0].skillData[1].level);
         Assert.True(Save.summonerData[0].skillData[1].unlocked);
