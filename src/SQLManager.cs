@@ -173,6 +173,7 @@ public class SQLManager : MonoBehaviour
         if (hs_post.error != null)
         {
             Debug.LogError("There was an error posting the high score: " + hs_post.error);
+            yield break;
         } else
         {
             dataText = hs_post.text; 

@@ -165,6 +165,11 @@ public class OnlineTests : GameTest
         Assert.Equal("Bea", save.playerName);
         Assert.Equal(0, save.selectedArenaSummonerIndex);
         Assert.Empty(EngineLoop.errors);
+        // A failed read keeps the profile as it was.
+        server.Failures["/GetData.php"] = 500;
+        Call(sql.IEnGetDataFromDataBase(save.playerId));
+        Assert.Equal("Bea", save.playerName);
+        Assert.Empty(EngineLoop.errors);
     }
 
     [Fact]
